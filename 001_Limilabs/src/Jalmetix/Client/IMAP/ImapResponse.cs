@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using Jalmetix.Client.IMAP.ResponseParsers;
+using Jalmetix.Mail.Logging;
+
+namespace Jalmetix.Client.IMAP
+{
+	/// <summary>
+	/// One reply to a tagged command. Untagged data lines go to Lines, and the final tagged or '+'
+	/// line goes to StatusLine.
+	/// </summary>
+	public class ImapResponse
+	{
+	    private string tag;
+	    private ImapResponseStatus imapResponseStatus;
+	    private string message;
+	    private List<string> lines;
+	    private string statusLine;
+			
+		internal ImapResponse(string tag)
+		{
+			Tag = tag;
+			Lines = new List<string>();
+		}
+
+		public string Tag
+		{
+		    get { return tag; }
+            private set { tag = value; }
+		}
+
+		public ImapResponseStatus ImapResponseStatus
+		{
+		    get { return imapResponseStatus; }
+            private set { imapResponseStatus = value; }
+		}
+
+		public string Message
+		{
+		    get { return message; }
+            private set { message = value; }
+		}
+
+		public List<string> Lines
+		{
+		    get { return lines; }
+		    private set { lines = value; }
+		}
+
+		public string StatusLine
+		{
+		    get { return statusLine; }
+		    private set { statusLine = value; }
+		}
+
+        /// <summary>
+        /// Reads until a line starts with Tag plus " OK", " NO" or " BAD". A '+' continuation ends
+        /// the reply only if it is the very first line; a later '+' line is stored as data.
+        /// </summary>
+        internal void Parse(System.IO.TextReader reader)
+        {
+            TextAccessor access = new TextAccessor(reader);
+
+            bool first = true;
+
+            string line;
+
+            // Go through all lines
+            while (true)
+            {
+                // Read line
+                line = access.ReadLine();
+                
+                // If line starts with TAG that is result
+                if (line.StartsWith(Tag + " OK") || line.StartsWith(Tag + " NO") || line.StartsWith(Tag + " BAD") ||
+                    // Use the first line starting with '+' as result - otherwise we will freeze ;-)
+                    first && line.StartsWith("+"))
+                    break;
+
+                OnLineRead(line);
+
+                first = false;
+            }
+
+            // Set result line
+            OnStatusLineRead(line);
+
+            // Full data tracing
+            FullDataTraceWriter.Write();
+        }
+
+        /// <summary>
+        /// Virtual so subclasses can handle each data line as it arrives. An override that skips
+        /// this call leaves the line out of Lines and ToString.
+        /// </summary>
+        internal virtual void OnLineRead(string line)
+	    {
+             Lines.Add(line);
+        }
+
+        internal void OnStatusLineRead(string line)
+	    {
+            StatusLine = line;
+
+            // "+ Ready" gives SendMoreData with message "Ready"; a bare "+" gives an empty
+            // message.
+            if (StatusLine.StartsWith("+"))
+            {
+                // Parse status line
+                string[] statusLineData = line.Split(new char[] { ' ' }, 2);
+
+                ImapResponseStatus = ImapResponseStatus.SendMoreData;
+                Message = statusLineData.Length == 2 ? statusLineData[1] : string.Empty;
+
+                return;
+            }
+
+            // Parse status line
+            string[] responseLineRaw = line.Split(new char[] { ' ' }, 3);
+
+            // The status word is the second field. "A1 NO Mailbox missing" gives Negative with
+            // message "Mailbox missing"; with no third field the message is empty.
+            ImapResponseStatus = MapResponseString(responseLineRaw[1]);
+            Message = responseLineRaw.Length == 3 ? responseLineRaw[2] : string.Empty;
+        }
+
+	    internal static ImapResponseStatus MapResponseString(string responseString)
+		{
+			if (responseString == "+")
+				return ImapResponseStatus.SendMoreData;
+			
+			if (responseString == "OK")
+				return ImapResponseStatus.Positive;
+
+			if (responseString == "NO")
+				return ImapResponseStatus.Negative;
+
+			// Anything else, BAD included, maps to Error.
+			return ImapResponseStatus.Error;
+		}
+
+		public override string ToString()
+		{
+		    System.Text.StringBuilder result = new System.Text.StringBuilder();
+			
+			Lines.ForEach(line => result.AppendLine(line));
+			result.AppendLine(StatusLine);
+
+			return result.ToString();
+		}
+	}
+}

@@ -1,0 +1,92 @@
+/////////////////////////////////////////////////////////////////////
+//  Implementation reference: http://tools.ietf.org/html/rfc3501   //
+//  Implementation reference: http://tools.ietf.org/html/rfc4551   //
+/////////////////////////////////////////////////////////////////////
+namespace Jalmetix.Client.IMAP
+{
+	using System.Collections.Generic;
+    using Jalmetix.Client.IMAP.ResponseParsers;
+
+	/// <summary>
+	/// Holds the data about an individual flags that was parsed from FETCH FLAGS response
+	/// </summary>
+	public class MessageFlags
+	{
+	    private long? uid;
+	    private long messageNumber;
+	    private List<Flag> flags;
+
+	    /// <summary>
+	    /// Flags starts empty so FillInfo can append without a null check.
+	    /// </summary>
+	    internal MessageFlags(long messageNumber)
+		{
+			MessageNumber = messageNumber;
+			Flags = new List<Flag>();
+		}
+
+		/// <summary>
+		/// Unique message ID
+		/// </summary>
+        public long? UID
+        {
+            get { return uid; }
+            internal set { uid = value; }
+        }
+
+		/// <summary>
+		/// Number (position) of the message in the mailbox
+		/// </summary>
+        public long MessageNumber
+        {
+            get { return messageNumber; }
+            private set { messageNumber = value; }
+        }
+
+		/// <summary>
+		/// Flags with which the underlying message has been marked
+		/// </summary>
+        public List<Flag> Flags
+        {
+            get { return flags; }
+            private set { flags = value; }
+        }
+
+        /// <summary>
+        /// Parses a raw line such as "* 123 FETCH (UID 333 FLAGS (\Seen))" and then fills from the
+        /// node.
+        /// </summary>
+        internal MessageFlags FillInfo(string source)
+        {
+            ObjectTokenNode node = ObjectTokenNode.Parse(source);
+
+            return this.FillInfo(node);
+        }
+
+		/// <summary>
+		/// Fills the information about flags from the "* 123 FETCH (UID 333 FLAGS (FLAG1 FLAG2 FLAG3))" string
+		/// </summary>
+		/// <param name="node"></param>
+	    internal MessageFlags FillInfo(ObjectTokenNode node)
+		{
+			string uidString = node["UID"];
+
+			// A missing or empty UID gives null; non-numeric text makes long.Parse throw.
+			this.UID = !string.IsNullOrEmpty(uidString) ? new long?(long.Parse(uidString)) : null;
+
+			// With no FLAGS item, Flags stays as it is. Each call appends, so filling the same
+			// object twice duplicates the flags.
+			ObjectTokenNode flagNode = node.FindNode("FLAGS");
+
+			if (flagNode != null)
+			{
+				foreach (ObjectTokenNode flag in flagNode.GetChildren())
+				{
+					Flags.Add(new Flag(flag.GetValue()));
+				}
+			}
+
+            return this;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Jalmetix.Client
+{
+    /// <summary>
+    /// Handler for transfers.
+    /// </summary>
+    public delegate void ProgressHandler(object sender, ProgressEventArgs e);
+}

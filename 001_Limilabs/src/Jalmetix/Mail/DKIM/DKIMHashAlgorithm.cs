@@ -1,0 +1,84 @@
+namespace Jalmetix.Mail.DKIM
+{
+    using System;
+    using System.Security.Cryptography;
+    using Jalmetix.Client;
+
+    [Serializable]
+    public class DKIMHashAlgorithm : BasicConstant
+    {
+        private string hashName;
+
+        /// <summary>
+        /// hz.awe checks the hash name argument before it is stored.
+        /// </summary>
+        private DKIMHashAlgorithm(string name, string hashName)
+            : base(name)
+        {
+            hz.awe(hashName, hv.avv(-1291994298));
+
+            this.SetHashName(hashName);
+        }
+
+        /// <summary>
+        /// Each algorithm pairs the signature-header name with the name passed to
+        /// HashAlgorithm.Create.
+        /// </summary>
+        public static DKIMHashAlgorithm SHA1 = new DKIMHashAlgorithm(hv.avv(-1291995124),
+            hv.avv(-1291995105));
+
+        public static DKIMHashAlgorithm SHA256 = new DKIMHashAlgorithm(hv.avv(-1291995030),
+            hv.avv(-1291995013));
+
+        internal string crn()
+        {
+            return this.hashName;
+        }
+
+        private void SetHashName(string value)
+        {
+            this.hashName = value;
+        }
+
+        /// <summary>
+        /// Builds an ad hoc algorithm from any name: lowercased, with one fixed substring removed
+        /// to form the hash name.
+        /// </summary>
+        internal static DKIMHashAlgorithm cro(string value)
+        {
+            value = value.ToLowerInvariant();
+            return new DKIMHashAlgorithm(value, value.Replace(hv.avv(-1291994288), string.Empty));
+        }
+
+        /// <summary>
+        /// Any unrecognised value, including null, falls back to SHA1 instead of failing.
+        /// </summary>
+        internal static DKIMHashAlgorithm crp(string value)
+        {
+            if (value == hv.avv(-1291994273))
+                return DKIMHashAlgorithm.SHA1;
+            if (value == hv.avv(-1291994996))
+                return DKIMHashAlgorithm.SHA256;
+
+            return DKIMHashAlgorithm.SHA1;
+        }
+
+        /// <summary>
+        /// Returns null rather than throwing when the hash cannot be created, so callers must check
+        /// the result.
+        /// </summary>
+        internal HashAlgorithm cro()
+        {
+            try
+            {
+                return HashAlgorithm.Create(this.crn());
+            }
+            catch (Exception exception)
+            {
+                Log.cja(hv.avv(-1291994940) + this.crn() + hv.avv(-1291995088) + exception);
+            }
+
+            return null;
+        }
+    }
+}

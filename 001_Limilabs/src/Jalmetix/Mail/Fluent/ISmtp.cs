@@ -1,0 +1,12 @@
+using Jalmetix.Client;
+
+namespace Jalmetix.Mail.Fluent
+{
+    /// <summary>
+    /// Message abstraction that can send itself through a given Smtp client.
+    /// </summary>
+    public interface ISmtp
+    {
+        void Send(Smtp smtp);
+    }
+}

@@ -1,0 +1,14 @@
+namespace Limilabs.Client.Authentication
+{
+    internal class ClientAuthenticationRequest
+    {
+        readonly string targetName;
+
+        public string TargetName => targetName;
+
+        protected ClientAuthenticationRequest ( string targetName )
+        {
+            this.targetName = targetName;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Limilabs.Client.IMAP
+{
+    [Serializable]
+    internal class DigestStructure : MultipartStructure {
+    }
+}

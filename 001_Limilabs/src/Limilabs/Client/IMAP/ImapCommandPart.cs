@@ -1,0 +1,21 @@
+namespace Limilabs.Client.IMAP
+{
+    internal class ImapCommandPart
+    {
+        readonly private string command;
+        readonly private FolderCommand FolderCommand;
+
+        public ImapCommandPart(string command, FolderCommand folderCommand)
+        {
+            this.command = command;
+            FolderCommand = folderCommand;
+        }
+
+        public void Render(ImapCommand context)
+        {
+            context.AddCommand(command);
+            context.AddSpace();
+            FolderCommand.Render(context);
+        }
+    }
+}

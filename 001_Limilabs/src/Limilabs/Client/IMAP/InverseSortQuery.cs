@@ -1,0 +1,21 @@
+using _ = __0.__00;
+
+namespace Limilabs.Client.IMAP
+{
+    class InverseSortQuery : ISorter
+    {
+        private readonly ISorter _inner;
+        
+        public InverseSortQuery(ISorter inner) 
+        {
+            _inner = inner;
+        }
+
+        public void Render(ImapCommand imapCommand)
+        {
+            imapCommand.Append(_.__0(80));
+            imapCommand.Space();
+            _inner.Render(imapCommand);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Globalization;
+
+namespace Limilabs.Client.IMAP.Queries;
+
+internal class DateCriterion : ICriterion
+{
+    private readonly string keyword;
+    private readonly DateTime date;
+
+    public DateCriterion(string keyword, DateTime date)
+    {
+        this.keyword = keyword;
+        this.date = date;
+    }
+
+    public void Render(ImapCommand command)
+    {
+        command._0(this.keyword);
+        command.__();
+        command._0(this.date.ToString(____00._0("PhIl0vxnyPmZZRBYF0ulMg=="), CultureInfo.InvariantCulture));
+    }
+
+    public bool IsASCII()
+    {
+        return __0____0_0.___0(this.keyword);
+    }
+}

@@ -1,0 +1,23 @@
+namespace Limilabs.Client.IMAP.Queries;
+
+internal class PrefixedCriterion : ICriterion
+{
+    private readonly KeyValueCriterion inner;
+
+    public PrefixedCriterion(string key, string value)
+    {
+        this.inner = new KeyValueCriterion(key, value);
+    }
+
+    public void Render(ImapCommand command)
+    {
+        command._0(____00._0("5no0VuSZSIZAJQda7rkR5w=="));
+        command.__();
+        this.inner.Render(command);
+    }
+
+    public bool IsASCII()
+    {
+        return this.inner.IsASCII();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Limilabs.Client.IMAP
+{
+    internal class Search
+    {
+    }
+}

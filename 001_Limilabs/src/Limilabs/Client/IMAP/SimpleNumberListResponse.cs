@@ -1,0 +1,9 @@
+namespace Limilabs.Client.IMAP
+{
+    class SimpleNumberListResponse : NumberListResponse
+    {
+        public SimpleNumberListResponse(ImapResponse response) : base(response, ResponseKeyword.Create(Strings.Get(@"")))
+        {
+        }
+    }
+}

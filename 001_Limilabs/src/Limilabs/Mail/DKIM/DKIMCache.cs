@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+
+namespace Limilabs.Mail.DKIM
+{
+    [Serializable]
+    class DKIMCache
+    {
+        readonly List<DKIMCacheKey> cache = new List<DKIMCacheKey>();
+
+        public void Add(DKIMCacheKey dkimCacheKey)
+        {
+            cache.Add(dkimCacheKey);
+        }
+
+        public DKIMCacheKey Lookup(DKIMSignatureInfo info)
+        {
+            CanonicalizationType canonicalization = info.GetHeaderCanonicalization();
+            DKIMHashAlgorithm algorithm = info.GetHashAlgorithm();
+
+            return cache.Find(
+                delegate(DKIMCacheKey x) { return x.Canonicalization == canonicalization && x.Algorithm == algorithm; });
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Limilabs.Mail.Dns;
+
+internal class DnsRecordPTR : DnsRecord
+{
+    internal DnsRecordPTR(DnsRecordBase dnsRecordBase)
+        : base(dnsRecordBase) { }
+}

@@ -1,0 +1,27 @@
+using System.IO;
+using System.Text;
+
+namespace Limilabs.Mail.Dns;
+
+internal class DnsTextParser
+{
+    public string Parse(Stream stream, int length)
+    {
+        ProtocolReader reader = new ProtocolReader(stream);
+        StringBuilder sb = new StringBuilder();
+        do
+        {
+            int count = reader.ReadByte();
+            sb.Append(reader.ReadString(count, Encodings.Default));
+            length -= count + 1;
+        } while (length > 0);
+        return sb.ToString();
+    }
+
+    public string Parse(Stream stream)
+    {
+        ProtocolReader reader = new ProtocolReader(stream);
+        int count = reader.ReadByte();
+        return reader.ReadString(count, Encodings.Default);
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Limilabs.Mail.Headers
+{
+    [System.Serializable]
+    internal class MessageCount : NullableHeaderValue<int>
+    {
+        public MessageCount(string header) : base(header) { }
+        protected override int? Parse(string value)
+        {
+            int count;
+            if (int.TryParse(new EncodedWordDecoder().Decode(value), out count))
+                return count;
+            return null;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace Mail
+{
+[CodeSize(67)]
+internal class BerBmpString : BerBase {
+		#region 변수 
+
+		#endregion
+		#region 변수 
+		private string text;
+
+		public string Text {
+			get {
+				return text;
+			}
+			set {
+				text = value;
+			}
+		}
+
+		public BerBmpString() : base(BerTag.BmpString) {
+		}
+
+		#endregion
+		#region 함수 
+		protected override void ParseRawData(byte[] data) {
+			base.ParseRawData(data);
+
+			Text = Encodings.Unicode.GetString(ByteUtil.SwapBytes(data));
+		}
+
+		protected override byte[] RenderRawData() {
+			return ByteUtil.SwapBytes(Encodings.Unicode.GetBytes(Text));
+		}
+		#endregion
+}
+}

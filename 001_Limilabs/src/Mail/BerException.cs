@@ -1,0 +1,14 @@
+using System;
+namespace Mail
+{
+[System.Serializable]
+[CodeSize(0)]
+internal class BerException : System.Exception {
+
+		#region 헤더파일
+public BerException(string message) : base(message) {
+}
+
+		#endregion
+}
+}

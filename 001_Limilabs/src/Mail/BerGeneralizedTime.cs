@@ -1,0 +1,12 @@
+namespace Mail
+{
+[CodeSize(0)]
+internal class BerGeneralizedTime : BerBase {
+
+		#region 변수 
+		public BerGeneralizedTime() : base(BerTag.GeneralizedTime) {
+		}
+
+		#endregion
+}
+}

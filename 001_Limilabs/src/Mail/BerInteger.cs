@@ -1,0 +1,37 @@
+using System;
+
+namespace Mail
+{
+[CodeSize(89)]
+internal class BerInteger : BerBase {
+		#region 변수 
+		public BerInteger() : base(BerTag.Integer) {
+		}
+
+		#endregion
+		#region 함수 
+		public int ToInt32() {
+			return BitConverter.ToInt32(GetBytes(4), 0);
+		}
+
+		public short ToInt16() {
+			return BitConverter.ToInt16(GetBytes(2), 0);
+		}
+
+		public byte ToByte() {
+			return GetBytes(1)[0];
+		}
+
+		private byte[] GetBytes(int length) {
+			var array = new byte[length];
+
+			var num = Math.Min(array.Length, RawData.Length);
+			Array.Copy(RawData, 0, array, array.Length - num, num);
+
+			Array.Reverse(array);
+
+			return array;
+		}
+		#endregion
+}
+}

@@ -1,0 +1,11 @@
+namespace Mail
+{
+[CodeSize(0)]
+internal class BerRelativeOid : BerBase {
+		#region 변수 
+		public BerRelativeOid() : base(BerTag.RelativeOid) {
+		}
+
+		#endregion
+}
+}

@@ -1,0 +1,16 @@
+namespace Mail
+{
+[CodeSize(0)]
+internal class BerSequence : BerStructured {
+		#region 변수 
+
+		#endregion
+		#region 변수 
+		public BerSequence() : base(BerTag.Sequence, false) {
+		}
+
+		#endregion
+		#region 헤더파일
+		#endregion
+	}
+}

@@ -1,0 +1,19 @@
+namespace Mail
+{
+[CodeSize(14)]
+internal class BerSet : BerStructured {
+
+	#region 함수 
+	public BerSet() : base(BerTag.Set, true) {
+		Constructed = true;
+	}
+
+	public override void Write(BerStreamWriter writer) {
+		UpdateRawData();
+
+		base.Write(writer);
+	}
+
+		#endregion
+}
+}

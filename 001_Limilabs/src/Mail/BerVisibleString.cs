@@ -1,0 +1,12 @@
+namespace Mail
+{
+[CodeSize(0)]
+internal class BerVisibleString : BerBase {
+
+		#region 변수 
+		public BerVisibleString() : base(BerTag.VisibleString) {
+		}
+
+		#endregion
+}
+}

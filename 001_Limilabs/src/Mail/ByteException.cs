@@ -1,0 +1,14 @@
+using System;
+namespace Mail
+{
+[System.Serializable]
+[CodeSize(0)]
+internal class ByteException : BerException {
+	#region 헤더파일
+	public ByteException(string message) : base(message) {
+
+	}
+
+	#endregion
+}
+}

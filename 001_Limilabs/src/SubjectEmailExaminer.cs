@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Limilabs.Mail;
+using Limilabs.Mail.Tools;
+
+class SubjectEmailExaminer : ___00_0
+{
+    public System.Collections.Generic.List<BounceResult> Examine(IMail mail)
+	{
+        var result = new System.Collections.Generic.List<BounceResult>();
+
+        if (__0__00___.__(mail.Subject, ____00._0("")))
+        {
+            List<string> lines = new TextSectionReader(mail.Text).ReadUntil(____00._0(""));
+
+            foreach (var line in lines)
+            {
+                var match = BounceRegex.Email.Match(line);
+                if (!match.Groups[____00._0("nmlygw10OOMPknBZTExqvw==")].Success)
+                {
+                    continue;
+                }
+
+                result.Add(new BounceResult
+                {
+                    Recipient = match.Groups[____00._0("nmlygw10OOMPknBZTExqvw==")].Value
+                });
+                break;
+            }
+        }
+
+        return result;
+	}
+}

@@ -1,0 +1,11 @@
+internal class TnefRecipient : TnefAddress {
+    private RecipientType type;
+    public RecipientType Type {
+        get {
+            return this.type;
+        }
+        set {
+            this.type = value;
+        }
+    }
+}
