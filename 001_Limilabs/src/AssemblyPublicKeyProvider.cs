@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 
 [___0__(198)]
-internal class AssemblyPublicKeyProvider : __0_0_00_0
+internal class AssemblyPublicKeyProvider : IPublicKeyProvider
 {
   	private static byte[] ExtractKeyBlob(byte[] publicKey)
 	{
@@ -38,19 +38,19 @@ internal class AssemblyPublicKeyProvider : __0_0_00_0
 
   	private static byte[] GetAssemblyPublicKey(Assembly assembly)
 	{
-		__0__00_00._0(assembly, "assembly");
+		Guard.NotNull(assembly, "assembly");
 		return assembly.GetName().GetPublicKey();
 	}
 
-  	public __0__00000 GetPublicKey()
+  	public KeyHolder GetPublicKey()
 	{
-        byte[] array = AssemblyPublicKeyProvider.ExtractKeyBlob(AssemblyPublicKeyProvider.GetAssemblyPublicKey(__0___0_0_._0()));
+        byte[] array = AssemblyPublicKeyProvider.ExtractKeyBlob(AssemblyPublicKeyProvider.GetAssemblyPublicKey(typeof(AssemblyPublicKeyProvider).Assembly));
         RSACryptoServiceProvider rsacryptoServiceProvider = new RSACryptoServiceProvider();
 		rsacryptoServiceProvider.ImportCspBlob(array);
 		rsacryptoServiceProvider.PersistKeyInCsp = false;
-		return new __0__00000
+		return new KeyHolder
 		{
-			_0 = rsacryptoServiceProvider
+			Key = rsacryptoServiceProvider
 		};
 	}
 

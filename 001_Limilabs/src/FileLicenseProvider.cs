@@ -3,7 +3,7 @@ using System.IO;
 using System.Security;
 
 [___0__(92)]
-internal class FileLicenseProvider : __0_00___0
+internal class FileLicenseProvider : ILicenseLoader
 {
   	private readonly string _path;
 
@@ -40,7 +40,7 @@ internal class FileLicenseProvider : __0_00___0
 		}
 		catch (Exception ex)
 		{
-			global::Limilabs.Mail.Log.___0(ex.Message);
+			global::Limilabs.Client.Log.Write(ex.Message);
 			return false;
 		}
 	}

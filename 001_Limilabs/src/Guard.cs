@@ -2,6 +2,17 @@ using System;
 
 [___0__(288)]
 class Guard {
+    internal const string TrialExpired = "The trial period of the mail library has ended; a licence file is needed.";
+
+    /// <summary>
+    /// The licence check before each command: a process without a valid licence runs as a trial,
+    /// and an old trial is refused.
+    /// </summary>
+    public static void Check() {
+        if (FilePathSearch.get().IsOldTrial())
+            throw new Limilabs.Mail.Licensing.LicenseInvalidException(TrialExpired);
+    }
+
     public static void NotNull(object value, string parameterName) {
         CheckParameterName(parameterName, "parameterName");
         if (value == null)

@@ -4,13 +4,13 @@ using System.Threading;
 [___0__(128)]
 internal class LicenseStatusWatcher
 {
-  	private readonly __0_00____ _license;
+  	private readonly ILicenseReader _license;
 
-  	private readonly Action<__0_00____> _onInvalid;
+  	private readonly Action<ILicenseReader> _onInvalid;
 
   	private volatile bool _started;
 
-  	public LicenseStatusWatcher(__0_00____ license, Action<__0_00____> onInvalid)
+  	public LicenseStatusWatcher(ILicenseReader license, Action<ILicenseReader> onInvalid)
 	{
 		this._license = license;
 		this._onInvalid = onInvalid;
@@ -41,7 +41,7 @@ internal class LicenseStatusWatcher
 
   	private void Run()
 	{
-		while (this._license.GetLicenseStatus() != __0_0_0000.____)
+		while (this._license.GetLicenseStatus() != LicenseStatus.Valid)
 		{
 			this._onInvalid(this._license);
 		}

@@ -39,7 +39,7 @@ internal interface IStatusDisplay
 
 internal interface IPublicKeyProvider
 {
-    LicensePublicKey GetPublicKey();
+    KeyHolder GetPublicKey();
 }
 
 /// <summary>

@@ -221,7 +221,7 @@ namespace WinService
         }
         public void SendBMerrorMail(string emailaddress, string batchname, string batchclass, string batchdate)
         {
-            File.AppendAllText(GlobalVar.WorkDir + "LogFile.txt", "SendMail" + emailaddress + batchname + batchclass + batchdate + Environment.NewLine);
+            File.AppendAllText(GlobalVar.WorkDir + "\\LogFile.txt", "SendMail" + emailaddress + batchname + batchclass + batchdate + Environment.NewLine);
             MailBuilder builder = new MailBuilder();
             builder.From.Add(new MailBox(GlobalVar.SMTPFromAddress, GlobalVar.SMTPFromAddress));
             builder.To.Add(new MailBox(emailaddress, emailaddress));
@@ -277,7 +277,7 @@ namespace WinService
             }
             catch (Exception ex)
             {
-                File.AppendAllText(GlobalVar.WorkDir + "LogFile.txt", ex.Message + Environment.NewLine);
+                File.AppendAllText(GlobalVar.WorkDir + "\\LogFile.txt", ex.Message + Environment.NewLine);
             }
         }
     

@@ -1,6 +1,6 @@
 using System.Globalization;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client
 {
     public class CommandParameter
     {

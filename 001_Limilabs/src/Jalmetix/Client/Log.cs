@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client
 {
   /// <summary>
   /// Internal logging class.

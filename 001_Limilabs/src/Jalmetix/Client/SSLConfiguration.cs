@@ -2,19 +2,20 @@ using System.Net.Security;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client
 {
     public class SSLConfiguration
     {
         #region constructors
 
         /// <summary>
-        /// Revocation checking is off by default and the protocol set is the framework default.
+        /// Revocation checking is off by default and the protocol set is left to the system (None), so
+        /// current TLS versions are offered.
         /// </summary>
         internal SSLConfiguration()
         {
             ClientCertificates = new X509CertificateCollection();
-            EnabledSslProtocols = SslProtocols.Default;
+            EnabledSslProtocols = SslProtocols.None;
             CheckCertificateRevocation = false;
         }
 

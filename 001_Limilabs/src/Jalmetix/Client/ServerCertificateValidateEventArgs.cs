@@ -2,7 +2,7 @@ using System;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client
 {
   /// <summary>
   /// The event argumens for server certificate validation.

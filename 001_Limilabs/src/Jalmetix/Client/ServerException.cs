@@ -1,7 +1,7 @@
 using System;
 using System.Net.Sockets;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client
 {	
 	[Serializable]
     public class ServerException : Exception

@@ -1,10 +1,11 @@
 using System;
-using Jalmetix.Mail;
+using Limilabs.Mail;
 using System.Net.Sockets;
 using System.Collections.Generic;
 using System.Text;
+using Limilabs.Client.Authentication;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client.SMTP
 {
   /// <summary>
   /// https://tools.ietf.org/html/rfc5321
@@ -19,7 +20,7 @@ namespace Jalmetix.Client
     public Smtp() : this(AddressFamily.InterNetwork)
     { }
 
-    private readonly SupportedExtensionCollection _supportedAuthenticationMethods = new SupportedExtensionCollection();
+    private readonly Capabilities _supportedAuthenticationMethods = new Capabilities();
 
     public Smtp(AddressFamily addressFamily)
       : base(addressFamily)
@@ -61,7 +62,7 @@ namespace Jalmetix.Client
     /// </summary>
     public void StartTLS()
     {
-      SendCommand(SmtpCommand.StartTLS.GetCommandNameWithArguments());
+      SendCommand(SmtpCommand.StartTLS.ToCommandString());
       // The handshake starts only after the server accepted STARTTLS, because SendCommand throws
       // otherwise.
       SwitchToSSL();
@@ -92,7 +93,7 @@ namespace Jalmetix.Client
     public SmtpResponse Ehlo()
     {
       //According to RFC 2821 you are required to send your domain name as parameter for Lhlo/Helo command
-      string domain = string.Concat('[', GetLocalIPAddress().ToString(), ']');
+      string domain = string.Concat('[', LocalIPEndPoint().ToString(), ']');
       return Ehlo(HeloType.EhloHelo, domain);
     }
 
@@ -109,7 +110,7 @@ namespace Jalmetix.Client
     /// <param name="heloType"><see cref="HeloType.EhloHelo"/> helo behavior, <see cref="HeloType.Helo"/> for sending HELO command, <see cref="HeloType.Ehlo"/> for sending EHLO command</param>
     public SmtpResponse Ehlo(HeloType heloType, string domain)
     {
-      Hide.ArgumentIsNull(domain, "domain");
+      Guard.NotNull(domain, "domain");
       SmtpResponse response;
       switch (heloType)
       {
@@ -134,19 +135,19 @@ namespace Jalmetix.Client
       // lines.
       if (response.IsPositive)
       {
-        new EhloResponseParser(response).GetExtensionsAndAuthenticationMethods(_supportedAuthenticationMethods);
+        _supportedAuthenticationMethods.Parse(response.Lines.GetRange(1, response.Lines.Count - 1));
       }
       return response;
     }
 
     public List<SmtpExtension> SupportedExtensions()
     {
-      return _supportedAuthenticationMethods.GetSupportedExtensions();
+      return _supportedAuthenticationMethods.SmtpExtensions();
     }
 
     public List<SmtpAuthenticationMethod> SupportedAuthenticationMethods()
     {
-      return _supportedAuthenticationMethods.GetSupportedAuthenticationMethods();
+      return _supportedAuthenticationMethods.AuthenticationMethods();
     }
 
     public void UseBestLogin(string user, string password)
@@ -198,7 +199,7 @@ namespace Jalmetix.Client
     {
       // TLS is only started once. When SSLStream is already set, this returns false, which stops
       // the recursion in UseBestLogin.
-      if (SSLStream == null && _supportedAuthenticationMethods.TryStartTLS())
+      if (SSLStream == null && _supportedAuthenticationMethods.CanUse_StartTLS())
       {
         StartTLS();
         return true;
@@ -238,7 +239,7 @@ namespace Jalmetix.Client
       CheckUserNameAndPasswordForNull(adminUser, adminPassword);
 
       // PLAIN credentials are sent on the AUTH line itself, not after a continuation reply.
-      SendCommand("AUTH PLAIN " + new PlainLogin(user, adminUser, adminPassword).Prepare());
+      SendCommand("AUTH PLAIN " + new LoginAuthentication(Encoding.UTF8).GetAnswer(user, adminUser, adminPassword));
     }
 
     //RFC 2195
@@ -253,9 +254,9 @@ namespace Jalmetix.Client
 
       SmtpResponse response = SendCommand("AUTH CRAM-MD5");
 
-      CramLogin cramLogin = new CramLogin(user, password, response.Message);
+      CramMd5Authentication cramLogin = new CramMd5Authentication(Encoding.UTF8);
 
-      SendCommand(cramLogin.Prepare());
+      SendCommand(cramLogin.GetAnswer(user, password, response.Message));
     }
 
     //RFC 2831
@@ -317,14 +318,14 @@ namespace Jalmetix.Client
 
     private SmtpResponse RcptToWithDeliveryNotification(string to, bool throwException)
     {
-      DeliveryNotificationOptionsHelper options = new DeliveryNotificationOptionsHelper(DeliveryNotification);
+      DeliveryNotificationParameter options = new DeliveryNotificationParameter(DeliveryNotification);
       List<CommandParameter> parameters = new List<CommandParameter>();
-      CommandParameter parameter = options.GetParameter();
+      DsnParameter parameter = options.GetParameter();
 
       // No parameter is added when the options produce none, so a plain RCPT TO is sent.
       if (parameter != null)
       {
-        parameters.Add(parameter);
+        parameters.Add(new CommandParameter(parameter.Key, parameter.Value));
       }
 
       return RcptTo(to, parameters, throwException);
@@ -408,7 +409,7 @@ namespace Jalmetix.Client
     SmtpResponse GetResponse()
     {
       SmtpResponse response = new SmtpResponse();
-      response.GetResponse(Reader);
+      response.ParseResult(Reader);
       return response;
     }
 
@@ -419,7 +420,7 @@ namespace Jalmetix.Client
       {
         if (throwException)
         {
-          throw new ServerException(response.GetResponse());
+          throw new ServerException(response.ToText());
         }
       }
       return response;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client.SMTP
 {
     /// <summary>
     /// Allows for differentiation of AUTH methods based on what is allowed by the SMTP server
@@ -35,7 +35,7 @@ namespace Jalmetix.Client
 
         #region internal methods
 
-        internal override void ParseValue(string value)
+        internal override void Parse(string value)
         {
             if (value != null)
             {

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Net.Mime;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client.SMTP
 {
     public class SmtpResponse
     {

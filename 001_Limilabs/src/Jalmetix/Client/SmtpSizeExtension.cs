@@ -1,4 +1,4 @@
-namespace Jalmetix.Client
+namespace Limilabs.Client.SMTP
 {
     /// <summary>
     /// Allows for differentiation of parametrized SIZE extension of ESMTP. The size value 
@@ -33,7 +33,7 @@ namespace Jalmetix.Client
         /// A SIZE value that is not a whole number makes int.Parse throw; a missing value leaves
         /// Value null.
         /// </summary>
-        internal override void ParseValue(string value)
+        internal override void Parse(string value)
         {
             if (value != null)
                 Value = int.Parse(value);

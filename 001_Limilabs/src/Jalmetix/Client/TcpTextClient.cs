@@ -4,7 +4,7 @@ using System.Net;
 using System.Net.Security;
 using System.Net.Sockets;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client
 {
     public class TcpTextClient : IDisposable
     {
@@ -274,7 +274,7 @@ namespace Jalmetix.Client
             CheckConnection();
             Guard.Check();
 
-            Log.Send(Messages.Client + command);
+            Log.Write(Messages.Client + command);
             try
             {
                 Writer.WriteLine(command);
@@ -289,6 +289,15 @@ namespace Jalmetix.Client
         #endregion
 
         #region CheckConnection()
+
+        /// <summary>
+        /// Refuses a login without user name or password before anything is sent.
+        /// </summary>
+        protected static void CheckUserNameAndPasswordForNull(string user, string password)
+        {
+            Guard.NotNull(user, "user");
+            Guard.NotNull(password, "password");
+        }
 
         private void CheckConnection()
         {

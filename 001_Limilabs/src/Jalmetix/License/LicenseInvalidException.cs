@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.License
+namespace Limilabs.Mail.Licensing
 {
     /// <summary>
     /// Only internal constructors exist, so only this assembly can raise this exception.

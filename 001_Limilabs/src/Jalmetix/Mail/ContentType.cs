@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail.Headers {
 	/// <summary>
 	/// Content type options (<tt>Content-Type:</tt>header).
 	/// </summary>
@@ -23,10 +23,6 @@ namespace Jalmetix.Mail {
 		/// Name of Mime data sybtype.
 		/// </summary>
 		public string SubtypeName;
-		/// <summary>
-		/// Mime data options.
-		/// </summary>
-		public StringOptions Options = new StringOptions();
 
 		#region Cosntructors
 		/// <summary>
@@ -45,15 +41,6 @@ namespace Jalmetix.Mail {
 			this.MimeType = mimeType;
 			this.MimeSubtype = mimeSubtype;
 		}
-		/// <summary>
-		/// Creates new Content type options object.
-		/// </summary>
-		/// <param name="typeName">Content MIME type</param>
-		/// <param name="subtypeName">Content MIME subtype</param>
-		public ContentType(string typeName, string subtypeName) {
-			this.TypeName = typeName;
-			this.SubtypeName = subtypeName;
-		}
 
 		private void SetPlain() {
 			this.MimeType = MimeType.Text;
@@ -69,24 +56,33 @@ namespace Jalmetix.Mail {
 		}
 
 		/// <summary>
-		/// Creates new Content type options object and parse ContentType in the <tt>mimeBase</tt> object.
+		/// Parses a Content-Type value such as "Text/HTML"; its parameters stay in the header.
+		/// A null value means text/plain.
 		/// </summary>
-		/// <param name="mimeBase">Content MIME type</param>
-		/// <exception cref="System.ArgumentNullException">mimeBase == null</exception>
-		public ContentType(MimeBase mimeBase) {
-			if (mimeBase == null) {
-				throw new ArgumentNullException("mimeBase");
-			}
+		/// <param name="contentType">The type and subtype, without parameters.</param>
+		public static ContentType Parse(string contentType) {
+			ContentType result = new ContentType();
+			result.SetNames(contentType);
+			return result;
+		}
 
-			// The Options object holds the full type under "content-type" and the parameters under
-			// their own names.
-			this.Options = mimeBase.GetOptions("content-type", true);
+		/// <summary>
+		/// Creates new Content type options object for the given names.
+		/// </summary>
+		public ContentType(string typeName, string subtypeName) : this(typeName + "/" + subtypeName) {
+		}
+
+		private ContentType(string contentType) {
+			SetNames(contentType);
+		}
+
+		private void SetNames(string contentType) {
 			// A missing Content-Type header means text/plain.
-			if (this.Options == null) {
+			if (contentType == null) {
 				SetPlain();
 				return;
 			}
-			string contentType = this.Options["content-type"];
+			contentType = contentType.Trim();
 
 			int k = contentType.IndexOf('/');
 			// A value with no '/' counts as undefined, so CreateString will emit no header for it.
@@ -96,7 +92,7 @@ namespace Jalmetix.Mail {
 			}
 
 			// For example, "Text/HTML" gives TypeName "text" and SubtypeName "html". Any
-			// parameters are already split off into Options.
+			// parameters are already split off into the header's parameters.
 			this.TypeName = contentType.Substring(0, k).ToLower();
 			this.SubtypeName = contentType.Substring(k+1).ToLower();
 
@@ -136,6 +132,9 @@ namespace Jalmetix.Mail {
 							break;
 						case "report":
 							this.MimeSubtype = MimeSubtype.Report;
+							break;
+						case "signed":
+							this.MimeSubtype = MimeSubtype.Signed;
 							break;
 						default:
 							break;
@@ -209,15 +208,6 @@ namespace Jalmetix.Mail {
 				str.Append(this.SubtypeName);
 			}
 
-			// Every entry in Options is written as a parameter, including the "content-type" entry
-			// left there by the parsing constructor. Values are written unquoted.
-			if (this.Options != null && this.Options.Count != 0) {
-				System.Collections.Generic.Dictionary<string, string>.Enumerator enumerator;
-				enumerator = this.Options.GetEnumerator();
-				while (enumerator.MoveNext()) {
-					str.AppendFormat(";\t\r\n {0}={1}", enumerator.Current.Key, enumerator.Current.Value);
-				}
-			}
 			return str.ToString();
 		}
 		#endregion
@@ -242,6 +232,48 @@ namespace Jalmetix.Mail {
 			}
 			return str.ToString();
 		}
+		#endregion
+
+		#region Equality
+		public override bool Equals(object obj) {
+			ContentType other = obj as ContentType;
+			return other != null
+				&& string.Equals(ToString(), other.ToString(), StringComparison.OrdinalIgnoreCase);
+		}
+
+		public override int GetHashCode() {
+			return ToString().ToLowerInvariant().GetHashCode();
+		}
+
+		public static bool operator ==(ContentType a, ContentType b) {
+			return ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
+		}
+
+		public static bool operator !=(ContentType a, ContentType b) {
+			return !(a == b);
+		}
+		#endregion
+
+		#region Known types
+		public static readonly ContentType TextPlain = Parse("text/plain");
+		public static readonly ContentType TextHtml = Parse("text/html");
+		public static readonly ContentType TextCalendar = Parse("text/calendar");
+		public static readonly ContentType TextRfc822Headers = Parse("text/rfc822-headers");
+		public static readonly ContentType MessageRfc822 = Parse("message/rfc822");
+		public static readonly ContentType MessageDeliveryStatus = Parse("message/delivery-status");
+		public static readonly ContentType MessageXDeliveryStatus = Parse("message/x-delivery-status");
+		public static readonly ContentType MessageDispositionNotification = Parse("message/disposition-notification");
+		public static readonly ContentType MultipartMixed = Parse("multipart/mixed");
+		public static readonly ContentType MultipartRelated = Parse("multipart/related");
+		public static readonly ContentType MultipartAlternative = Parse("multipart/alternative");
+		public static readonly ContentType MultipartReport = Parse("multipart/report");
+		public static readonly ContentType MultipartSigned = Parse("multipart/signed");
+		public static readonly ContentType ApplicationOctetStream = Parse("application/octet-stream");
+		public static readonly ContentType ApplicationMsTnef = Parse("application/ms-tnef");
+		public static readonly ContentType ApplicationPkcs7Mime = Parse("application/pkcs7-mime");
+		public static readonly ContentType ApplicationXPkcs7Mime = Parse("application/x-pkcs7-mime");
+		public static readonly ContentType ApplicationPkcs7Signature = Parse("application/pkcs7-signature");
+		public static readonly ContentType ApplicationXPkcs7Signature = Parse("application/x-pkcs7-signature");
 		#endregion
 	}
 }

@@ -1,4 +1,4 @@
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
   using System;
   using System.Collections.Generic;
   using System.Security.Cryptography;
@@ -14,7 +14,7 @@ namespace Jalmetix.Mail {
   /// </summary>
   public class MailBuilder {
     private readonly List<X509Certificate2> _encryptionCerts = new List<X509Certificate2>();
-    private readonly List<CustomHeader> _customHeaders = new List<CustomHeader>();
+    private readonly List<HeaderField> _customHeaders = new List<HeaderField>();
     private bool _mustCrypt;
     private bool _mustSign;
     private X509Certificate2 _signatureCert;
@@ -49,7 +49,7 @@ namespace Jalmetix.Mail {
         // A non-empty Html overwrites Text with a plain-text conversion, so set Text after Html to
         // keep your own text version. A null or empty Html leaves Text unchanged.
         if (!string.IsNullOrEmpty(_html)) {
-          Text = new HtmlConverter(_html).ToText();
+          Text = new Tools.Html2TextConverter().GetPlainText(_html);
         }
       }
     }
@@ -213,10 +213,10 @@ namespace Jalmetix.Mail {
       // added to the mail in call order.
       Check.Require(header, "\"header\" can't be null");
       Check.Require(value, "\"value\" can't be null");
-      _customHeaders.Add(new CustomHeader(header, value));
+      _customHeaders.Add(new HeaderField(header, value));
     }
 
-    internal void AddCustomHeader(CustomHeader header) {
+    internal void AddCustomHeader(HeaderField header) {
       _customHeaders.Add(header);
     }
 
@@ -465,7 +465,7 @@ namespace Jalmetix.Mail {
       MimeDocumentFactory documentFactory = new MimeDocumentFactory();
       documentFactory.SetDefaults = SetDefaults;
       doc = documentFactory.CreateMimeDocument(CreateChainedMime());  
-      mail = new MailFactory(doc).CreateMail();
+      mail = new MailFactory { SetDefaults = false }.CreateMail(doc);
 
       SetUpProperties(mail);
       SetRequestReadReceipt(mail);
@@ -491,14 +491,14 @@ namespace Jalmetix.Mail {
     /// </summary>
     private IMail ProduceFromChainedMime(MimeBase root) {
       MimeFactory factory = new MimeFactory();
-      MimeEncrypted encrypted = factory.CreateMimeEncrypted(root, _encryptionCerts);
+      MimeEnvelope encrypted = factory.Encode(root, _encryptionCerts);
 
       MimeDocument document;
 
       MimeDocumentFactory documentFactory = new MimeDocumentFactory();
       documentFactory.SetDefaults = SetDefaults;
       document = documentFactory.CreateMimeDocument(encrypted);  
-      return new MailFactory(document).CreateMail();
+      return new MailFactory { SetDefaults = false }.CreateMail(document);
     }
 
     private void SetRequestReadReceipt(IMail mail) {
@@ -564,7 +564,7 @@ namespace Jalmetix.Mail {
     }
 
     private void AddCustomHeaders(IMail mail) {
-      foreach (CustomHeader customHeader in _customHeaders) {
+      foreach (HeaderField customHeader in _customHeaders) {
         mail.Headers.Add(customHeader);
       }
     }
@@ -675,7 +675,7 @@ namespace Jalmetix.Mail {
 
     public IMail CreateFromDocument(MimeDocument document) {
       Check.Require(document, "document can't be null");
-      return new MailFactory(document).CreateMail();
+      return new MailFactory { SetDefaults = false }.CreateMail(document);
     }
 
     public IMail CreateFromEml(string eml) {
@@ -684,7 +684,7 @@ namespace Jalmetix.Mail {
       MimeDocumentFactory documentFactory = new MimeDocumentFactory();
       // The parser uses this builder's SMIMEConfiguration, so configure it before loading signed
       // or encrypted messages.
-      documentFactory.WithSmimeConfiguration(SMIMEConfiguration);
+      documentFactory.setSMIMEConfiguration(SMIMEConfiguration);
 
       MimeDocument mimeDocument = documentFactory.CreateMimeDocument(eml);
       return CreateFromDocument(mimeDocument);

@@ -1,4 +1,4 @@
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
   using System;
 
   /// <summary>
@@ -13,5 +13,14 @@ namespace Jalmetix.Mail {
     /// </summary>
     internal MailException(string message, params object[] args) : base(string.Format(message, args)) { }
     internal MailException(string message, Exception innerException) : base(message, innerException) { }
+
+    /// <summary>
+    /// Throws ArgumentNullException naming the argument when it is null.
+    /// </summary>
+    internal static void ThrowIfNull(object value, string name) {
+      if (value == null) {
+        throw new ArgumentNullException(name);
+      }
+    }
   }
 }

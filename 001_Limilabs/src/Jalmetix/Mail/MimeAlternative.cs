@@ -1,4 +1,4 @@
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
   using System;
   using Headers;
 

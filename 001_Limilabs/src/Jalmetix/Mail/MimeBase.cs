@@ -1,17 +1,16 @@
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
   using System;
   using System.Text;
   using Headers;
   using Headers.Constants;
-  using Headers.HeaderParsers;
 
   /// <summary>
   /// The parent of MIME part as declared in RFC2045.
   /// </summary>
   [Serializable]
   public abstract class MimeBase {
-    private ContentTypeCollection _contentType;
-    private ContentDispositionCollection _contentDisposition;
+    private ContentTypeHeader _contentType;
+    private ContentDispositionHeader _contentDisposition;
     private ContentIdCollection _contentId;
     private StringHeaderCollection _contentLocation;
     private readonly HeaderCollection _headers;
@@ -110,6 +109,11 @@ namespace Jalmetix.Mail {
     }
 
     /// <summary>
+    /// DKIM body hash of this part, set when it is signed or parsed with a DKIM-Signature.
+    /// </summary>
+    internal byte[] BodyHash { get; set; }
+
+    /// <summary>
     /// Gets header collection of MIME body part.
     /// </summary>
     public HeaderCollection Headers {
@@ -123,10 +127,10 @@ namespace Jalmetix.Mail {
     /// such as MimeData add their own headers afterwards.
     /// </summary>
     private void Init() {
-      _contentType = new ContentTypeCollection();
-      _contentId = new ContentIdCollection(HeaderConstant.ContentID);
-      _contentDisposition = new ContentDispositionCollection();
-      _contentLocation = new StringHeaderCollection(HeaderConstant.ContentLocation);
+      _contentType = new ContentTypeHeader();
+      _contentId = new ContentIdCollection(HeaderKeys.ContentID);
+      _contentDisposition = new ContentDispositionHeader();
+      _contentLocation = new StringHeaderCollection(HeaderKeys.ContentLocation);
       _headers.Set(_contentType);
       _headers.Set(_contentId);
       _headers.Set(_contentDisposition);
@@ -137,22 +141,22 @@ namespace Jalmetix.Mail {
     /// <summary>
     /// Render body to text builder to string later on.
     /// </summary>
-    internal abstract void RenderContent(StringBuilder writer);
+    internal abstract void RenderBody(StringBuilder writer);
     
     /// <summary>
     /// Parse body from the parser.
     /// </summary>
-    internal abstract void ParseContent(StringParser parser);
+    internal abstract void ParseBody(MailString body);
     
     /// <summary>
     /// Render headers and body to text builder to string later on.
     /// </summary>
     public void Render(StringBuilder writer) {
-      Headers.Render(writer);
+      writer.Append(Headers.Render());
       // The empty CRLF line separates headers from the body; without it the body would be read as
       // headers.
       writer.Append(Util.Crlf);
-      RenderContent(writer);
+      RenderBody(writer);
     }
 
     /// <summary>
@@ -176,7 +180,7 @@ namespace Jalmetix.Mail {
     /// </summary>
     internal string RenderMimeBody() {
       StringBuilder result = new StringBuilder();
-      RenderContent(result);
+      RenderBody(result);
       return result.ToString();
     }
   }

@@ -1,17 +1,16 @@
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
   using System;
   using System.IO;
   using System.Text;
   using Headers;
   using Headers.Constants;
-  using Headers.HeaderParsers;
 
   /// <summary>
   /// Class for storing files' contents.
   /// </summary>
   [Serializable]
   public class MimeData : MimeBase {
-    private readonly ContentTransferEncodingCollection _contentTransferEncoding;
+    private readonly ContentTransferEncodingHeader _contentTransferEncoding;
     /// <summary>
     /// Starts with an empty buffer, so Data returns an empty array rather than null before it is
     /// set.
@@ -24,7 +23,7 @@ namespace Jalmetix.Mail {
     /// </summary>
     internal MimeData(HeaderCollection headers)
       : base(headers) {
-      _contentTransferEncoding = new ContentTransferEncodingCollection();
+      _contentTransferEncoding = new ContentTransferEncodingHeader();
       Headers.Set(_contentTransferEncoding);
     }
     
@@ -40,7 +39,7 @@ namespace Jalmetix.Mail {
         // updated to match.
         Check.Require(value, "value can't be null");
         _encodedBuffer = new EncodedBuffer(value);
-        _contentTransferEncoding.SetValue(_encodedBuffer.GetEncoding());
+        _contentTransferEncoding.Value = _encodedBuffer.GetEncoding();
       }
     }
 
@@ -78,10 +77,10 @@ namespace Jalmetix.Mail {
     /// </summary>
     public MimeEncoding ContentTransferEncoding {
       get {
-        return _contentTransferEncoding.GetValue();
+        return _contentTransferEncoding.Value;
       }
       set {
-        _contentTransferEncoding.SetValue(value);
+        _contentTransferEncoding.Value = value;
         // Existing raw bytes are re-encoded in the new encoding. For null, the buffer uses 7bit
         // while the header value is set to null.
         _encodedBuffer = new EncodedBuffer(_encodedBuffer.GetRaw(), value ?? MimeEncoding.Bit7);
@@ -98,7 +97,7 @@ namespace Jalmetix.Mail {
     /// <summary>
     /// Renders body in specified encoding.
     /// </summary>
-    internal override void RenderContent(StringBuilder writer) {
+    internal override void RenderBody(StringBuilder writer) {
       writer.Append(_encodedBuffer.GetEncodedBytes());
     }
 
@@ -108,12 +107,12 @@ namespace Jalmetix.Mail {
     /// already encoded and shall be automatically converted to 
     /// MimeEncoding.Bit7.
     /// </summary>
-    internal override void ParseContent(StringParser parser) {
+    internal override void ParseBody(MailString body) {
       if (ContentTransferEncoding == null) {
         // A part parsed without Content-Transfer-Encoding is treated as 7bit.
-        _encodedBuffer = EncodedBuffer.Create(parser, MimeEncoding.Bit7);
+        _encodedBuffer = EncodedBuffer.Create(body, MimeEncoding.Bit7);
       } else {
-        _encodedBuffer = EncodedBuffer.Create(parser, ContentTransferEncoding);
+        _encodedBuffer = EncodedBuffer.Create(body, ContentTransferEncoding);
       }
     }
 

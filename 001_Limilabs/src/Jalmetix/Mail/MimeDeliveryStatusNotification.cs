@@ -1,10 +1,9 @@
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
   using System;
   using System.Collections.Generic;
   using System.Collections.ObjectModel;
   using Headers;
   using Headers.Constants;
-  using Headers.HeaderParsers;
 
   /// <summary>
   /// Delivery status notification - detailed information about
@@ -13,10 +12,10 @@ namespace Jalmetix.Mail {
   [Serializable]
   public class MimeDeliveryStatusNotification : MimeText {
     private HeaderCollection _headers;
-    private readonly StringHeaderCollection _reportingMta = new StringHeaderCollection(HeaderConstant.ReportingMTA);
-    private readonly StringHeaderCollection _receivedFromMta = new StringHeaderCollection(HeaderConstant.ReceivedFromMTA);
-    private readonly ReceivedDateCollection _arrivalDate = new ReceivedDateCollection(HeaderConstant.ArrivalDate);
-    private readonly ReceivedDateCollection _dsnDate = new ReceivedDateCollection(HeaderConstant.Date);
+    private readonly StringHeaderCollection _reportingMta = new StringHeaderCollection(HeaderKeys.ReportingMTA);
+    private readonly StringHeaderCollection _receivedFromMta = new StringHeaderCollection(HeaderKeys.ReceivedFromMTA);
+    private readonly ReceivedDateCollection _arrivalDate = new ReceivedDateCollection(HeaderKeys.ArrivalDate);
+    private readonly ReceivedDateCollection _dsnDate = new ReceivedDateCollection(HeaderKeys.Date);
     private readonly List<RecipientDeliveryStatusNotification> _recipients = new List<RecipientDeliveryStatusNotification>();
 
     /// <summary>
@@ -83,9 +82,9 @@ namespace Jalmetix.Mail {
     /// <summary>
     /// Parse headers to collection 
     /// </summary>
-    internal override void ParseContent(StringParser parser) {
+    internal override void ParseBody(MailString body) {
       // The base parse runs first so Text is filled before it is split into blocks.
-      base.ParseContent(parser);
+      base.ParseBody(body);
 
       var tmpRecipients = GetRecipientDeliveryStatusNotifications();
       // The first block holds the per-message fields. The four field objects are Set into its

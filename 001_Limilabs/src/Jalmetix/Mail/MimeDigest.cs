@@ -1,8 +1,7 @@
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
   using System;
   using Headers;
   using Headers.Constants;
-  using Headers.HeaderParsers;
 
   /// <summary>
   /// Class for Content-Type: multipart/digest as specified in
@@ -16,8 +15,8 @@ namespace Jalmetix.Mail {
     /// <summary>
     /// Sets all content to "Message/Rfc822" as specified in RFC2045.
     /// </summary>
-    internal override void ParseContent(StringParser parser) {
-      base.ParseContent(parser);
+    internal override void ParseBody(MailString body) {
+      base.ParseBody(body);
       foreach (MimeBase mime in Parts) {
         // Parts without a Content-Type are read as message/rfc822, the default for a digest.
         if (mime.ContentType == null) {

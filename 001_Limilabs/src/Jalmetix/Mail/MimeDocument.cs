@@ -4,10 +4,10 @@ using System.Text;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Pkcs;
-using Jalmetix.Mail.DKIM;
-using Jalmetix.Mail.Headers;
+using Limilabs.Mail.DKIM;
+using Limilabs.Mail.Headers;
 
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
 	/// <summary>
 	/// A MIME document with its root part. Handles validation and parts of parsing
 	/// </summary>
@@ -203,7 +203,7 @@ namespace Jalmetix.Mail {
 			var canType = sigInfo.HeaderCanonicalization;
 			// HEADERS
 
-			var headers = Root.Headers.GetMimeHeaderCollection();
+			var headers = Root.Headers;
 			string serializedheaders = new DkimMimeParser(headers).CreateHeaders(canType);
 
 
@@ -231,8 +231,8 @@ namespace Jalmetix.Mail {
 			}
 		}
 
-		internal void addHeader(MimeHeader header) {
-			Root.Headers.AddHeader(header);
+		internal void addHeader(HeaderBase header) {
+			Root.Headers.Set(header);
 		}
 
 		/// <summary>
@@ -267,7 +267,7 @@ namespace Jalmetix.Mail {
 
 			// HEADERS
 
-			var headers = Root.Headers.GetMimeHeaderCollection();
+			var headers = Root.Headers;
 			var srl = new DkimMimeParser(headers);
 			string serializedheaders = srl.CreateHeaders(sigInfo.HeaderCanonicalization);
 

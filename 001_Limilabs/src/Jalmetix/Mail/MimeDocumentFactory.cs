@@ -1,7 +1,7 @@
 using System;
-using Jalmetix.Mail;
+using Limilabs.Mail;
 
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
 	/// <summary>
 	/// Can parse out MimeParts from a .Eml mail string using MimeFactory, and return a <see cref="MimeDocument"/> from this.
 	/// </summary>
@@ -22,6 +22,7 @@ namespace Jalmetix.Mail {
 	public class MimeDocumentFactory {
 
 		private SMIMEConfiguration smimeConfiguration;
+		private MimeConfiguration mimeConfiguration = new MimeConfiguration();
 		private bool setDefaults = false;
 
 
@@ -48,6 +49,19 @@ namespace Jalmetix.Mail {
 
 		internal void setSMIMEConfiguration(SMIMEConfiguration temp) {
 			smimeConfiguration = temp;
+		}
+
+		/// <summary>
+		/// How parsed documents are processed; its S/MIME settings become this factory's.
+		/// </summary>
+		public MimeConfiguration MimeConfiguration {
+			get {
+				return mimeConfiguration;
+			}
+			set {
+				mimeConfiguration = value;
+				setSMIMEConfiguration(value.SMIMEConfiguration);
+			}
 		}
 
 		/// <summary>
@@ -86,6 +100,14 @@ namespace Jalmetix.Mail {
 			}
 		}
 
+
+		/// <summary>
+		/// Creates a new <see cref="MimeDocument"/> parsed from the bytes of a .eml message, read as
+		/// UTF-8.
+		/// </summary>
+		public MimeDocument CreateMimeDocument(byte[] data) {
+			return CreateMimeDocument(Encodings.Utf8WithoutBom().GetString(data));
+		}
 
 		/// <summary>
 		/// Creates a new <see cref="MimeDocument"/> with document parsed from <paramref name="root"/>

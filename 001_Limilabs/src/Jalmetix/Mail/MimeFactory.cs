@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
-using Jalmetix.Mail.DKIM;
-using Jalmetix.Mail.Appointments;
-using Jalmetix.Mail.Headers;
-using Jalmetix.Mail;
+using Limilabs.Mail.DKIM;
+using Limilabs.Mail.Appointments;
+using Limilabs.Mail.Headers;
+using Limilabs.Mail;
 
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
 	/// <summary>
 	/// Factory class for constructing MimeParts
 	/// </summary>
@@ -99,10 +99,10 @@ namespace Jalmetix.Mail {
 			initializeHeaderAndMessageText(document);
 
 			ContentTypeHeader contentTypeHeader = new ContentTypeHeader();
-			HeaderCollection headerCollection = HeaderCollection.FromString(headerText);
+			HeaderCollection headerCollection = HeaderCollection.Parse(headerText);
 			// Adding the header object is what makes contentTypeHeader.Value reflect the parsed
 			// Content-Type.
-			headerCollection.AddHeader(contentTypeHeader);
+			headerCollection.Set(contentTypeHeader);
 
 			MimeBase returnResult = parseProperMime(contentTypeHeader.Value, headerCollection);
 			if(messageText != null) {
@@ -129,55 +129,55 @@ namespace Jalmetix.Mail {
 			return new DkimBodyParser((string)body, length).Hash(hashAlgorithm, canonicalization);
 		}
 
-		private static MimeBase parseProperMime(Jalmetix.Mail.Headers.ContentType contentType, HeaderCollection headerCollection) {
+		private static MimeBase parseProperMime(Limilabs.Mail.Headers.ContentType contentType, HeaderCollection headerCollection) {
 			// Exact content types are tested before the top-level type checks. That keeps
 			// message/delivery-status out of the Message branch and application/pkcs7-mime out of
 			// MimeData. A missing content type yields MimeText. An unknown multipart subtype
 			// yields MimeMultipart, and any other top-level type yields MimeData.
-			if(contentType == Jalmetix.Mail.Headers.ContentType.MessageDeliveryStatus
-				|| contentType == Jalmetix.Mail.Headers.ContentType.MessageXDeliveryStatus) {
+			if(contentType == Limilabs.Mail.Headers.ContentType.MessageDeliveryStatus
+				|| contentType == Limilabs.Mail.Headers.ContentType.MessageXDeliveryStatus) {
 				// Delivery-Status
 				return new MimeDeliveryStatusNotification(headerCollection);
-			} else if(contentType == Jalmetix.Mail.Headers.ContentType.MessageDispositionNotification) {
+			} else if(contentType == Limilabs.Mail.Headers.ContentType.MessageDispositionNotification) {
 				// Message-Disposition
 				return new MimeMessageDispositionNotification(headerCollection);
-			} else if(contentType == Jalmetix.Mail.Headers.ContentType.TextCalendar) {
+			} else if(contentType == Limilabs.Mail.Headers.ContentType.TextCalendar) {
 				// Calendar-Invitation
 				return new MimeCalendar(headerCollection);
-			} else if(contentType == Jalmetix.Mail.Headers.ContentType.ApplicationMsTnef) {
+			} else if(contentType == Limilabs.Mail.Headers.ContentType.ApplicationMsTnef) {
 				// TNEF-Parser
 				return new MimeMsTnef(headerCollection);
-			} else if(contentType == Jalmetix.Mail.Headers.ContentType.ApplicationPkcs7Mime 
-				|| contentType == Jalmetix.Mail.Headers.ContentType.ApplicationXPkcs7Mime) {
+			} else if(contentType == Limilabs.Mail.Headers.ContentType.ApplicationPkcs7Mime 
+				|| contentType == Limilabs.Mail.Headers.ContentType.ApplicationXPkcs7Mime) {
 				// PKCS #7
 				return new MimeEnvelope(headerCollection);
-			} else if(contentType == Jalmetix.Mail.Headers.ContentType.ApplicationPkcs7Signature
-				|| contentType == Jalmetix.Mail.Headers.ContentType.ApplicationXPkcs7Signature) {
+			} else if(contentType == Limilabs.Mail.Headers.ContentType.ApplicationPkcs7Signature
+				|| contentType == Limilabs.Mail.Headers.ContentType.ApplicationXPkcs7Signature) {
 				// PKCS #7
 				return new MimePkcs7Signature(headerCollection);
 			} else if(contentType == null
-				|| contentType.MimeType == Jalmetix.Mail.Headers.Constants.MimeType.Message
-				|| contentType.MimeType == Jalmetix.Mail.Headers.Constants.MimeType.Text) {
+				|| contentType.MimeType == MimeType.Message
+				|| contentType.MimeType == MimeType.Text) {
 				// Text
 				return new MimeText(headerCollection);
-			} else if(contentType.MimeType == Jalmetix.Mail.Headers.Constants.MimeType.Multipart) {
+			} else if(contentType.MimeType == MimeType.Multipart) {
 				// Related
-				if(contentType.MimeSubtype == Jalmetix.Mail.Headers.Constants.MimeSubtype.Related) {
+				if(contentType.MimeSubtype == MimeSubtype.Related) {
 					return new MimeRelated(headerCollection);
 					// Alternative
-				} else if(contentType.MimeSubtype == Jalmetix.Mail.Headers.Constants.MimeSubtype.Alternative) {
+				} else if(contentType.MimeSubtype == MimeSubtype.Alternative) {
 					return new MimeAlternative(headerCollection);
 					// Mixed
-				} else if(contentType.MimeSubtype == Jalmetix.Mail.Headers.Constants.MimeSubtype.Mixed) {
+				} else if(contentType.MimeSubtype == MimeSubtype.Mixed) {
 					return new MimeMultipart(headerCollection);
 					// Digest
-				} else if(contentType.MimeSubtype == Jalmetix.Mail.Headers.Constants.MimeSubtype.Digest) {
+				} else if(contentType.MimeSubtype == MimeSubtype.Digest) {
 					return new MimeDigest(headerCollection);
 					// Report
-				} else if(contentType.MimeSubtype == Jalmetix.Mail.Headers.Constants.MimeSubtype.Report) {
+				} else if(contentType.MimeSubtype == MimeSubtype.Report) {
 					return new MimeReport(headerCollection);
 					// Mime-Signed
-				} else if(contentType.MimeSubtype == Jalmetix.Mail.Headers.Constants.MimeSubtype.Signed) {
+				} else if(contentType.MimeSubtype == MimeSubtype.Signed) {
 					return new MimeSigned(headerCollection);
 				} else {
 					// Multipart, no subtype match
@@ -196,7 +196,7 @@ namespace Jalmetix.Mail {
 			MimeText mimeText = new MimeText(new HeaderCollection());
 			// Going through the Encoding property also writes the charset parameter.
 			mimeText.Encoding = System.Text.Encoding.UTF8;
-			mimeText.ContentType = Jalmetix.Mail.Headers.ContentType.TextPlain;
+			mimeText.ContentType = Limilabs.Mail.Headers.ContentType.TextPlain;
 			return mimeText;
 		}
 
@@ -205,7 +205,7 @@ namespace Jalmetix.Mail {
 		/// </summary>
 		public MimeCalendar CreateMimeCalendar() {
             MimeCalendar calendar = new MimeCalendar(new HeaderCollection());
-            calendar.ContentType = Jalmetix.Mail.Headers.ContentType.TextCalendar;
+            calendar.ContentType = Limilabs.Mail.Headers.ContentType.TextCalendar;
             // charset and the default REQUEST method are set after ContentType is assigned.
             calendar.ContentTypeHeader["charset"] = "UTF-8";
             calendar.ContentTypeMethod = "REQUEST";
@@ -214,9 +214,9 @@ namespace Jalmetix.Mail {
 			return calendar;
 		}
 
-        internal MimeCalendar CreateMimeCalendar(Jalmetix.Mail.Appointments.Appointment appointment) {
+        internal MimeCalendar CreateMimeCalendar(Limilabs.Mail.Appointments.Appointment appointment) {
             var calendar = CreateMimeCalendar();
-            calendar.Encode(appointment);
+            calendar.SetAppointment(appointment);
             // The appointment's method replaces the REQUEST default. A null Method clears it.
             calendar.ContentTypeMethod = appointment.Method == null ? null : appointment.Method.Name;
             return calendar;
@@ -227,7 +227,7 @@ namespace Jalmetix.Mail {
 		/// </summary>
 		public MimeData CreateMimeData() {
 			MimeData mimeData = new MimeData(new HeaderCollection());
-            mimeData.ContentType = Jalmetix.Mail.Headers.ContentType.ApplicationOctetStream;
+            mimeData.ContentType = Limilabs.Mail.Headers.ContentType.ApplicationOctetStream;
 			return mimeData;
 		}
 
@@ -248,7 +248,7 @@ namespace Jalmetix.Mail {
 		/// <param name="root">The first part of the multipart</param>
 		public MimeMultipart CreateMimeMixed(MimeBase root) {
 			MimeMultipart mimeMultipart = CreateMimeMultipart();
-            mimeMultipart.ContentType = Jalmetix.Mail.Headers.ContentType.MultipartMixed;
+            mimeMultipart.ContentType = Limilabs.Mail.Headers.ContentType.MultipartMixed;
 			mimeMultipart.Parts.Add(root);
 			return mimeMultipart;
 		}
@@ -262,7 +262,7 @@ namespace Jalmetix.Mail {
 			// Adding through AddToParts makes this part both Parts[0] and Root.
 			mimeRelated.AddToParts(root);
 			mimeRelated.Boundary = Guid.NewGuid().ToString();
-            mimeRelated.ContentType = Jalmetix.Mail.Headers.ContentType.MultipartRelated;
+            mimeRelated.ContentType = Limilabs.Mail.Headers.ContentType.MultipartRelated;
 			return mimeRelated;
 		}
 
@@ -272,7 +272,7 @@ namespace Jalmetix.Mail {
 		public MimeAlternative CreateMimeAlternative() {
 			MimeAlternative mimeAlternative = new MimeAlternative(new HeaderCollection());
 			mimeAlternative.Boundary = Guid.NewGuid().ToString();
-            mimeAlternative.ContentType = Jalmetix.Mail.Headers.ContentType.MultipartAlternative;
+            mimeAlternative.ContentType = Limilabs.Mail.Headers.ContentType.MultipartAlternative;
 			return mimeAlternative;
 		}
 
@@ -282,7 +282,7 @@ namespace Jalmetix.Mail {
 		public MimeReport CreateMimeReport() {
 			MimeReport mimeReport = new MimeReport(new HeaderCollection());
 			mimeReport.Boundary = Guid.NewGuid().ToString();
-            mimeReport.ContentType = Jalmetix.Mail.Headers.ContentType.MultipartReport;
+            mimeReport.ContentType = Limilabs.Mail.Headers.ContentType.MultipartReport;
 			return mimeReport;
 		}
 
@@ -294,10 +294,10 @@ namespace Jalmetix.Mail {
 		public MimeSigned CreateMimeSigned(MimeBase root, X509Certificate2 certificate) {
 			MimeSigned mimeSigned = new MimeSigned(new HeaderCollection());
 			// The part to sign must be in Parts[0] before SignWith runs. Signing reads
-			// Parts[0].RawText and removes every later part.
+			// Parts[0].RenderFinal() and removes every later part.
 			mimeSigned.SetDefaultsForPkcs7Mime();
 			mimeSigned.Boundary = Guid.NewGuid().ToString();
-            mimeSigned.ContentType = Jalmetix.Mail.Headers.ContentType.MultipartSigned;
+            mimeSigned.ContentType = Limilabs.Mail.Headers.ContentType.MultipartSigned;
 
 			mimeSigned.Parts.Add(root);
 
@@ -313,11 +313,11 @@ namespace Jalmetix.Mail {
 		/// <param name="certificates">The recipients' certificates</param>
 		internal MimeEnvelope Encode(MimeBase document, List<X509Certificate2> certificates) {
 			MimeEnvelope mimePkcs7 = new MimeEnvelope(new HeaderCollection());
-			mimePkcs7.ContentType = Jalmetix.Mail.Headers.ContentType.ApplicationPkcs7Mime;
+			mimePkcs7.ContentType = Limilabs.Mail.Headers.ContentType.ApplicationPkcs7Mime;
 			mimePkcs7.SetDefaultsForPkcs7();
 
 			// RawText is turned into bytes with the system default code page before encryption.
-			mimePkcs7.Data = System.Text.Encoding.Default.GetBytes(document.RawText);
+			mimePkcs7.Data = System.Text.Encoding.Default.GetBytes(document.RenderFinal());
 			mimePkcs7.Encrypt(certificates);
 			return mimePkcs7;
 		}
@@ -330,9 +330,9 @@ namespace Jalmetix.Mail {
 			MimePkcs7Signature mimeData = new MimePkcs7Signature(new HeaderCollection());
 			// The signature is attached as smime.p7s with type application/x-pkcs7-signature.
 			// MimeFactory.Parse maps that type back to MimePkcs7Signature.
-			mimeData.ContentType = Jalmetix.Mail.Headers.ContentType.ApplicationXPkcs7Signature;
+			mimeData.ContentType = Limilabs.Mail.Headers.ContentType.ApplicationXPkcs7Signature;
 			mimeData.FileName = "smime.p7s";
-			mimeData.ContentDisposition.Value = Jalmetix.Mail.Headers.Constants.MimeDisposition.Attachment;
+			mimeData.ContentDisposition.Value = MimeDisposition.Attachment;
 			mimeData.Data = pkcs7SignatureData;
 			return mimeData;
 		}
@@ -346,8 +346,8 @@ namespace Jalmetix.Mail {
 			MimeText mimeText = CreateMimeText();
 			// CreateMimeText has already set the UTF-8 charset. Only the content type and
 			// disposition are changed here.
-			mimeText.ContentType = Jalmetix.Mail.Headers.ContentType.MessageRfc822;
-			mimeText.ContentDisposition.Value = Jalmetix.Mail.Headers.Constants.MimeDisposition.Inline;
+			mimeText.ContentType = Limilabs.Mail.Headers.ContentType.MessageRfc822;
+			mimeText.ContentDisposition.Value = MimeDisposition.Inline;
 			return mimeText;
 		}
 

@@ -1,8 +1,8 @@
 using System;
-using Jalmetix.Mail.Headers;
-using Jalmetix.Mail;
+using Limilabs.Mail.Headers;
+using Limilabs.Mail;
 
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
 	/// <summary>
 	/// Represents a Message Disposition Notification
 	/// </summary>
@@ -58,7 +58,7 @@ namespace Jalmetix.Mail {
 		///previously-obtained
 		///user instruction as defined above.
 		///</summary>
-		public Constants.DispositonActionMode ActionMode {
+		public DispositonActionMode ActionMode {
 			get {
 				return dispositionHeader.ActionMode;
 			}
@@ -69,7 +69,7 @@ namespace Jalmetix.Mail {
 		///Its value MUST BE either 'MDN-sent-manually' or
 		///'MDN-sent-automatically'.
 		///</summary>
-		public Constants.DispositonSendingMode SendingMode {
+		public DispositonSendingMode SendingMode {
 			get {
 				return dispositionHeader.SendingMode;
 			}
@@ -78,7 +78,7 @@ namespace Jalmetix.Mail {
 		/// <summary>
 		/// The message was processed by the message system
 		/// </summary>
-		public Constants.DispositonType Type {
+		public DispositonType Type {
 			get {
 				return dispositionHeader.DispositionType;
 			}
@@ -89,10 +89,10 @@ namespace Jalmetix.Mail {
             // base.ParseBody runs first so that Text holds the decoded body. That text is parsed
             // as headers, and then the typed field objects are registered.
             base.ParseBody(body);
-			headerCollection = HeaderCollection.FromString(this.Text);
-			headerCollection.AddHeader(finalRecipientHeader);
-			headerCollection.AddHeader(originalMessageIdHeader);
-			headerCollection.AddHeader(dispositionHeader);
+			headerCollection = HeaderCollection.Parse(this.Text);
+			headerCollection.Set(finalRecipientHeader);
+			headerCollection.Set(originalMessageIdHeader);
+			headerCollection.Set(dispositionHeader);
 		}
 
 		/// <summary>

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Jalmetix.Mail.Headers;
-using Jalmetix.Mail;
+using Limilabs.Mail.Headers;
+using Limilabs.Mail;
 
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
 	/// <summary>
 	/// A MIME part that contains subparts.
 	/// </summary>
@@ -66,17 +66,17 @@ namespace Jalmetix.Mail {
 		}
 
 		internal override void RenderBody(System.Text.StringBuilder aBuilder) {
-			// With boundary "b" and two parts on Windows, this writes "\r\n--b\r\n" + part1 +
-			// "\r\n" + "\r\n--b\r\n" + part2 + "\r\n" + "\r\n--b--".
+			// With boundary "b" and two parts, this writes "\r\n--b\r\n" + part1 +
+			// "\r\n--b\r\n" + part2 + "\r\n--b--": the line break before each boundary belongs
+			// to the boundary (RFC 2046), so a part's content ends where it ended.
 			foreach(MimeBase part in Parts) {
-				aBuilder.Append(Environment.NewLine);
+				aBuilder.Append(Util.Crlf);
 				aBuilder.Append("--");
 				aBuilder.Append(Boundary);
-				aBuilder.Append(Environment.NewLine);
+				aBuilder.Append(Util.Crlf);
 				part.Render(aBuilder);
-				aBuilder.Append(Environment.NewLine);
 			}
-			aBuilder.Append(Environment.NewLine + "--" + Boundary + "--");
+			aBuilder.Append(Util.Crlf + "--" + Boundary + "--");
 		}
 	}
 }

@@ -1,8 +1,8 @@
 using System;
-using Jalmetix.Mail.Headers;
-using Jalmetix.Mail;
+using Limilabs.Mail.Headers;
+using Limilabs.Mail;
 
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
 	/// <summary>
 	/// Class descriping a related MIME message
 	/// </summary>

@@ -1,8 +1,8 @@
 using System;
-using Jalmetix.Mail.Headers;
-using Jalmetix.Mail;
+using Limilabs.Mail.Headers;
+using Limilabs.Mail;
 
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
 	/// <summary>
 	/// Class holds information regarding a reported mail. 
 	/// </summary>
@@ -17,10 +17,10 @@ namespace Jalmetix.Mail {
 		/// <summary>
 		/// The type of of the report. Follows RFC 1892
 		/// </summary>
-		public Constants.MimeReportType ReportType {
+		public MimeReportType ReportType {
 			get {
 				// A new value is built from the report-type parameter on every read.
-				return new Constants.MimeReportType(ContentTypeHeader["report-type"]);
+				return new MimeReportType(ContentTypeHeader["report-type"]);
 			}
 			set {
 				ContentTypeHeader["report-type"] = value.Name;
@@ -65,7 +65,7 @@ namespace Jalmetix.Mail {
 		/// Use this to identify which message could not be sent or was notified about.
 		/// </summary>
 		public IMail GetMailMessage() {
-		    var email = (MimeText)Parts.Find(p => p.ContentType == Jalmetix.Mail.Headers.ContentType.MessageRfc822 || p.ContentType == Jalmetix.Mail.Headers.ContentType.TextRfc822Headers);
+		    var email = (MimeText)Parts.Find(p => p.ContentType == ContentType.MessageRfc822 || p.ContentType == ContentType.TextRfc822Headers);
             return email == null ? null : new MailBuilder().CreateFromEml(email.Text);
 		}
 	}

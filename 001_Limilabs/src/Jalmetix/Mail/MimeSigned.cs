@@ -4,10 +4,10 @@ using System.Text;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Pkcs;
-using Jalmetix.Mail.Headers;
-using Jalmetix.Mail;
+using Limilabs.Mail.Headers;
+using Limilabs.Mail;
 
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
 	/// <summary>
 	/// Descripes the Mime type of a signed mail, that may be decoded with either
 	/// Pkcs, Pgp or S/Mime.
@@ -137,7 +137,7 @@ namespace Jalmetix.Mail {
 			// At least one part is required. With an empty list, RemoveRange throws.
 			cleanPartsListFromSignedData();
 
-			string allContentString = Parts[0].RawText; // First part
+			string allContentString = Parts[0].RenderFinal(); // First part
 			// The content to sign is encoded with the system default code page.
 			cmsEncodedContent = System.Text.Encoding.Default.GetBytes(allContentString);
 			setCmsFromContents();

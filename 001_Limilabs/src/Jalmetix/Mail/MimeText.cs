@@ -1,10 +1,10 @@
 using System;
 using System.Text;
 using System.IO;
-using Jalmetix.Mail.Headers;
-using Jalmetix.Mail;
+using Limilabs.Mail.Headers;
+using Limilabs.Mail;
 
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
 	/// <summary>
 	/// Describes text that should be decoded normally using a Encoding. The text
 	/// may also just be data inside a multipart not needed to be shown to user.
@@ -92,11 +92,11 @@ namespace Jalmetix.Mail {
 		}
 
 		/// <summary>
-		/// Sets default Content-Type to <see cref="Jalmetix.Mail.Headers.ContentType.TextPlain"/>
+		/// Sets default Content-Type to <see cref="Limilabs.Mail.Headers.ContentType.TextPlain"/>
 		/// </summary>
 		/// <param name="fileName">The name of the file</param>
 		protected override void ChooseContentType(string fileName) {
-			ContentType = Jalmetix.Mail.Headers.ContentType.TextPlain;
+			ContentType = Limilabs.Mail.Headers.ContentType.TextPlain;
 		}
 
 		private static System.Text.Encoding readEncoding(string headerCharSet, System.Text.Encoding useIfNone) {

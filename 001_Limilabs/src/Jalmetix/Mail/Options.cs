@@ -81,47 +81,6 @@ namespace Jalmetix.Mail
         DeliveryStatus,
         Other
     }
-    public enum MimeSubtype
-    {
-        // text/
-        Plain,
-        Html,
-
-        // multipart/
-        Related,
-        Mixed,
-        Alternative,
-        Digest,
-        Report,
-
-        // message/
-        Rfc822,
-        DeliveryStatus,
-
-        // image/
-        Jpeg,
-        Gif,
-
-        // application/
-        XZipCompressed,
-
-        // other
-        Other,
-        /// <summary>
-        /// Matches MimeType.None when a part has no content type.
-        /// </summary>
-        None,  		// Used if the data type is not known. For example, if the data has no content type field.
-    }
-    public enum MimeType
-    {
-        Text,
-        Multipart,
-        Image,
-        Application,
-        Message,
-        Other,
-        None,  		// Used if the data type is not known. For example, if the data has no content type field.
-    }
     public enum Priority
     {
         Urgent,

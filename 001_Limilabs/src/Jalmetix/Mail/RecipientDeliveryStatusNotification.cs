@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Jalmetix.Mail.Headers;
-using Jalmetix.Mail;
+using Limilabs.Mail.Headers;
+using Limilabs.Mail;
 
-namespace Jalmetix.Mail {
+namespace Limilabs.Mail {
 	/// <summary>
 	/// Describes the Delivery Status Notification related to one Recipient
 	/// </summary>
@@ -24,18 +24,18 @@ namespace Jalmetix.Mail {
 			// lines holds one recipient's block of fields. The typed header objects are added
 			// after the collection is built so that they read the parsed values. The indexer still
 			// returns fields that have no typed property.
-			headerCollection = HeaderCollection.CreatefromStringArray(lines);
-			headerCollection.AddHeader(actionHeader);
-			headerCollection.AddHeader(diagnosticCodeHeader);
-			headerCollection.AddHeader(statusHeader);
-			headerCollection.AddHeader(originalRecipientHeader);
-			headerCollection.AddHeader(finalRecipientHeader);
+			headerCollection = HeaderCollection.Parse(lines);
+			headerCollection.Set(actionHeader);
+			headerCollection.Set(diagnosticCodeHeader);
+			headerCollection.Set(statusHeader);
+			headerCollection.Set(originalRecipientHeader);
+			headerCollection.Set(finalRecipientHeader);
 		}
 
 		/// <summary>
 		/// The action which occured
 		/// </summary>
-		public Constants.DSNAction Action {
+		public DSNAction Action {
 			get {
 				return actionHeader.Action;
 			}

@@ -1,6 +1,4 @@
 using System;
-using Limilabs.Mail.Fluent;
-using Limilabs.Mail.MIME;
 
 namespace Limilabs.Mail
 {
@@ -22,7 +20,7 @@ namespace Limilabs.Mail
 
         public IMail CreateMail(byte[] data)
         {
-            data.EnsureNotNull("data");
+            Check.Argument(data, "data");
 
             MimeDocument document = __factory.CreateMimeDocument(data);
 
@@ -36,7 +34,7 @@ namespace Limilabs.Mail
 
         public IMail CreateMail(MimeDocument document)
         {
-            document.EnsureNotNull("document");
+            Check.Argument(document, "document");
 
             Builders.Builder builder = new() { MimeConfiguration = MimeConfiguration };
             IMail mail = builder.From(document);
@@ -57,7 +55,7 @@ namespace Limilabs.Mail
 
         private static void SetDate(IMail mail)
         {
-            if (!mail.Headers.HasProperty("Date"))
+            if (!mail.Headers.Contains("Date"))
             {
                 mail.Date = DateTime.Now;
             }
@@ -65,7 +63,7 @@ namespace Limilabs.Mail
 
         private static void SetMessageId(IMail mail)
         {
-            if (!mail.Headers.HasProperty("Message-ID"))
+            if (!mail.Headers.Contains("Message-ID"))
             {
                 mail.MessageID = GenerateId();
             }

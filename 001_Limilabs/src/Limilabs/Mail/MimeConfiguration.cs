@@ -1,6 +1,6 @@
 namespace Limilabs.Mail;
 
-[Limit(120)]
+[___0__(120)]
 public class MimeConfiguration
 {
     public bool ProcessTnefAutomatically { get; set; }

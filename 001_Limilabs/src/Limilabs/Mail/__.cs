@@ -13,18 +13,14 @@ namespace Limilabs.Mail
             get
             {
                 var fileChunk = Options.GetExtendedValue(HeaderKeys.FileNameExtended) ?? Options[HeaderKeys.FileName];
-                return new HeaderDecoder().Decode(fileChunk);
+                return HeaderCoding.Decode(fileChunk);
             }
             set
             {
-                if (this.RenderMode == HeaderRenderMode.UTF8)
+                if (this.RenderMode == HeaderRenderMode.UTF8 || value == null)
                     Options[HeaderKeys.FileName] = value;
                 else
-                {
-                    var encoder = new HeaderEncoder(EncodingDefaults.Header);
-                    encoder.Configuration.SetParameterMode();
-                    Options[HeaderKeys.FileName] = encoder.Encode(value);
-                }
+                    Options[HeaderKeys.FileName] = HeaderCoding.Encode(value, System.Text.Encoding.UTF8);
 
                 this.ClearExtendedFileName();
                 OnChanged();
@@ -90,18 +86,14 @@ namespace Limilabs.Mail
             get
             {
                 var fileChunk = Options.GetExtendedValue(HeaderKeys.NameExtended) ?? Options[HeaderKeys.Name];
-                return new HeaderDecoder().Decode(fileChunk);
+                return HeaderCoding.Decode(fileChunk);
             }
             set
             {
-                if (this.RenderMode == HeaderRenderMode.UTF8)
+                if (this.RenderMode == HeaderRenderMode.UTF8 || value == null)
                     Options[HeaderKeys.Name] = value;
                 else
-                {
-                    var encoder = new HeaderEncoder(EncodingDefaults.Header);
-                    encoder.Configuration.SetParameterMode();
-                    Options[HeaderKeys.Name] = encoder.Encode(value);
-                }
+                    Options[HeaderKeys.Name] = HeaderCoding.Encode(value, System.Text.Encoding.UTF8);
 
                 OnChanged();
             }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Jalmetix.Mail.Appointments
+namespace Limilabs.Mail.Appointments
 {
     [Serializable]
     public class Alarm : BaseCalendarEntity
@@ -12,7 +12,7 @@ namespace Jalmetix.Mail.Appointments
         /// Default is a displayed "Reminder" ten minutes before start, i.e. an offset of -10
         /// minutes relative to start.
         /// </summary>
-        public Alarm() : base(CalendarConsts.Alarm)
+        public Alarm() : base(Constants.BEGIN_VALARM)
         {
             Action = AlarmAction.Display;
             Description = "Reminder";
@@ -52,11 +52,11 @@ namespace Jalmetix.Mail.Appointments
 
         #region protected methods
 
-        internal override void WriteInternalOnHeader(List<CalendarHeader> lines)
+        internal override void Render(List<CalendarHeader> lines)
         {
-            lines.Add(new CalendarHeader(CalendarConsts.KeyAlarmAction, Action.Name));
+            lines.Add(new CalendarHeader(Constants.ACTION, Action.Name));
 
-            lines.Add(new CalendarHeader(CalendarConsts.KeyAlarmDescription, Description));
+            lines.Add(new CalendarHeader(Constants.DESCRIPTION, Description));
             lines.Add(RenderTrigger());
         }
 
@@ -66,15 +66,15 @@ namespace Jalmetix.Mail.Appointments
         /// </summary>
         private CalendarHeader RenderTrigger()
         {
-            var trigger = new CalendarHeader(CalendarConsts.KeyAlarmTrigger);
+            var trigger = new CalendarHeader(Constants.TRIGGER);
             if (AlarmTime.HasValue)
             {
-                trigger.Value = DateConvert.FromDateTime(AlarmTime.Value.ToUniversalTime());
+                trigger.Value = ICalendarDate.FormatDate(AlarmTime.Value.ToUniversalTime());
             }
             else
             {
                 trigger.Value = TimeSpanConvert.ToString(AlarmOffset);
-                trigger.Parameters[CalendarConsts.KeyAlarmTriggerParameterRelated] = RelativeTo.Name;
+                trigger.Parameters[Constants.RELATED] = RelativeTo.Name;
             }
 
             return trigger;
@@ -110,11 +110,11 @@ namespace Jalmetix.Mail.Appointments
         }
 
         #endregion
-        internal override void ReadInternalOnHeader(List<CalendarHeader> lines)
+        internal override void Parse(List<CalendarHeader> lines)
         {
-            var reader = new CalendarPropertyFinder(lines);
+            var reader = new CalendarHeaderParser(lines);
 
-            Description = reader.FindString(CalendarConsts.KeyAlarmDescription);
+            Description = reader.GetValue(Constants.DESCRIPTION);
             ParseAlarmAction(lines);
             ReadTrigger(lines);
         }
@@ -126,7 +126,7 @@ namespace Jalmetix.Mail.Appointments
         private void ParseAlarmAction(List<CalendarHeader> lines)
         {
             Action = null;
-            var header = lines.Find(l => l.Key == CalendarConsts.KeyAlarmAction);
+            var header = lines.Find(l => l.Key == Constants.ACTION);
             if (header != null)
             {
                 Action = new AlarmAction(header.Value);
@@ -142,10 +142,10 @@ namespace Jalmetix.Mail.Appointments
             RelativeTo = null;
             AlarmOffset = null;
             AlarmTime = null;
-            var header = lines.Find(l => l.Key == CalendarConsts.KeyAlarmTrigger);
+            var header = lines.Find(l => l.Key == Constants.TRIGGER);
             if (header != null)
             {
-                var related = header.GetParameter(CalendarConsts.KeyAlarmTriggerParameterRelated);
+                var related = header.GetParameter(Constants.RELATED);
                 // A missing RELATED parameter means start; it is kept even when the trigger is an
                 // exact time.
                 RelativeTo = related == null ? Mail.Appointments.RelativeTo.Start : new RelativeTo(related);
@@ -156,7 +156,7 @@ namespace Jalmetix.Mail.Appointments
                 }
                 else
                 {
-                    AlarmTime = DateConvert.ToDate(header.Value);
+                    AlarmTime = ICalendarDate.GetDate(header.Value);
                 }
             }
         }

@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Mail.Appointments
+namespace Limilabs.Mail.Appointments
 {
     [Serializable]
     public class AlarmAction : BasicConstant

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-namespace Jalmetix.Mail.Appointments
+namespace Limilabs.Mail.Appointments
 {
     /// <summary>
     /// One VEVENT block of a calendar. The default constructor gives a new random UID, public

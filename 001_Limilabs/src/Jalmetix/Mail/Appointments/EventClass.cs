@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Mail.Appointments {
+namespace Limilabs.Mail.Appointments {
     /// <summary>
     /// Access classification that can be specified for an event.
     /// </summary>

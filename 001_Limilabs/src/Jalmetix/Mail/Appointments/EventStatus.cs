@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Mail.Appointments
+namespace Limilabs.Mail.Appointments
 {
     /// <summary>
     /// The status for an event.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Mail.Appointments
+namespace Limilabs.Mail.Appointments
 {
     /// <summary>
     /// Recurrence interval unit. The names written into the calendar text are the uppercase values.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Mail.Appointments {
+namespace Limilabs.Mail.Appointments {
     /// <summary>
     /// Scheduling method for the whole calendar. Its value is written as given, like the other
     /// constants.

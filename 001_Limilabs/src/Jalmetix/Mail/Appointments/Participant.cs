@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Mail.Appointments
+namespace Limilabs.Mail.Appointments
 {
     /// <summary>
     /// A person who is attending a schedual event. This is similar to an attendee.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Mail.Appointments {
+namespace Limilabs.Mail.Appointments {
     /// <summary>
     /// Specifies the role of every participant for a schedual event.
     /// </summary>

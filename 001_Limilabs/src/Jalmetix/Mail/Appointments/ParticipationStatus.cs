@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Mail.Appointments {
+namespace Limilabs.Mail.Appointments {
     /// <summary>
     /// Specifies whether participant accepted, declined, or needs action.
     /// </summary>

@@ -1,4 +1,4 @@
-namespace Jalmetix.Mail.Appointments
+namespace Limilabs.Mail.Appointments
 {
     using System;
     using System.Collections.Generic;
@@ -265,7 +265,7 @@ namespace Jalmetix.Mail.Appointments
         /// Builds a rule from a recurrence header. Each part is read by name, and a missing part
         /// keeps the default from the constructor.
         /// </summary>
-        internal static RecurringRule cqt(CalendarHeader calendarHeader)
+        internal static RecurringRule Parse(CalendarHeader calendarHeader)
         {
             RecurringRule recurringRule = new RecurringRule();
 
@@ -280,20 +280,20 @@ namespace Jalmetix.Mail.Appointments
             if (interval != null)
                 recurringRule.Interval = int.Parse(interval);
 
-            recurringRule.Count = ac.vl(
+            recurringRule.Count = CalendarHeaderParser.ParseInt(
                 calendarHeader.GetValueParameter(hv.avv(-1292002434)));
 
             var until = calendarHeader.GetValueParameter(hv.avv(-1292002486));
             if (until != null)
-                recurringRule.Until = ab.vj(until);
+                recurringRule.Until = ICalendarDate.GetDate(until);
 
-            recurringRule.BySecond = ac.vl(
+            recurringRule.BySecond = CalendarHeaderParser.ParseInt(
                 calendarHeader.GetValueParameter(hv.avv(-1292002474)));
 
-            recurringRule.ByMinute = ac.vl(
+            recurringRule.ByMinute = CalendarHeaderParser.ParseInt(
                 calendarHeader.GetValueParameter(hv.avv(-1292003167)));
 
-            recurringRule.ByHour = ac.vl(
+            recurringRule.ByHour = CalendarHeaderParser.ParseInt(
                 calendarHeader.GetValueParameter(hv.avv(-1292003152)));
 
             // List parts are comma-separated; "1,15" yields [1, 15]. An empty item such as the one
@@ -347,7 +347,7 @@ namespace Jalmetix.Mail.Appointments
         /// interval of 1 is emitted explicitly; every other part is written only when set or
         /// non-empty.
         /// </summary>
-        internal CalendarHeader cqt()
+        internal CalendarHeader Render()
         {
             CalendarHeader calendarHeader = new CalendarHeader(hv.avv(-1292002623));
 
@@ -358,7 +358,7 @@ namespace Jalmetix.Mail.Appointments
             if (this.Count != null)
                 calendarHeader.ValueParameters.Add(hv.avv(-1292002434), this.Count.ToString());
             if (this.Until != null)
-                calendarHeader.ValueParameters.Add(hv.avv(-1292002486), ab.vh(this.Until.Value.ToUniversalTime()));
+                calendarHeader.ValueParameters.Add(hv.avv(-1292002486), ICalendarDate.FormatDate(this.Until.Value.ToUniversalTime()));
             if (this.BySecond != null)
                 calendarHeader.ValueParameters.Add(hv.avv(-1292002474), this.BySecond.ToString());
             if (this.ByMinute != null)
@@ -444,7 +444,7 @@ namespace Jalmetix.Mail.Appointments
         /// </summary>
         private static string FormatWeekday(Weekday a)
         {
-            return a.cri();
+            return a.Render();
         }
 
         private static string FormatMonth(int a)

@@ -1,4 +1,4 @@
-namespace Jalmetix.Mail.Appointments
+namespace Limilabs.Mail.Appointments
 {
     using System;
 

@@ -1,4 +1,4 @@
-namespace Jalmetix.Mail.Appointments
+namespace Limilabs.Mail.Appointments
 {
     using System;
 
@@ -19,7 +19,7 @@ namespace Jalmetix.Mail.Appointments
         internal StandardOffset(BaseTimeZoneOffset entity)
             : this()
         {
-            this.cnn(entity);
+            this.Copy(entity);
         }
     }
 }

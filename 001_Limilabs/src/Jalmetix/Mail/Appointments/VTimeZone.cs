@@ -1,4 +1,4 @@
-namespace Jalmetix.Mail.Appointments
+namespace Limilabs.Mail.Appointments
 {
     using System;
     using System.Collections.Generic;
@@ -77,14 +77,14 @@ namespace Jalmetix.Mail.Appointments
         /// <summary>
         /// Forwards the additional lines to every nested offset after the zone's own handling.
         /// </summary>
-        internal override void cmb(List<string> additional)
+        internal override void ParseBasic(List<string> additional)
         {
-            base.cmb(additional);
-            this.Standard.ForEach(i => i.cmb(additional));
-            this.Daylight.ForEach(i => i.cmb(additional));
+            base.ParseBasic(additional);
+            this.Standard.ForEach(i => i.ParseBasic(additional));
+            this.Daylight.ForEach(i => i.ParseBasic(additional));
         }
 
-        internal override void cma(List<CalendarHeader> calendarHeaders)
+        internal override void Render(List<CalendarHeader> calendarHeaders)
         {
             calendarHeaders.Add(new CalendarHeader(hv.avv(-1292002737), this.TimeZoneId));
         }
@@ -93,11 +93,11 @@ namespace Jalmetix.Mail.Appointments
         /// Reading replaces the id and both offset lists wholesale; the previous offsets are
         /// discarded, not merged.
         /// </summary>
-        internal override void cmb(List<CalendarHeader> calendarHeaders)
+        internal override void Parse(List<CalendarHeader> calendarHeaders)
         {
-            lx headersManager = new lx(calendarHeaders);
+            CalendarHeaderParser headersManager = new CalendarHeaderParser(calendarHeaders);
 
-            this.TimeZoneId = headersManager.bhm(hv.avv(-1292002737));
+            this.TimeZoneId = headersManager.GetValue(hv.avv(-1292002737));
 
             this.ParseStandard(calendarHeaders);
             this.ParseDaylight(calendarHeaders);
@@ -110,11 +110,11 @@ namespace Jalmetix.Mail.Appointments
         {
             this.Standard.Clear();
 
-            var entities = new lw().bhh(calendarHeaders, hv.avv(-1292002596));
+            var entities = new NestedHeaderParser().ParseNestedCalendarHeaders(calendarHeaders, hv.avv(-1292002596));
             foreach (var entity in entities)
             {
                 var oStandard = new StandardOffset();
-                oStandard.cmz(entity);
+                oStandard.Parse(entity);
                 this.Standard.Add(oStandard);
             }
         }
@@ -123,11 +123,11 @@ namespace Jalmetix.Mail.Appointments
         {
             this.Daylight.Clear();
 
-            var entities = new lw().bhh(calendarHeaders, hv.avv(-1292002611));
+            var entities = new NestedHeaderParser().ParseNestedCalendarHeaders(calendarHeaders, hv.avv(-1292002611));
             foreach (var entity in entities)
             {
                 var oDaylight = new DaylightOffset();
-                oDaylight.cmz(entity);
+                oDaylight.Parse(entity);
                 this.Daylight.Add(oDaylight);
             }
         }

@@ -1,8 +1,8 @@
-namespace Jalmetix.Mail.DKIM
+namespace Limilabs.Mail.DKIM
 {
     using System;
     using System.Security.Cryptography;
-    using Jalmetix.Client;
+    using Limilabs.Client;
 
     [Serializable]
     public class DKIMHashAlgorithm : BasicConstant
@@ -33,6 +33,38 @@ namespace Jalmetix.Mail.DKIM
         internal string crn()
         {
             return this.hashName;
+        }
+
+        /// <summary>
+        /// The name passed to HashAlgorithm.Create and to RSA SignData/VerifyData.
+        /// </summary>
+        public string HashName
+        {
+            get { return this.crn(); }
+        }
+
+        /// <summary>
+        /// The signature-header name of the algorithm matching a key's SignatureAlgorithm.
+        /// </summary>
+        public static string GetName(string signatureAlgorithm)
+        {
+            return crp(signatureAlgorithm).Name;
+        }
+
+        /// <summary>
+        /// The algorithm named by a signature header's a= tag.
+        /// </summary>
+        internal static DKIMHashAlgorithm Parse(string value)
+        {
+            return cro(value);
+        }
+
+        /// <summary>
+        /// A new hasher for this algorithm, or null when it cannot be created.
+        /// </summary>
+        internal HashAlgorithm CreateHash()
+        {
+            return this.cro();
         }
 
         private void SetHashName(string value)
@@ -75,7 +107,7 @@ namespace Jalmetix.Mail.DKIM
             }
             catch (Exception exception)
             {
-                Log.cja(hv.avv(-1291994940) + this.crn() + hv.avv(-1291995088) + exception);
+                Log.Write(hv.avv(-1291994940) + this.crn() + hv.avv(-1291995088) + exception);
             }
 
             return null;

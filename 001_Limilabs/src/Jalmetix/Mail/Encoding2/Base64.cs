@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-namespace Jalmetix.Mail.Encoding2
+namespace Limilabs.Mail.Encoding2
 {
     internal class Base64 : TransferCoding
     {

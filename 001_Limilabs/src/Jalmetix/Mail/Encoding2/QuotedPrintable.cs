@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-namespace Jalmetix.Mail.Encoding2
+namespace Limilabs.Mail.Encoding2
 {
     internal class QuotedPrintable : TransferCoding
     {

@@ -1,10 +1,10 @@
 using System;
 using System.Text;
 using System.Text.RegularExpressions;
-using Jalmetix.Mail.Encoding2;
-using Jalmetix.Mail.Headers.Constants;
+using Limilabs.Mail.Encoding2;
+using Limilabs.Mail.Headers.Constants;
 
-namespace Jalmetix.Mail.Headers
+namespace Limilabs.Mail.Headers
 {
     public abstract class HeaderCoding
     {
@@ -177,6 +177,30 @@ namespace Jalmetix.Mail.Headers
                 }
             }
 
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Folds text longer than a header line (78 characters) at its spaces, so that no line
+        /// grows past it where a space allows.
+        /// </summary>
+        public static string FoldString(string text) {
+            if (text == null || text.Length <= 78) {
+                return text;
+            }
+            var sb = new StringBuilder();
+            var lineLength = 0;
+            foreach (var word in text.Split(' ')) {
+                if (lineLength > 0 && lineLength + 1 + word.Length > 78) {
+                    sb.Append("\r\n ");
+                    lineLength = 1;
+                } else if (sb.Length > 0) {
+                    sb.Append(' ');
+                    lineLength++;
+                }
+                sb.Append(word);
+                lineLength += word.Length;
+            }
             return sb.ToString();
         }
 

@@ -1,8 +1,8 @@
 using System.Text.RegularExpressions;
 using System.Text;
-using Jalmetix.Mail.Headers.Constants;
+using Limilabs.Mail.Headers.Constants;
 
-namespace Jalmetix.Mail.Headers
+namespace Limilabs.Mail.Headers
 {
     
     /// <summary>

@@ -1,7 +1,7 @@
 using System.Text;
-using Jalmetix.Mail.Headers.Constants;
+using Limilabs.Mail.Headers.Constants;
 
-namespace Jalmetix.Mail.Headers
+namespace Limilabs.Mail.Headers
 {
     /// <summary>
     /// Base for static helpers that build encoded words for header text.

@@ -1,4 +1,4 @@
-namespace Jalmetix.Mail.Headers
+namespace Limilabs.Mail.Headers
 {
     /// <summary>
     /// Zawartość nagłówka Content-Desposition
@@ -9,7 +9,7 @@ namespace Jalmetix.Mail.Headers
 		/// Holds parameters of the header by key, beside the disposition value and file name.
 		/// </summary>
 		string this[string key] {get;set;}
-		Constants.MimeDisposition Value { get; set; }
+		MimeDisposition Value { get; set; }
 		string FileName { get; set; }
     } // interface IContentDisposition
-} // namespace Jalmetix.Mail.Headers
+} // namespace Limilabs.Mail.Headers

@@ -1,7 +1,7 @@
 using System;
-using Jalmetix.Mail.Headers.Constants;
+using Limilabs.Mail.Headers.Constants;
 
-namespace Jalmetix.Mail.Headers
+namespace Limilabs.Mail.Headers
 {
     /// <summary>
     /// Zawartość nagłówka Content-Type
@@ -15,4 +15,4 @@ namespace Jalmetix.Mail.Headers
 		string this[string optionsKey] {get; set;}
 		string Name { get; set; }
     } // interface IContentTypeHeader
-} // namespace Jalmetix.Mail.Headers
+} // namespace Limilabs.Mail.Headers

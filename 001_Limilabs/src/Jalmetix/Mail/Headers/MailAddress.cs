@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Jalmetix.Mail.Headers
+namespace Limilabs.Mail.Headers
 {
     /// <summary>
     /// Abstrakcyjna klasa bazowa dla adresów.
@@ -23,6 +23,32 @@ namespace Jalmetix.Mail.Headers
         public string Name { get; private set; }
 
         public abstract string Render();
+
+        /// <summary>
+        /// Renders the address for a header written in the given mode: ASCII encodes non-ASCII
+        /// names as encoded words, UTF8 writes them as they are.
+        /// </summary>
+        public abstract string Render(HeaderRenderMode mode);
+
+        /// <summary>
+        /// What writing this address needs at least.
+        /// </summary>
+        internal abstract EncodingMethod MinimumRequiredRenderMode();
+
+        /// <summary>
+        /// Whether the text (null counts as empty) holds only ASCII characters.
+        /// </summary>
+        internal static bool IsAscii(string text)
+        {
+            if (text == null)
+                return true;
+            foreach (char c in text)
+            {
+                if (c > 127)
+                    return false;
+            }
+            return true;
+        }
 
         /// <summary>
         /// Returns the concrete mailboxes this address stands for.

@@ -1,6 +1,7 @@
 using System.Text;
+using Limilabs.Mail.Common;
 
-namespace Jalmetix.Mail.Headers
+namespace Limilabs.Mail.Headers
 {
     /// <summary>
     /// Represents mailbox or contains information for creating one
@@ -31,6 +32,51 @@ namespace Jalmetix.Mail.Headers
 			get { return M_address; }
 		}
 
+		/// <summary>
+		/// Creates a mailbox from an address taken as it is, without checking it.
+		/// </summary>
+		public static MailBox CreateWithoutValidation(string address)
+		{
+			return new MailBox(address);
+		}
+
+		/// <summary>
+		/// Creates a mailbox from an address and a display name taken as they are, without checking them.
+		/// </summary>
+		public static MailBox CreateWithoutValidation(string address, string name)
+		{
+			return new MailBox(address, name);
+		}
+
+		/// <summary>
+		/// The part of the address before its last '@' (the whole address when it has no '@'), or null
+		/// when there is no address.
+		/// </summary>
+		public string LocalPart
+		{
+			get
+			{
+				if (Address == null)
+					return null;
+				int at = Address.LastIndexOf('@');
+				return at < 0 ? Address : Address.Substring(0, at);
+			}
+		}
+
+		/// <summary>
+		/// The part of the address after its last '@', or null when it has no '@'.
+		/// </summary>
+		public string DomainPart
+		{
+			get
+			{
+				if (Address == null)
+					return null;
+				int at = Address.LastIndexOf('@');
+				return at < 0 ? null : Address.Substring(at + 1);
+			}
+		}
+
 		void setAddress(string a)
 		{
 			M_address = a;
@@ -50,8 +96,8 @@ namespace Jalmetix.Mail.Headers
             {
                 sb.Append('\"');
                 // The name is UTF-8 encoded before folding, so folding works on the encoded text.
-                string name = HeaderEncoder.Encode(this.Name, Encoding.UTF8);
-				name = HeaderEncoder.FoldString(name);
+                string name = HeaderCoding.Encode(this.Name, Encoding.UTF8);
+				name = HeaderCoding.FoldString(name);
 				sb.Append(name);
 				sb.Append("\" ");
 			}
@@ -62,6 +108,31 @@ namespace Jalmetix.Mail.Headers
 
             return sb.ToString();
         }
+
+		/// <summary>
+		/// Renders the mailbox for a header written in the given mode. ASCII is <see cref="Render()"/>;
+		/// UTF8 writes the name as it is, as a quoted string.
+		/// </summary>
+		public override string Render(HeaderRenderMode mode)
+		{
+			if (mode == HeaderRenderMode.ASCII || this.Name == null)
+				return Render();
+
+			string name = HeaderCoding.FoldString(this.Name.Wrap());
+			return name + " <" + this.Address + ">";
+		}
+
+		/// <summary>
+		/// A non-ASCII address needs UTF-8 headers; a non-ASCII name needs at least encoded words.
+		/// </summary>
+		internal override EncodingMethod MinimumRequiredRenderMode()
+		{
+			if (!IsAscii(this.Address))
+				return EncodingMethod.Utf8;
+			if (!IsAscii(this.Name))
+				return EncodingMethod.Encoded;
+			return EncodingMethod.Plain;
+		}
 
 		/// <summary>
 		/// Returns a value that contains a string representation of mailbox item in form name <address>
@@ -88,7 +159,7 @@ namespace Jalmetix.Mail.Headers
 			return a;
 		}
 		
-		internal override System.Collections.Generic.List<MailBox> getMailBoxes()
+		internal override System.Collections.Generic.List<MailBox> Pack()
 		{
 			System.Collections.Generic.List<MailBox> l = new System.Collections.Generic.List<MailBox>();
 			// A single mailbox reports itself as a one-item list.

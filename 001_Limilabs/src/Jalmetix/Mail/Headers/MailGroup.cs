@@ -1,8 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
-using Jalmetix.Mail.Common;
+using Limilabs.Mail.Common;
 
-namespace Jalmetix.Mail.Headers
+namespace Limilabs.Mail.Headers
 {
     /// <summary>
     /// A named group of addresses; Pack flattens it into individual mailboxes.
@@ -13,8 +14,8 @@ namespace Jalmetix.Mail.Headers
         public MailGroup(string name, IEnumerable<MailAddress> addresses)
             : base(name)
         {
-            MailException.ThrowIfNull(name, "name");
-            MailException.ThrowIfNull(addresses, "addresses");
+            Check.Argument(name, "name");
+            Check.Argument(addresses, "addresses");
 
             // Copied into a read-only list, so later changes to the source collection or the list
             // do not alter the group.
@@ -23,7 +24,7 @@ namespace Jalmetix.Mail.Headers
 
         public MailGroup(string name) : this(name, new List<MailAddress>())
         {
-            MailException.ThrowIfNull(name, "name");
+            Check.Argument(name, "name");
         }
 
         public IList<MailAddress> Addresses { get; private set;}
@@ -31,10 +32,38 @@ namespace Jalmetix.Mail.Headers
         public override string Render()
         {
             // The name is always encoded as UTF-8, and plain ASCII names pass through unencoded.
-            string name = HeaderEncoder.Encode(Name, Encoding.UTF8).Wrap();
+            string name = HeaderCoding.Encode(Name, Encoding.UTF8).Wrap();
             string value = string.Join(", ", Addresses.Select(t => t.Render()).ToArray());
 
             return string.Format(MailConstants.AddressDisplayTemplate, name, value);
+        }
+
+        /// <summary>
+        /// Renders the group for a header written in the given mode; ASCII is <see cref="Render()"/>,
+        /// UTF8 writes the name and the members' names as they are.
+        /// </summary>
+        public override string Render(HeaderRenderMode mode)
+        {
+            if (mode == HeaderRenderMode.ASCII)
+                return Render();
+
+            string value = string.Join(", ", Addresses.Select(t => t.Render(mode)).ToArray());
+            return string.Format(MailConstants.AddressDisplayTemplate, Name.Wrap(), value);
+        }
+
+        /// <summary>
+        /// The most demanding of what the name and each member need.
+        /// </summary>
+        internal override EncodingMethod MinimumRequiredRenderMode()
+        {
+            EncodingMethod method = IsAscii(Name) ? EncodingMethod.Plain : EncodingMethod.Encoded;
+            foreach (MailAddress address in Addresses)
+            {
+                EncodingMethod required = address.MinimumRequiredRenderMode();
+                if (required > method)
+                    method = required;
+            }
+            return method;
         }
 
         public override string ToString()

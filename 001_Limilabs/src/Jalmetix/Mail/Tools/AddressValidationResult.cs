@@ -1,4 +1,4 @@
-namespace Jalmetix.Mail.Tools
+namespace Limilabs.Mail.Tools
 {
 	/// <summary>
 	/// Success is the first member, so a default value of this enum reads as Success.
@@ -11,4 +11,4 @@ namespace Jalmetix.Mail.Tools
 		SmtpRejection,
 		SmtpError
 	}
-} // namespace Jalmetix.Mail.Tools
+} // namespace Limilabs.Mail.Tools

@@ -132,6 +132,31 @@ namespace Limilabs.Client.SMTP
             return PreferredAuthenticationMethod.NotSupported;
         }
 
+        /// <summary>
+        /// The login Smtp.UseBestLogin takes: the preferred AUTH method, or, where none fits, an
+        /// upgrade to TLS first (followed by AUTH LOGIN, or by no login when the server has no AUTH).
+        /// </summary>
+        public SmtpBestAuthenticationMethod GetBest()
+        {
+            switch (GetPrefferedAuthenticationMethod())
+            {
+                case PreferredAuthenticationMethod.Login:
+                    return SmtpBestAuthenticationMethod.Plain;
+                case PreferredAuthenticationMethod.Plain:
+                    return SmtpBestAuthenticationMethod.AuthPlain;
+                case PreferredAuthenticationMethod.DigestMD5:
+                    return SmtpBestAuthenticationMethod.DigestMD5;
+                case PreferredAuthenticationMethod.CramMD5:
+                    return SmtpBestAuthenticationMethod.CramMD5;
+                case PreferredAuthenticationMethod.None:
+                    return SmtpBestAuthenticationMethod.TryStartTLSP;
+                case PreferredAuthenticationMethod.Unknown:
+                    return SmtpBestAuthenticationMethod.TryStartTLS;
+                default:
+                    return SmtpBestAuthenticationMethod.TrySsl;
+            }
+        }
+
         public bool CanUseAUTH()
         {
             return Supports(SmtpExtension.StartTLS);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Limilabs.Mail.Headers
 {
     [System.Serializable]
-    internal class Date : HeaderValue 
+    internal class Date : HeaderBase 
     {
         public Date(string header) : base(header) { }
 

@@ -6,9 +6,15 @@ using System.Text;
 namespace Limilabs.Mail.Headers
 {
     [Serializable]
-    internal class HeaderCollection : IEnumerable<HeaderField>
+    public class HeaderCollection : IEnumerable<HeaderField>
     {
         private readonly List<HeaderField> _fields = new List<HeaderField>();
+
+        /// <summary>
+        /// Header objects bound to fields of this collection: each reads its fields when it is set,
+        /// and writes them back whenever it changes.
+        /// </summary>
+        private readonly List<HeaderBase> _bound = new List<HeaderBase>();
 
         public bool IsValid
         {
@@ -50,6 +56,47 @@ namespace Limilabs.Mail.Headers
         public void Add(HeaderField field)
         {
             _fields.Add(field);
+        }
+
+        public void Add(string name, string value)
+        {
+            Add(new HeaderField(name, value));
+        }
+
+        /// <summary>
+        /// The unfolded value of the first field of that name, or null.
+        /// </summary>
+        public string this[string name]
+        {
+            get { return GetValue(name); }
+        }
+
+        /// <summary>
+        /// Binds a header object to the fields of its name: it parses their values now, and each
+        /// later change replaces those fields with what it renders, in the same place.
+        /// </summary>
+        internal void Set(HeaderBase header)
+        {
+            HeaderBase old = _bound.Find(x => x.Key == header.Key);
+            if (old != null)
+            {
+                old.Changed -= OnHeaderChanged;
+                _bound.Remove(old);
+            }
+            _bound.Add(header);
+            header.ParseHeaderValue(GetValues(header.Text));
+            header.Changed += OnHeaderChanged;
+        }
+
+        private void OnHeaderChanged(HeaderBase header)
+        {
+            int index = Remove(header.Text);
+            foreach (string value in header.GetHeaderValue())
+            {
+                Insert(index, new HeaderField(header.Text, value));
+                if (index != -1)
+                    index++;
+            }
         }
 
         internal static HeaderCollection Parse(string text)

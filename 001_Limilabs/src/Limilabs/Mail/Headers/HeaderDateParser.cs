@@ -26,7 +26,7 @@ namespace Limilabs.Mail.Headers
             if (String.IsNullOrEmpty(value))
                 return null;
             
-            value = (new EncodedWordDecoder().Decode(value));
+            value = HeaderCoding.Decode(value);
 
             value = value.Trim();
             value = SanitykiseValue(value);
@@ -75,7 +75,7 @@ namespace Limilabs.Mail.Headers
             if (lastSpace == -1)
                 return null;
 
-            MailTimeZone zone = MailTimeZone.Find(StringUtility.Normalize(value.Substring(lastSpace + 1)));
+            Timezone zone = Timezone.Find(StringUtility.Normalize(value.Substring(lastSpace + 1)));
             if (zone == null)
                 return null;
 
@@ -83,7 +83,7 @@ namespace Limilabs.Mail.Headers
             if (local == null)
                 return null;
 
-            DateTime shifted = local.Value.AddMinutes(-zone.OffsetMinutes);
+            DateTime shifted = local.Value.AddMinutes(-zone.Offset);
             return new DateTime(shifted.Year, shifted.Month, shifted.Day,
                 shifted.Hour, shifted.Minute, shifted.Second, DateTimeKind.Utc).ToLocalTime();
         }

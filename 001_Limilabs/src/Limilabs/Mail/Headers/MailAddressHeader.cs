@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Limilabs.Mail.Headers;
 
 [Serializable]
-class MailAddressHeader : BaseHeader
+class MailAddressHeader : HeaderBase
 {
     ObservableList<MailAddress>? _addresses;
 
@@ -32,7 +32,7 @@ class MailAddressHeader : BaseHeader
         _addresses.Changed += _addresses_Changed;
     }
 
-    public override bool RequireEncoding
+    public bool RequireEncoding
     {
         get
         {

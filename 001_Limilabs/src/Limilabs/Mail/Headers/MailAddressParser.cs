@@ -17,7 +17,7 @@ public class MailAddressParser
         if (match.Success)
             return MailAddressFromGroup(match);
         
-        return new DotTransformation().Apply(text);
+        return new MailBoxParser().Parse(text);
     }
 
     /// <summary>
@@ -35,13 +35,13 @@ public class MailAddressParser
         if (text.Trim() == "")
             return result;
 
-        Slicer slicer = new Slicer(text);
-        Finder finder = new Finder(text);
-        List<String> slices = finder.SliceIt(slicer, Int32.MaxValue);
+        MailBoxSplitterEnumerator slicer = new MailBoxSplitterEnumerator(text);
+        StringEnumerator finder = new StringEnumerator(text);
+        List<String> slices = finder.Split(slicer, Int32.MaxValue);
 
         foreach (String slice in slices)
         {
-            if (EmptySlices.IsEmptySlice(slice))
+            if (string.IsNullOrWhiteSpace(slice))
                 continue;
             
             result.Add(ParseOne(slice));
@@ -53,7 +53,7 @@ public class MailAddressParser
     private static MailAddress MailAddressFromGroup(Match match)
     {
         // group name (if exists)
-        string? name = new HeaderDecoder().Decode(
+        string? name = HeaderCoding.Decode(
             new QuotationRemoval(match.Groups[Base.NameSubgroup].Value).Get());
 
         // list of addresses

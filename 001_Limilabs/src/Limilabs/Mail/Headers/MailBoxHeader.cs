@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Limilabs.Mail.Headers;
 
 [Serializable]
-class MailBoxHeader : BaseHeader
+class MailBoxHeader : HeaderBase
 {
     MailBox? _value;
     public MailBox? Value

@@ -9,8 +9,9 @@ class MailBoxParser
     const string FreeMimeType = @"([^,;<>]*@[^,;<>]*?)";
     const string AllType = @"(""(?<quotedname>.*?)""\s*<\s*(?<address>([^,;<>]*@[^,;<>]*?))\s*>|""(?<quotedname>.*?)""\s*<\s*>|<\s*(?<address>([^,;<>]*@[^,;<>]*?))\s*>|(?<name>.*?)\s*<\s*(?<address>([^,;<>]*@[^,;<>]*?))\s*>|(?<address>(([^\s,;<>]*|"".*"")@[^\s,;<>]*?))|(?<name>.*?)\s*(?<address>(([^\s,;<>]*|"".*"")@[^\s,;<>]*?))|""(?<quotedname>.*?)""|(?<name>.+?))";
 
+    // Anchored: unanchored, the lazy domain of a bare "a@b.c" would match just "a@".
     static readonly Regex _reg = new(
-        AllType,
+        "^" + AllType + "$",
         RegexOptions.ExplicitCapture);
 
     public MailBox Parse(string value)
@@ -28,12 +29,12 @@ class MailBoxParser
             {
                 name = addr.Groups["quotedname"].Value;
                 name = new RegexReplace(name).Value();
-                name = new HeaderDecoder().Decode(name);
+                name = HeaderCoding.Decode(name);
             }
             else if (addr.Groups["name"].Success)
             {
                 name = addr.Groups["name"].Value;
-                name = new HeaderDecoder().Decode(name);
+                name = HeaderCoding.Decode(name);
             }
 
             if (addr.Groups["address"].Success)
@@ -67,7 +68,8 @@ class MailBoxParser
         var enumerator = new StringEnumerator(value);
         foreach (var word in enumerator.Split(splitter, int.MaxValue))
         {
-            ret.Add(new MailBoxParser().Parse(word));
+            // A group ("name: a@b, c@d;") stays one word; it is flattened into its mailboxes.
+            ret.AddRange(new MailAddressParser().ParseOne(word).Pack());
         }
 
         return ret;

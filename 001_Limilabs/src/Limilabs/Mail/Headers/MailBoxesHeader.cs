@@ -5,12 +5,12 @@ using System.Collections.Generic;
 namespace Limilabs.Mail.Headers;
 
 [Serializable]
-class MailBoxesHeader : BaseHeader
+class MailBoxesHeader : HeaderBase
 {
     ObservableList<MailBox> _values;
     public IList<MailBox> Value => _values;
 
-    public override bool RequireEncoding
+    public bool RequireEncoding
     {
         get
         {

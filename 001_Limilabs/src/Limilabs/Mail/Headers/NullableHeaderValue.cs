@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Limilabs.Mail.Headers
 {
     [Serializable]
-    internal abstract class NullableHeaderValue<T> : HeaderValue where T : struct
+    internal abstract class NullableHeaderValue<T> : HeaderBase where T : struct
     {
         private T? _value;
 

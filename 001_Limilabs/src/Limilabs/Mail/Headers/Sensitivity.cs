@@ -3,13 +3,13 @@ using System;
 namespace Limilabs.Mail.Headers
 {
     [System.Serializable]
-    internal class Sensitivity : HeaderValue<MimeSensitivity>
+    internal class Sensitivity : ValueHeader<MimeSensitivity>
     {
         public Sensitivity() : base("Sensitivity") { }
 
         protected override MimeSensitivity Parse(string value)
         {
-            return new MimeSensitivity(new EncodedWordDecoder().Decode(value));
+            return new MimeSensitivity(HeaderCoding.Decode(value));
         }
     }
 }

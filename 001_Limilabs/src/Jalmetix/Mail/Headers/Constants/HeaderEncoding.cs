@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Mail.Headers.Constants
+namespace Limilabs.Mail.Headers.Constants
 {
 	/// <summary>
 	/// Serialized data can hold the underlying numbers, so reordering members changes what stored

@@ -1,0 +1,13 @@
+namespace Limilabs.Client
+{
+    /// <summary>
+    /// Texts of the client's errors and log lines.
+    /// </summary>
+    internal static class Messages
+    {
+        public const string ServerRejectedConnection = "Server rejected the connection.";
+        public const string NotConnected = "Not connected to the server.";
+        public const string Client = "C: ";
+        public const string ConnectionClosed = "The server closed the connection.";
+    }
+}

@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
+using Limilabs.Mail.DKIM;
+using Limilabs.Mail.Headers;
+
+namespace Limilabs.Mail
+{
+    /// <summary>
+    /// The library's mail: each property is a header object bound to the root part's headers, so
+    /// a parsed message reads its fields and a built one writes them.
+    /// </summary>
+    [Serializable]
+    internal class InternalMail : IMail
+    {
+        private MimeDocument _document;
+        private StringHeaderCollection _subject;
+        private Date _date;
+        private ContentIdCollection _messageId;
+        private ContentIdCollection _inReplyTo;
+        private MessageIdsHeader _references;
+        private MailBoxesHeader _from;
+        private MailBoxHeader _sender;
+        private MailAddressHeader _to;
+        private MailAddressHeader _cc;
+        private MailAddressHeader _bcc;
+        private MailAddressHeader _replyTo;
+        private MailBoxesHeader _notificationTo;
+        private MailBoxesHeader _xConfirmReadingTo;
+        private MailBoxesHeader _returnReceiptTo;
+        private Importance _importance;
+        private Priority _priority;
+        private XPriorityHeader _xPriority;
+        private Sensitivity _sensitivity;
+
+        public InternalMail(MimeDocument document)
+        {
+            SetDocument(document);
+        }
+
+        /// <summary>
+        /// Binds every header object to the new document's root headers.
+        /// </summary>
+        internal void SetDocument(MimeDocument document)
+        {
+            Check.Argument(document, "document");
+            _document = document;
+            HeaderCollection headers = document.Root.Headers;
+            headers.Set(_subject = new StringHeaderCollection("Subject"));
+            headers.Set(_date = new Date("Date"));
+            headers.Set(_messageId = new ContentIdCollection("Message-ID"));
+            headers.Set(_inReplyTo = new ContentIdCollection("In-Reply-To"));
+            headers.Set(_references = new MessageIdsHeader("References"));
+            headers.Set(_from = new MailBoxesHeader("From"));
+            headers.Set(_sender = new MailBoxHeader("Sender"));
+            headers.Set(_to = new MailAddressHeader("To"));
+            headers.Set(_cc = new MailAddressHeader("Cc"));
+            headers.Set(_bcc = new MailAddressHeader("Bcc"));
+            headers.Set(_replyTo = new MailAddressHeader("Reply-To"));
+            headers.Set(_notificationTo = new MailBoxesHeader("Disposition-Notification-To"));
+            headers.Set(_xConfirmReadingTo = new MailBoxesHeader("X-Confirm-Reading-To"));
+            headers.Set(_returnReceiptTo = new MailBoxesHeader("Return-Receipt-To"));
+            headers.Set(_importance = new Importance());
+            headers.Set(_priority = new Priority());
+            headers.Set(_xPriority = new XPriorityHeader());
+            headers.Set(_sensitivity = new Sensitivity());
+        }
+
+        public MimeDocument Document
+        {
+            get { return _document; }
+        }
+
+        public HeaderCollection Headers
+        {
+            get { return _document.Root.Headers; }
+        }
+
+        public string Subject
+        {
+            get { return _subject.GetValue(); }
+            set { _subject.SetValue(value); }
+        }
+
+        public DateTime? Date
+        {
+            get { return _date.Value; }
+            set { _date.Value = value; }
+        }
+
+        public string MessageID
+        {
+            get { return _messageId.GetValue(); }
+            set { _messageId.SetValue(value); }
+        }
+
+        public string InReplyTo
+        {
+            get { return _inReplyTo.GetValue(); }
+            set { _inReplyTo.SetValue(value); }
+        }
+
+        public IList<string> References
+        {
+            get { return _references.Value; }
+        }
+
+        public IList<MailBox> From
+        {
+            get { return _from.Value; }
+        }
+
+        public MailBox Sender
+        {
+            get { return _sender.Value; }
+            set { _sender.Value = value; }
+        }
+
+        public IList<MailAddress> To
+        {
+            get { return _to.Value; }
+        }
+
+        public IList<MailAddress> Cc
+        {
+            get { return _cc.Value; }
+        }
+
+        public IList<MailAddress> Bcc
+        {
+            get { return _bcc.Value; }
+        }
+
+        public IList<MailAddress> ReplyTo
+        {
+            get { return _replyTo.Value; }
+        }
+
+        public IList<MailBox> NotificationTo
+        {
+            get { return _notificationTo.Value; }
+        }
+
+        public IList<MailBox> XConfirmReadingTo
+        {
+            get { return _xConfirmReadingTo.Value; }
+        }
+
+        public IList<MailBox> ReturnReceiptTo
+        {
+            get { return _returnReceiptTo.Value; }
+        }
+
+        public MimeImportance Importance
+        {
+            get { return _importance.Value; }
+            set { _importance.Value = value; }
+        }
+
+        public MimePriority Priority
+        {
+            get { return _priority.Value; }
+            set { _priority.Value = value; }
+        }
+
+        public int? XPriority
+        {
+            get { return _xPriority.Value; }
+            set { _xPriority.Value = value; }
+        }
+
+        public MimeSensitivity Sensitivity
+        {
+            get { return _sensitivity.Value; }
+            set { _sensitivity.Value = value; }
+        }
+
+        /// <summary>
+        /// Disposition-Notification-To (RFC 8098) gets the From addresses not already there.
+        /// </summary>
+        public void RequestReadReceipt()
+        {
+            foreach (MailBox from in From)
+            {
+                if (!NotificationTo.Contains(from))
+                    NotificationTo.Add(from);
+            }
+        }
+
+        public void DKIMSign(RSACryptoServiceProvider rsa, DKIMSignatureInfo signatureInfo)
+        {
+            _document.sign(rsa, signatureInfo);
+        }
+
+        public string RenderEml()
+        {
+            StringBuilder sb = new StringBuilder();
+            _document.Render(sb);
+            return sb.ToString();
+        }
+    }
+}

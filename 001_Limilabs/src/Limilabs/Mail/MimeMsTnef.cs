@@ -1,0 +1,17 @@
+using System;
+using Limilabs.Mail.Headers;
+
+namespace Limilabs.Mail
+{
+    /// <summary>
+    /// An application/ms-tnef part (winmail.dat), kept as data.
+    /// </summary>
+    [Serializable]
+    public class MimeMsTnef : MimeData
+    {
+        internal MimeMsTnef(HeaderCollection headers)
+            : base(headers)
+        {
+        }
+    }
+}

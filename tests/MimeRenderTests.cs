@@ -1,0 +1,60 @@
+using System.IO;
+using Limilabs.Mail;
+using Limilabs.Mail.Headers;
+using Xunit;
+
+namespace Tests
+{
+    public class MimeRenderTests
+    {
+        [Fact]
+        public void HtmlBodyWithAttachmentIsMixedOverAlternativeTextAndHtml()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "report.txt");
+            File.WriteAllText(file, "2026-12-14|Scan|400|10000\r\n");
+            var builder = new MailBuilder();
+            builder.From.Add(new MailBox("from@example.com", "From"));
+            builder.To.Add(new MailBox("to@example.com", "To"));
+            builder.Html = "<p>Remaining <b>400</b></p><table><tr><th>A</th><th>B</th></tr></table>";
+            builder.AddAttachment(file);
+
+            string eml = builder.Create().RenderEml();
+            IMail parsed = new MailBuilder().CreateFromEml(eml);
+
+            var mixed = (MimeMultipart)parsed.Document.Root;
+            Assert.Equal(ContentType.MultipartMixed, mixed.ContentType);
+            var alternative = (MimeAlternative)mixed.Parts[0];
+            Assert.Equal(ContentType.TextPlain, alternative.Parts[0].ContentType);
+            Assert.Equal("Remaining 400\r\n\r\nA\tB", ((MimeText)alternative.Parts[0]).Text.TrimEnd());
+            Assert.Equal(ContentType.TextHtml, alternative.Parts[1].ContentType);
+            Assert.Equal("utf-8", alternative.Parts[1].ContentTypeHeader["charset"]);
+            var attachment = (MimeData)mixed.Parts[1];
+            Assert.Equal("report.txt", attachment.FileName);
+            Assert.Equal(MimeDisposition.Attachment, attachment.ContentDisposition.Value);
+            Assert.Equal(File.ReadAllBytes(file), attachment.Data);
+            Assert.Contains("\r\n--" + mixed.Boundary + "--", eml);
+        }
+
+        [Fact]
+        public void NonAsciiHeadersAreEncodedWordsAndReadBack()
+        {
+            var builder = new MailBuilder();
+            builder.From.Add(new MailBox("from@example.com", "Zażółć Gęślą"));
+            builder.To.Add(new MailBox("to@example.com", "Plain Name"));
+            builder.Subject = "Raport – żółć";
+            builder.AddAttachment(new byte[] { 1, 2, 250 }).FileName = "dane ż.bin";
+
+            string eml = builder.Create().RenderEml();
+
+            Assert.Contains("Subject: =?utf-8?B?UmFwb3J0IOKAkyDFvMOzxYLEhw==?=", eml);
+            Assert.Contains("From: \"=?utf-8?B?WmHFvMOzxYLEhyBHxJnFm2zEhQ==?=\" <from@example.com>", eml);
+            Assert.Contains("To: \"Plain Name\" <to@example.com>", eml);
+            IMail parsed = new MailBuilder().CreateFromEml(eml);
+            Assert.Equal("Raport – żółć", parsed.Subject);
+            Assert.Equal("Zażółć Gęślą", parsed.From[0].Name);
+            var attachment = (MimeData)((MimeMultipart)parsed.Document.Root).Parts[1];
+            Assert.Equal("dane ż.bin", attachment.FileName);
+            Assert.Equal(MimeEncoding.Base64, attachment.ContentTransferEncoding);
+        }
+    }
+}
