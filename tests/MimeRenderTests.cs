@@ -1,6 +1,7 @@
 using System.IO;
 using Limilabs.Mail;
 using Limilabs.Mail.Headers;
+using Limilabs.Mail.MIME;
 using Xunit;
 
 namespace Tests

@@ -7,6 +7,7 @@ namespace Limilabs.Mail {
   using DKIM;
   using Headers;
   using Headers.Constants;
+  using MIME;
 
   /// <summary>
   /// Collects body content, parts, recipients and options. Create builds a new IMail from the

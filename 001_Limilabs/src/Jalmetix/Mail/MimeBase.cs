@@ -1,4 +1,4 @@
-namespace Limilabs.Mail {
+namespace Limilabs.Mail.MIME {
   using System;
   using System.Text;
   using Headers;

@@ -7,7 +7,7 @@ using System.Security.Cryptography.Pkcs;
 using Limilabs.Mail.DKIM;
 using Limilabs.Mail.Headers;
 
-namespace Limilabs.Mail {
+namespace Limilabs.Mail.MIME {
 	/// <summary>
 	/// A MIME document with its root part. Handles validation and parts of parsing
 	/// </summary>

@@ -1,7 +1,7 @@
 using System;
 using Limilabs.Mail;
 
-namespace Limilabs.Mail {
+namespace Limilabs.Mail.MIME {
 	/// <summary>
 	/// Can parse out MimeParts from a .Eml mail string using MimeFactory, and return a <see cref="MimeDocument"/> from this.
 	/// </summary>

@@ -7,7 +7,7 @@ using Limilabs.Mail.Appointments;
 using Limilabs.Mail.Headers;
 using Limilabs.Mail;
 
-namespace Limilabs.Mail {
+namespace Limilabs.Mail.MIME {
 	/// <summary>
 	/// Factory class for constructing MimeParts
 	/// </summary>

@@ -4,7 +4,7 @@ using System.Text;
 using Limilabs.Mail.Headers;
 using Limilabs.Mail;
 
-namespace Limilabs.Mail {
+namespace Limilabs.Mail.MIME {
 	/// <summary>
 	/// A MIME part that contains subparts.
 	/// </summary>
@@ -16,6 +16,10 @@ namespace Limilabs.Mail {
 		internal MimeMultipart(HeaderCollection headerCollection)
 			: base(headerCollection) {
             parts = new List<MimeBase>();
+		}
+
+		internal MimeMultipart()
+			: this(new HeaderCollection()) {
 		}
 
 	    /// <summary>

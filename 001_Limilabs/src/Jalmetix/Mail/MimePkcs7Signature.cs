@@ -5,7 +5,7 @@ using System.Security.Cryptography.Pkcs;
 using Limilabs.Mail.Headers;
 using Limilabs.Mail;
 
-namespace Limilabs.Mail {
+namespace Limilabs.Mail.MIME {
 	/// <summary>
 	/// Class for wrapping a PKCS #7 signature
 	/// 

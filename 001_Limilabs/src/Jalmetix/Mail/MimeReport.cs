@@ -2,7 +2,7 @@ using System;
 using Limilabs.Mail.Headers;
 using Limilabs.Mail;
 
-namespace Limilabs.Mail {
+namespace Limilabs.Mail.MIME {
 	/// <summary>
 	/// Class holds information regarding a reported mail. 
 	/// </summary>

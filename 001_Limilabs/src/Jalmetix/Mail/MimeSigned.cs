@@ -7,7 +7,7 @@ using System.Security.Cryptography.Pkcs;
 using Limilabs.Mail.Headers;
 using Limilabs.Mail;
 
-namespace Limilabs.Mail {
+namespace Limilabs.Mail.MIME {
 	/// <summary>
 	/// Descripes the Mime type of a signed mail, that may be decoded with either
 	/// Pkcs, Pgp or S/Mime.

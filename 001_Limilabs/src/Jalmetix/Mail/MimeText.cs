@@ -4,7 +4,7 @@ using System.IO;
 using Limilabs.Mail.Headers;
 using Limilabs.Mail;
 
-namespace Limilabs.Mail {
+namespace Limilabs.Mail.MIME {
 	/// <summary>
 	/// Describes text that should be decoded normally using a Encoding. The text
 	/// may also just be data inside a multipart not needed to be shown to user.

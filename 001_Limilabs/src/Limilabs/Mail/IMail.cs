@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
+using Limilabs.Mail.Appointments;
 using Limilabs.Mail.DKIM;
 using Limilabs.Mail.Headers;
+using Limilabs.Mail.MIME;
 
 namespace Limilabs.Mail
 {
@@ -51,6 +53,48 @@ namespace Limilabs.Mail
         int? XPriority { get; set; }
 
         MimeSensitivity Sensitivity { get; set; }
+
+        bool IsText { get; }
+
+        bool IsHtml { get; }
+
+        bool IsRtf { get; }
+
+        /// <summary>
+        /// The plain-text body, empty when the message has none.
+        /// </summary>
+        string Text { get; }
+
+        /// <summary>
+        /// The HTML body, empty when the message has none.
+        /// </summary>
+        string Html { get; }
+
+        /// <summary>
+        /// Parts shown inline with the body, such as images an HTML body refers to by Content-ID.
+        /// </summary>
+        IMimeDataReadOnlyCollection Visuals { get; }
+
+        /// <summary>
+        /// Attachments.
+        /// </summary>
+        IMimeDataReadOnlyCollection NonVisuals { get; }
+
+        /// <summary>
+        /// Other views of the body, such as a calendar beside the text.
+        /// </summary>
+        IMimeDataReadOnlyCollection Alternatives { get; }
+
+        /// <summary>
+        /// Every part that is not a body: visuals, alternatives and non-visuals.
+        /// </summary>
+        IList<MimeData> Attachments { get; }
+
+        IList<Appointment> Appointments { get; }
+
+        IList<MimeMessageDispositionNotification> ReadReceipts { get; }
+
+        IList<MimeDeliveryStatusNotification> DeliveryStatuses { get; }
 
         /// <summary>
         /// Asks the recipient's client for a read receipt sent to the From addresses.

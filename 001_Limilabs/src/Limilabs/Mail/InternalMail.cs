@@ -2,14 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
+using Limilabs.Mail.Appointments;
 using Limilabs.Mail.DKIM;
 using Limilabs.Mail.Headers;
+using Limilabs.Mail.MIME;
 
 namespace Limilabs.Mail
 {
     /// <summary>
     /// The library's mail: each property is a header object bound to the root part's headers, so
-    /// a parsed message reads its fields and a built one writes them.
+    /// a parsed message reads its fields and a built one writes them. Its parts are sorted once
+    /// the document is read: the text, HTML and RTF bodies, visuals (parts shown inline),
+    /// alternatives (other views of the body) and non-visuals (attachments).
     /// </summary>
     [Serializable]
     internal class InternalMail : IMail
@@ -33,6 +37,12 @@ namespace Limilabs.Mail
         private Priority _priority;
         private XPriorityHeader _xPriority;
         private Sensitivity _sensitivity;
+        private readonly MimeDataCollection _visuals = new MimeDataCollection();
+        private readonly MimeDataCollection _nonVisuals = new MimeDataCollection();
+        private readonly MimeDataCollection _alternatives = new MimeDataCollection();
+        private readonly List<Appointment> _appointments = new List<Appointment>();
+        private readonly List<MimeMessageDispositionNotification> _readReceipts = new List<MimeMessageDispositionNotification>();
+        private readonly List<MimeDeliveryStatusNotification> _deliveryStatuses = new List<MimeDeliveryStatusNotification>();
 
         public InternalMail(MimeDocument document)
         {
@@ -191,6 +201,133 @@ namespace Limilabs.Mail
         public void DKIMSign(RSACryptoServiceProvider rsa, DKIMSignatureInfo signatureInfo)
         {
             _document.sign(rsa, signatureInfo);
+        }
+
+        internal MimeText TextData { get; set; }
+
+        internal MimeText HtmlData { get; set; }
+
+        internal MimeText RtfData { get; set; }
+
+        public bool IsText
+        {
+            get { return TextData != null; }
+        }
+
+        public bool IsHtml
+        {
+            get { return HtmlData != null; }
+        }
+
+        public bool IsRtf
+        {
+            get { return RtfData != null; }
+        }
+
+        /// <summary>
+        /// The plain-text body, empty when the message has none.
+        /// </summary>
+        public string Text
+        {
+            get { return IsText ? TextData.Text : string.Empty; }
+        }
+
+        /// <summary>
+        /// The HTML body, empty when the message has none.
+        /// </summary>
+        public string Html
+        {
+            get { return IsHtml ? HtmlData.Text : string.Empty; }
+        }
+
+        public IMimeDataReadOnlyCollection Visuals
+        {
+            get { return _visuals; }
+        }
+
+        public IMimeDataReadOnlyCollection NonVisuals
+        {
+            get { return _nonVisuals; }
+        }
+
+        public IMimeDataReadOnlyCollection Alternatives
+        {
+            get { return _alternatives; }
+        }
+
+        /// <summary>
+        /// Every part that is not a body: visuals, alternatives and non-visuals.
+        /// </summary>
+        public IList<MimeData> Attachments
+        {
+            get
+            {
+                var all = new List<MimeData>(_visuals);
+                all.AddRange(_alternatives);
+                all.AddRange(_nonVisuals);
+                return all;
+            }
+        }
+
+        public IList<Appointment> Appointments
+        {
+            get { return _appointments; }
+        }
+
+        public IList<MimeMessageDispositionNotification> ReadReceipts
+        {
+            get { return _readReceipts; }
+        }
+
+        public IList<MimeDeliveryStatusNotification> DeliveryStatuses
+        {
+            get { return _deliveryStatuses; }
+        }
+
+        /// <summary>
+        /// A part shown with the body: inline or referred to by its Content-ID, it is a visual;
+        /// otherwise it is another view of the body.
+        /// </summary>
+        internal void PlusVisualAlternative(MimeData data)
+        {
+            if (data.ContentDisposition.Value == MimeDisposition.Inline || data.ContentId != null)
+                _visuals.Add(data);
+            else
+                _alternatives.Add(data);
+        }
+
+        /// <summary>
+        /// A part that is not a body: an attachment, or, when inline, a visual.
+        /// </summary>
+        internal void AppendAttachment(MimeData data)
+        {
+            if (data.ContentDisposition.Value == MimeDisposition.Inline)
+                _visuals.Add(data);
+            else
+                _nonVisuals.Add(data);
+        }
+
+        /// <summary>
+        /// An attachment found inside a body (such as uuencoded data).
+        /// </summary>
+        internal void AppendExtractedAttachment(MimeData data)
+        {
+            _nonVisuals.Add(data);
+        }
+
+        internal void AppendAppointment(Appointment appointment)
+        {
+            _appointments.Add(appointment);
+        }
+
+        internal void AppendReadReceipt(MimeMessageDispositionNotification notification)
+        {
+            _readReceipts.Add(notification);
+        }
+
+        internal void AppendDeliveryStatus(MimeDeliveryStatusNotification notification)
+        {
+            _deliveryStatuses.Add(notification);
         }
 
         public string RenderEml()

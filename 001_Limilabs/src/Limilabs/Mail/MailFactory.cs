@@ -1,4 +1,5 @@
 using System;
+using Limilabs.Mail.MIME;
 
 namespace Limilabs.Mail
 {

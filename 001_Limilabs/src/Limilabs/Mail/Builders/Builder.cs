@@ -1,3 +1,5 @@
+using Limilabs.Mail.MIME;
+
 namespace Limilabs.Mail.Builders
 {
     /// <summary>

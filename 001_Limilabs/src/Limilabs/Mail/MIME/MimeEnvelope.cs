@@ -4,7 +4,7 @@ using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using Limilabs.Mail.Headers;
 
-namespace Limilabs.Mail
+namespace Limilabs.Mail.MIME
 {
     /// <summary>
     /// An application/pkcs7-mime part (RFC 5751): either an encrypted message (enveloped-data) or

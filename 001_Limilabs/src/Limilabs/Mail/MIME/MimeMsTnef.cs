@@ -1,7 +1,7 @@
 using System;
 using Limilabs.Mail.Headers;
 
-namespace Limilabs.Mail
+namespace Limilabs.Mail.MIME
 {
     /// <summary>
     /// An application/ms-tnef part (winmail.dat), kept as data.
