@@ -1,4 +1,4 @@
-namespace Jalmetix.Mail
+namespace Limilabs.Mail
 {
     [System.Serializable]
     public class HtmlException : System.Exception

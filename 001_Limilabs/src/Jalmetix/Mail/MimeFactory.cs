@@ -43,7 +43,7 @@ namespace Limilabs.Mail.MIME {
 			}
 
 			// Nothing matched. Only headerText was present
-			headerText = mailMessage.GetString();
+			headerText = mailMessage.GetPart();
 		}
 
 

@@ -59,7 +59,7 @@ namespace Limilabs.Mail.MIME {
 				return null;
 			}
 			// Only child 0 is signed content. Child 1 holds the signature.
-			return System.Text.Encoding.UTF8.GetBytes(childs[0].GetString());
+			return System.Text.Encoding.UTF8.GetBytes(childs[0].GetPart());
 		}
 
 		private MimePkcs7Signature FindPkcs7SignatureChild() {

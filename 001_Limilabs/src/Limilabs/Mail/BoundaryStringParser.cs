@@ -14,7 +14,7 @@ namespace Limilabs.Mail
 
         public BoundaryStringParser(MailString body, string boundary)
         {
-            Parse(body.GetString(), "--" + boundary);
+            Parse(body.GetPart(), "--" + boundary);
         }
 
         public List<MailString> RawParts
@@ -32,11 +32,11 @@ namespace Limilabs.Mail
                 if (index == -1)
                 {
                     if (start != -1)
-                        _rawParts.Add(new MailString(text.Substring(start)));
+                        _rawParts.Add(new MailString(text, start));
                     return;
                 }
                 if (start != -1)
-                    _rawParts.Add(new MailString(text.Substring(start, System.Math.Max(0, LineBreakBefore(text, index) - start))));
+                    _rawParts.Add(new MailString(text, start, System.Math.Max(0, LineBreakBefore(text, index) - start)));
 
                 int after = index + delimiter.Length;
                 if (after + 1 < text.Length && text[after] == '-' && text[after + 1] == '-')

@@ -54,7 +54,7 @@ namespace Limilabs.Mail
         /// </summary>
         public static EncodedBuffer Create(MailString body, MimeEncoding encoding)
         {
-            string text = body.GetString();
+            string text = body.GetPart();
             byte[] raw;
             if (encoding == MimeEncoding.Base64)
                 raw = new Base64().DecodeFromString(text);

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 
-namespace Jalmetix.Mail.Factory
+namespace Limilabs.Mail
 {
 
     /// <summary>
@@ -10,7 +10,7 @@ namespace Jalmetix.Mail.Factory
     /// It is mainly used for effectiveharvesting data by string operations instead of using string.Substring() on original string.
     /// </summary>
     [DebuggerDisplay("{GetPart()}")]
-    public class StringPart
+    public class MailString
     {
         readonly string m_text;
         readonly int m_start;
@@ -22,7 +22,7 @@ namespace Jalmetix.Mail.Factory
         /// <param name="text">Original string to store</param>
         /// <param name="start">The position in an original string from which start copying</param>
         /// <param name="length">The number of characters to copy</param>
-        public StringPart(string text, int start, int length)
+        public MailString(string text, int start, int length)
         {
             if (text == null)
             {
@@ -52,7 +52,7 @@ namespace Jalmetix.Mail.Factory
         /// </summary>
         /// <param name="text">Original string to store</param>
         /// <param name="start">The position in an original string from which start copying</param>
-        public StringPart(string text, int start)
+        public MailString(string text, int start)
             : this(text, start, text.Length - start)
         {
 
@@ -71,12 +71,12 @@ namespace Jalmetix.Mail.Factory
         /// Indexes are relative to the part; startIndex is not range-checked here, so out-of-range
         /// values surface as exceptions from string.Substring on the original text.
         /// </summary>
-        public string Substring(int startIndex)
+        public MailString Substring(int startIndex)
         {
-            return m_text.Substring(m_start + startIndex, m_length - startIndex);
+            return new MailString(m_text, m_start + startIndex, m_length - startIndex);
         }
 
-        public string Substring(int startIndex, int length)
+        public MailString Substring(int startIndex, int length)
         {
             if (startIndex < 0)
             {
@@ -93,7 +93,7 @@ namespace Jalmetix.Mail.Factory
                 throw new ArgumentOutOfRangeException();
             }
 
-            return m_text.Substring(m_start + startIndex, length);
+            return new MailString(m_text, m_start + startIndex, length);
         }
 
         public int IndexOf(string value)
@@ -151,6 +151,16 @@ namespace Jalmetix.Mail.Factory
         public override string ToString()
         {
             return GetPart();
+        }
+
+        public static explicit operator MailString(string text)
+        {
+            return new MailString(text, 0);
+        }
+
+        public static explicit operator string(MailString part)
+        {
+            return part == null ? null : part.GetPart();
         }
     }
 }
