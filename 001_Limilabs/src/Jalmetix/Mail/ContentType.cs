@@ -274,6 +274,7 @@ namespace Limilabs.Mail.Headers {
 		public static readonly ContentType ApplicationXPkcs7Mime = Parse("application/x-pkcs7-mime");
 		public static readonly ContentType ApplicationPkcs7Signature = Parse("application/pkcs7-signature");
 		public static readonly ContentType ApplicationXPkcs7Signature = Parse("application/x-pkcs7-signature");
+		public static readonly ContentType TextRtf = Parse("text/rtf");
 		#endregion
 	}
 }

@@ -71,6 +71,33 @@ namespace Limilabs.Mail
         string Html { get; }
 
         /// <summary>
+        /// The HTML body turned into plain text, empty when the message has none.
+        /// </summary>
+        string GetTextFromHtml();
+
+        /// <summary>
+        /// The RTF body turned into plain text, empty when the message has none.
+        /// </summary>
+        string GetTextFromRtf();
+
+        /// <summary>
+        /// The HTML body; for a message without one, its text body written as HTML.
+        /// </summary>
+        string GetBodyAsHtml();
+
+        /// <summary>
+        /// The body as plain text: the text body, else the HTML or RTF body turned into text.
+        /// With cleanup, the text of the visual parts of the same kind follows it.
+        /// </summary>
+        string GetBodyAsText(bool cleanup);
+
+        /// <summary>
+        /// Saves the body as an HTML file; the parts it refers to by cid: are embedded as data: URIs,
+        /// or saved beside the file and referred to by name.
+        /// </summary>
+        void SaveAsHtml(string fileName, bool embedAttachments);
+
+        /// <summary>
         /// Parts shown inline with the body, such as images an HTML body refers to by Content-ID.
         /// </summary>
         IMimeDataReadOnlyCollection Visuals { get; }

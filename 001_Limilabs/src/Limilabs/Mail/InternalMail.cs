@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using Limilabs.Mail.Appointments;
@@ -238,6 +239,37 @@ namespace Limilabs.Mail
         public string Html
         {
             get { return IsHtml ? HtmlData.Text : string.Empty; }
+        }
+
+        public string GetTextFromHtml()
+        {
+            return new Tools.Html2TextConverter().GetPlainText(Html);
+        }
+
+        public string GetTextFromRtf()
+        {
+            return IsRtf ? new RtfDecoder().Decode(RtfData.Text) : string.Empty;
+        }
+
+        /// <summary>
+        /// A text body is written as HTML: encoded, each line break as a break tag.
+        /// </summary>
+        public string GetBodyAsHtml()
+        {
+            if (IsHtml)
+                return Html;
+
+            return WebUtility.HtmlEncode(Text).Replace("\r\n", "\n").Replace("\n", "<br />\r\n");
+        }
+
+        public string GetBodyAsText(bool cleanup)
+        {
+            return new PlainTextExtractor(this).Extract(cleanup);
+        }
+
+        public void SaveAsHtml(string fileName, bool embedAttachments)
+        {
+            new ToHtmlSaver(this).Save(fileName, embedAttachments);
         }
 
         public IMimeDataReadOnlyCollection Visuals

@@ -66,7 +66,7 @@ class PlainTextExtractor {
     private string GetHtmlBodyAsTextCleanup() {
         var sb = new StringBuilder(mail.GetTextFromHtml());
         foreach (var text in GetHtmlVisuals(ContentType.TextHtml)) {
-            sb.Append(new EncodingDecoder(text.Encoding).Decode(text.Text));
+            sb.Append(new Tools.Html2TextConverter().GetPlainText(text.Text));
         }
 
         return sb.ToString();
@@ -83,7 +83,7 @@ class PlainTextExtractor {
 
     IEnumerable<MimeText> GetTextPartsOnly() {
         return mail.Visuals.FindAll(x => {
-            return !x.HasContentType || x.ContentType == ContentType.TextPlain;
+            return x.ContentType == null || x.ContentType == ContentType.TextPlain;
         }).ConvertAll(x => (MimeText) x);
     }
 

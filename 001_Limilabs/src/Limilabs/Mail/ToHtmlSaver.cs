@@ -7,9 +7,9 @@ using Limilabs.Mail.MIME;
 namespace Limilabs.Mail;
 
 class ToHtmlSaver {
-    readonly IMail mail;
+    readonly InternalMail mail;
 
-    public ToHtmlSaver(IMail mail) {
+    public ToHtmlSaver(InternalMail mail) {
         this.mail = mail;
     }
 
