@@ -164,6 +164,20 @@ namespace Limilabs.Mail {
     public MimeSensitivity Sensitivity { get; set; }
 
     /// <summary>
+    /// Envelope headers (Envelope-To, Rcpt-To, X-Rcpt-To, Envelope-From, X-Envelope-From), written
+    /// when set, each in place of a custom header of the same name.
+    /// </summary>
+    public string EnvelopeTo { get; set; }
+
+    public string RcptTo { get; set; }
+
+    public string XRcptTo { get; set; }
+
+    public string EnvelopeFrom { get; set; }
+
+    public string XEnvelopeFrom { get; set; }
+
+    /// <summary>
     /// To whom and how to encrypt and/or sign the message when using SMIME
     /// </summary>
     public SMIMEConfiguration SMIMEConfiguration { get; private set; }
@@ -539,6 +553,17 @@ namespace Limilabs.Mail {
       // References are appended in list order.
       References.ForEach(mail.References.Add);
       AddCustomHeaders(mail);
+      SetEnvelopeHeader(mail, "Envelope-To", EnvelopeTo);
+      SetEnvelopeHeader(mail, "Rcpt-To", RcptTo);
+      SetEnvelopeHeader(mail, "X-Rcpt-To", XRcptTo);
+      SetEnvelopeHeader(mail, "Envelope-From", EnvelopeFrom);
+      SetEnvelopeHeader(mail, "X-Envelope-From", XEnvelopeFrom);
+    }
+
+    private static void SetEnvelopeHeader(IMail mail, string name, string value) {
+      if (value != null) {
+        mail.Headers.Insert(mail.Headers.Remove(name), new HeaderField(name, value));
+      }
     }
 
     private void SetUpFrom(IMail mail) {

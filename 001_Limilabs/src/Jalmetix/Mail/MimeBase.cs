@@ -114,6 +114,11 @@ namespace Limilabs.Mail.MIME {
     internal byte[] BodyHash { get; set; }
 
     /// <summary>
+    /// Shared by the parts of one multipart/alternative: marks them as views of the same body.
+    /// </summary>
+    internal string AlternativeKey { get; set; }
+
+    /// <summary>
     /// Gets header collection of MIME body part.
     /// </summary>
     public HeaderCollection Headers {

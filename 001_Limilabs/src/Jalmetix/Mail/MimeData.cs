@@ -60,6 +60,16 @@ namespace Limilabs.Mail.MIME {
     }
 
     /// <summary>
+    /// Sets the file name and, when asked, the content type that goes with it.
+    /// </summary>
+    internal void SetFileName(string fileName, bool guessContentType) {
+      FileName = fileName;
+      if (guessContentType) {
+        ChooseContentType(fileName);
+      }
+    }
+
+    /// <summary>
     /// Returns the safe filename (with replaced unsafe characters).
     /// </summary>
     public string SafeFileName {

@@ -200,6 +200,15 @@ namespace Limilabs.Mail.MIME {
 			return mimeText;
 		}
 
+		/// <summary>
+		/// Creates a text/plain MimeText holding <paramref name="text"/>
+		/// </summary>
+		public MimeText CreateMimeText(string text) {
+			MimeText mimeText = CreateMimeText();
+			mimeText.Text = text;
+			return mimeText;
+		}
+
         /// <summary>
 		/// Creates a MimeCalendar object
 		/// </summary>

@@ -67,7 +67,7 @@ class AttachmentReplacer {
         }
     }
     private MimeText ReplaceAttachment(MimeData data) {
-        var template = data.HasFileName ? configuration.Template : configuration.NoFileNameTemplate;
+        var template = data.HasFilename() ? configuration.Template : configuration.NoFileNameTemplate;
         var content = Template.Create(template).DataFrom(new AttachmentTemplateData {
              FileName = data.FileName,
              Size = data.Data.Length.ToString(),
@@ -76,7 +76,7 @@ class AttachmentReplacer {
 
         var textToReplaceData = new MimeFactory().CreateMimeText((string) content);
         textToReplaceData.ContentDisposition.Value = data.ContentDisposition.Value;
-        if (data.HasFileName) {
+        if (data.HasFilename()) {
             textToReplaceData.FileName = data.FileName + ".txt";
         }
 

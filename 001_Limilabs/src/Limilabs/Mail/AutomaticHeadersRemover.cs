@@ -5,7 +5,7 @@ using Limilabs.Mail.MIME;
 namespace Limilabs.Mail;
 
 class AutomaticHeadersRemover {
-    readonly HeaderStorage headers;
+    readonly HeaderCollection headers;
 
     public bool Recursive { get; set; }
 
@@ -13,21 +13,21 @@ class AutomaticHeadersRemover {
     /// Initializes a new instance of the <see cref="AutomaticHeadersRemover"/>.
     /// </summary>
     /// <param name="mail">The mail.</param>
-    public AutomaticHeadersRemover(IMail mail) : this(mail.Headers.GetStorage()) {}
+    public AutomaticHeadersRemover(IMail mail) : this(mail.Headers) {}
 
     /// <summary>
     /// Initializes a new instance of the <see cref="AutomaticHeadersRemover"/>.
     /// </summary>
     /// <param name="mime">The mime.</param>
-    public AutomaticHeadersRemover(MimeBase mime) : this(mime.Headers.GetStorage()) {
-        headers = mime.Headers.GetStorage();
+    public AutomaticHeadersRemover(MimeBase mime) : this(mime.Headers) {
+        headers = mime.Headers;
     }
 
     /// <summary>
     /// Initializes a new instance of the <see cref="AutomaticHeadersRemover"/>.
     /// </summary>
     /// <param name="headers">The headers.</param>
-    public AutomaticHeadersRemover(HeaderStorage headers) {
+    public AutomaticHeadersRemover(HeaderCollection headers) {
         this.headers = headers;
         Recursive    = true;
     }
@@ -46,8 +46,8 @@ class AutomaticHeadersRemover {
         RemoveHeaders(mime.Headers);
     }
 
-    static bool ShouldRemove(HeaderBase header) {
-        return ManagedByMailBuilder.Headers.Contains(header.Name) || header.IsCustomExtendedHeader;
+    static bool ShouldRemove(HeaderField header) {
+        return ManagedByMailBuilder.Headers.Contains(header.Key) || header.IsCustomExtendedHeader;
     }
 
     void RemoveHeaders(HeaderCollection headersToModify) {

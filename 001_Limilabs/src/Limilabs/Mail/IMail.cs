@@ -107,6 +107,31 @@ namespace Limilabs.Mail
         void DKIMSign(RSACryptoServiceProvider rsa, DKIMSignatureInfo signatureInfo);
 
         /// <summary>
+        /// A MailBuilder holding this message's headers, bodies, visuals, attachments and
+        /// alternatives, so that it can be edited and created again.
+        /// </summary>
+        MailBuilder ToMailBuilder();
+
+        /// <summary>
+        /// Removes the attachments the configuration selects; the text and HTML bodies and
+        /// signatures stay. A multipart left with one part becomes that part; a message left with
+        /// none gets an empty text body.
+        /// </summary>
+        void RemoveAttachments(AttachmentRemoverConfiguration configuration);
+
+        /// <summary>
+        /// Replaces the attachments the configuration selects with text parts rendered from its
+        /// templates; the text and HTML bodies and signatures stay.
+        /// </summary>
+        void ReplaceAttachments(AttachmentReplacerConfiguration configuration);
+
+        /// <summary>
+        /// Puts this message's own headers (the message headers the library knows, and X- headers)
+        /// on the part in place of the part's, as when the part becomes the message's root.
+        /// </summary>
+        void RemoveAutomaticHeaders(MimeBase part);
+
+        /// <summary>
         /// The whole message as EML text.
         /// </summary>
         string RenderEml();

@@ -330,6 +330,54 @@ namespace Limilabs.Mail
             _deliveryStatuses.Add(notification);
         }
 
+        /// <summary>
+        /// Envelope headers a mail server may add: the unfolded value of each, or null.
+        /// </summary>
+        public string EnvelopeTo
+        {
+            get { return Headers["Envelope-To"]; }
+        }
+
+        public string RcptTo
+        {
+            get { return Headers["Rcpt-To"]; }
+        }
+
+        public string XRcptTo
+        {
+            get { return Headers["X-Rcpt-To"]; }
+        }
+
+        public string EnvelopeFrom
+        {
+            get { return Headers["Envelope-From"]; }
+        }
+
+        public string XEnvelopeFrom
+        {
+            get { return Headers["X-Envelope-From"]; }
+        }
+
+        public MailBuilder ToMailBuilder()
+        {
+            return new MailBuilderCreator(this).Build();
+        }
+
+        public void RemoveAttachments(AttachmentRemoverConfiguration configuration)
+        {
+            new AttachmentRemover(this, configuration).Remove();
+        }
+
+        public void ReplaceAttachments(AttachmentReplacerConfiguration configuration)
+        {
+            new AttachmentReplacer(this, configuration).Replace();
+        }
+
+        public void RemoveAutomaticHeaders(MimeBase part)
+        {
+            new AutomaticHeadersRemover(this).Remove(part);
+        }
+
         public string RenderEml()
         {
             StringBuilder sb = new StringBuilder();

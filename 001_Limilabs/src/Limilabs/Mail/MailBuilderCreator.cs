@@ -31,13 +31,13 @@ class MailBuilderCreator {
         clone.Date    = _mail.Date;
 
         // From
-        CollectionHelper.AddAll(clone.From, _mail.From);
-        CollectionHelper.AddAll(clone.To, _mail.To);
-        CollectionHelper.AddAll(clone.Cc, _mail.Cc);
-        CollectionHelper.AddAll(clone.Bcc, _mail.Bcc);
-        CollectionHelper.AddAll(clone.ReplyTo, _mail.ReplyTo);
+        Util.ForEach(clone.From, _mail.From);
+        Util.ForEach(clone.To, _mail.To);
+        Util.ForEach(clone.Cc, _mail.Cc);
+        Util.ForEach(clone.Bcc, _mail.Bcc);
+        Util.ForEach(clone.ReplyTo, _mail.ReplyTo);
 
-        clone.Sender       = _mail.SenderHeader;
+        clone.Sender       = _mail.Sender;
         clone.EnvelopeTo   = _mail.EnvelopeTo;
         clone.RcptTo       = _mail.RcptTo;
         clone.XRcptTo      = _mail.XRcptTo;
@@ -63,15 +63,17 @@ class MailBuilderCreator {
             HeaderFieldNames.InvariantCase.Subject, HeaderFieldNames.InvariantCase.References,
             HeaderFieldNames.InvariantCase.Importance, HeaderFieldNames.InvariantCase.Sensitivity,
             HeaderFieldNames.InvariantCase.Priority, HeaderFieldNames.InvariantCase.XPriority,
+            HeaderFieldNames.InvariantCase.Date, HeaderFieldNames.InvariantCase.MessageID,
+            HeaderFieldNames.InvariantCase.InReplyTo, HeaderFieldNames.InvariantCase.MimeVersion,
         };
 
-        foreach (var header in _mail.Headers.GetStorage()) {
-            if (exclude.Contains(header.Name)) {
+        foreach (var header in _mail.Headers) {
+            if (exclude.Contains(header.Key)) {
                 continue;
             }
 
-            if (headersList.Contains(header.Name) || header.IsCustomExtendedHeader) {
-                clone.AddHeader(header);
+            if (headersList.Contains(header.Key) || header.IsCustomExtendedHeader) {
+                clone.AddCustomHeader(header);
             }
         }
 

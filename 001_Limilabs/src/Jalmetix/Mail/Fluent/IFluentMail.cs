@@ -1,11 +1,13 @@
 using System;
 using System.Xml.Serialization;
 using System.Security.Cryptography.X509Certificates;
-using Jalmetix.Mail.Headers;
-using Jalmetix.Mail.Appointments;
-using Jalmetix.Client;
+using Limilabs.Mail.Headers;
+using Limilabs.Mail.Appointments;
+using Limilabs.Mail.MIME;
+using Limilabs.Client;
+using Limilabs.Client.SMTP;
 
-namespace Jalmetix.Mail.Fluent
+namespace Limilabs.Mail.Fluent
 {
     /// <summary>
     /// Every member except the attachment, finishing and sending ones returns IFluentMail, so calls
@@ -37,10 +39,10 @@ namespace Jalmetix.Mail.Fluent
 		IFluentMail XConfirmReadingTo(string address);
 		IFluentMail RequestReadReceipt();
 
-		IFluentMail Priority(Headers.Constants.MimePriority mimePriority);
+		IFluentMail Priority(MimePriority mimePriority);
 		IFluentMail XPriority(int priority);
-		IFluentMail Importance(Headers.Constants.MimeImportance mimeImportance);
-		IFluentMail Sensitivity(Headers.Constants.MimeSensitivity sensitivity);
+		IFluentMail Importance(MimeImportance mimeImportance);
+		IFluentMail Sensitivity(MimeSensitivity sensitivity);
 		IFluentMail PriorityHigh();
 		IFluentMail PriorityLow();
 
@@ -111,4 +113,4 @@ namespace Jalmetix.Mail.Fluent
 		void Send();
 	}
 
-} // namespace Jalmetix.Mail.Fluent
+} // namespace Limilabs.Mail.Fluent

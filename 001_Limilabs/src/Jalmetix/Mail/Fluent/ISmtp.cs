@@ -1,6 +1,6 @@
-using Jalmetix.Client;
+using Limilabs.Client.SMTP;
 
-namespace Jalmetix.Mail.Fluent
+namespace Limilabs.Mail.Fluent
 {
     /// <summary>
     /// Message abstraction that can send itself through a given Smtp client.

@@ -3,14 +3,19 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Limilabs.Mail.Appointments;
-using Limilabs.Mail.BusinessCard;
 using Limilabs.Mail.DKIM;
 using Limilabs.Mail.Headers;
 using Limilabs.Mail.MIME;
+using Limilabs.Client;
+using Limilabs.Client.SMTP;
 
 namespace Limilabs.Mail.Fluent
 {
-    class FluentMail : IFluentMail
+    /// <summary>
+    /// Builds a mail through a MailBuilder, one chained call per property; Create makes the mail
+    /// and the Send calls send it over SMTP.
+    /// </summary>
+    public class FluentMail : IFluentMail
     {
         protected readonly MailBuilder m_Builder;
 
@@ -241,24 +246,13 @@ namespace Limilabs.Mail.Fluent
 
         public IFluentMail SignWith(X509Certificate2 certificate)
         {
-            return SignWith(new SignatureConfiguration(certificate));
-        }
-
-        public IFluentMail SignWith(SignatureConfiguration configuration)
-        {
-            m_Builder.SignWith(configuration);
+            m_Builder.SignWith(certificate);
             return this;
         }
 
         public IFluentMail EncryptWith(X509Certificate2 certificate)
         {
             m_Builder.EncryptWith(certificate);
-            return this;
-        }
-
-        public IFluentMail EncryptWith(EncryptionConfiguration configuration)
-        {
-            m_Builder.EncryptWith(configuration);
             return this;
         }
 
@@ -274,27 +268,30 @@ namespace Limilabs.Mail.Fluent
             return this;
         }
 
-        public IFluentMail DKIMSign(List<DKIMSignatureConfiguration> configurations)
-        {
-            m_Builder.DKIMSign(configurations);
-            return this;
-        }
-
         public IFluentMail AddAppointment(Appointment appointment)
         {
             m_Builder.AddAppointment(appointment);
             return this;
         }
 
-        public IFluentMail AddVCard(VCard vCard)
-        {
-            m_Builder.AddVCard(vCard);
-            return this;
-        }
-
         public IMail Create()
         {
             return m_Builder.Create();
+        }
+
+        public INewSmtp UsingNewSmtp()
+        {
+            return new NewSmtp(this);
+        }
+
+        public INewSmtp UsingNewSmtp(string server)
+        {
+            return UsingNewSmtp().Server(server);
+        }
+
+        public void Send(Smtp client)
+        {
+            client.SendMessage(Create());
         }
     }
 }

@@ -35,6 +35,14 @@ namespace Limilabs.Mail.Headers
             get { return !string.IsNullOrEmpty(Key); }
         }
 
+        /// <summary>
+        /// A user-defined field, named with the "X-" prefix.
+        /// </summary>
+        internal bool IsCustomExtendedHeader
+        {
+            get { return Key.StartsWith("x-", StringComparison.Ordinal); }
+        }
+
         public static string NormalizeKey(string name)
         {
             return name.Trim().ToLowerInvariant();
