@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Limilabs.Mail.Apple;
+using Mail.IO;
 
 [___0__(217)]
 internal class AppleSingleParser
@@ -9,11 +10,11 @@ internal class AppleSingleParser
 	{
         AppleSingle appleSingle = new AppleSingle();
         MemoryStream memoryStream = new MemoryStream(data);
-        ___00__000 reader = new ___00__000(memoryStream);
-		appleSingle.MagicNumber = (MagicNumber)reader.__0();
-		appleSingle.Version = reader.__0();
-		reader.__0_(16L);
-        int count = reader.__();
+        BigEndianReader reader = new BigEndianReader(memoryStream);
+		appleSingle.MagicNumber = (MagicNumber)reader.ReadInt32();
+		appleSingle.Version = reader.ReadInt32();
+		reader.ReadBytes(16L);
+        int count = reader.ReadUInt16();
 		if (count < 0 || (long)count * 12L > memoryStream.Length - memoryStream.Position)
 		{
 			throw new InvalidDataException("Invalid AppleSingle entry count.");
@@ -21,9 +22,9 @@ internal class AppleSingleParser
 		for (int i = 0; i < count; i++)
 		{
 			appleSingle.Entries.Add(new Entry{
-				EntryId = (EntryId)reader.__0(),
-				_0 = reader.__0(),
-				__ = reader.__0()
+				EntryId = (EntryId)reader.ReadInt32(),
+				_0 = reader.ReadInt32(),
+				__ = reader.ReadInt32()
 			});
 		}
 		foreach (Entry entry in appleSingle.Entries)
@@ -35,7 +36,7 @@ internal class AppleSingleParser
 				throw new InvalidDataException("Invalid AppleSingle entry.");
 			}
 			memoryStream.Seek((long)entry._0, SeekOrigin.Begin);
-			entry.Data = reader.__0_(entry.__);
+			entry.Data = reader.ReadBytes(entry.__);
 		}
 		return appleSingle;
 	}

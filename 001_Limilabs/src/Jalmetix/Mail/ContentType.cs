@@ -274,6 +274,19 @@ namespace Limilabs.Mail.Headers {
 		public static readonly ContentType ApplicationXPkcs7Mime = Parse("application/x-pkcs7-mime");
 		public static readonly ContentType ApplicationPkcs7Signature = Parse("application/pkcs7-signature");
 		public static readonly ContentType ApplicationXPkcs7Signature = Parse("application/x-pkcs7-signature");
+		public static readonly ContentType TextRtf = Parse("text/rtf");
+		public static readonly ContentType ApplicationRtf = Parse("application/rtf");
+		public static readonly ContentType TextVCard = Parse("text/vcard");
+		public static readonly ContentType TextXVCard = Parse("text/x-vcard");
+		public static readonly ContentType ApplicationMacBinhex40 = Parse("application/mac-binhex40");
+		public static readonly ContentType ApplicationAppleFile = Parse("application/applefile");
+
+		/// <summary>
+		/// Whether the type is Rich Text Format (text/rtf or application/rtf).
+		/// </summary>
+		public static bool IsRtf(ContentType contentType) {
+			return contentType == TextRtf || contentType == ApplicationRtf;
+		}
 		#endregion
 	}
 }

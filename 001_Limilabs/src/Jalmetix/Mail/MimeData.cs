@@ -88,6 +88,21 @@ namespace Limilabs.Mail.MIME {
     }
 
     /// <summary>
+    /// Whether the part was made from a file found uuencoded in a text body (X-Uue2Mime header).
+    /// </summary>
+    internal bool XUue2Mime {
+      get {
+        return Headers.Contains("X-Uue2Mime");
+      }
+      set {
+        Headers.Remove("X-Uue2Mime");
+        if (value) {
+          Headers.Add("X-Uue2Mime", "true");
+        }
+      }
+    }
+
+    /// <summary>
     /// Returns whether the attachment has a filename.
     /// </summary>
     internal bool HasFilename() {

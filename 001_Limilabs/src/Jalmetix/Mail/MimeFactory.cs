@@ -155,6 +155,16 @@ namespace Limilabs.Mail.MIME {
 				|| contentType == Limilabs.Mail.Headers.ContentType.ApplicationXPkcs7Signature) {
 				// PKCS #7
 				return new MimePkcs7Signature(headerCollection);
+			} else if(contentType == Limilabs.Mail.Headers.ContentType.TextVCard
+				|| contentType == Limilabs.Mail.Headers.ContentType.TextXVCard) {
+				// Business card
+				return new MimeVCard(headerCollection);
+			} else if(contentType == Limilabs.Mail.Headers.ContentType.ApplicationMacBinhex40) {
+				// BinHex
+				return new MimeBinHex(headerCollection);
+			} else if(contentType == Limilabs.Mail.Headers.ContentType.ApplicationAppleFile) {
+				// AppleSingle
+				return new MimeAppleSingle(headerCollection);
 			} else if(contentType == null
 				|| contentType.MimeType == MimeType.Message
 				|| contentType.MimeType == MimeType.Text) {
@@ -169,7 +179,7 @@ namespace Limilabs.Mail.MIME {
 					return new MimeAlternative(headerCollection);
 					// Mixed
 				} else if(contentType.MimeSubtype == MimeSubtype.Mixed) {
-					return new MimeMultipart(headerCollection);
+					return new MimeMixed(headerCollection);
 					// Digest
 				} else if(contentType.MimeSubtype == MimeSubtype.Digest) {
 					return new MimeDigest(headerCollection);

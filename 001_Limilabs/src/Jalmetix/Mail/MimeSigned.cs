@@ -32,6 +32,15 @@ namespace Limilabs.Mail.MIME {
 			: base(headerCollection) {
 		}
 
+		/// <summary>
+		/// The part that was signed (the first child), or null when there are no parts.
+		/// </summary>
+		public MimeBase SignedPart {
+			get {
+				return Parts.Count > 0 ? Parts[0] : null;
+			}
+		}
+
 		internal void SetDefaultsForPkcs7Mime() {
 			ContentTypeHeader["protocol"] = "application/x-pkcs7-signature";
 		}

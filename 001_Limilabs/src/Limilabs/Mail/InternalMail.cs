@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using Limilabs.Mail.Appointments;
+using Limilabs.Mail.BusinessCard;
 using Limilabs.Mail.DKIM;
 using Limilabs.Mail.Headers;
 using Limilabs.Mail.MIME;
@@ -43,16 +44,51 @@ namespace Limilabs.Mail
         private readonly List<Appointment> _appointments = new List<Appointment>();
         private readonly List<MimeMessageDispositionNotification> _readReceipts = new List<MimeMessageDispositionNotification>();
         private readonly List<MimeDeliveryStatusNotification> _deliveryStatuses = new List<MimeDeliveryStatusNotification>();
+        private readonly List<VCard> _vCards = new List<VCard>();
 
         public InternalMail(MimeDocument document)
         {
-            SetDocument(document);
+            BindDocument(document);
+        }
+
+        /// <summary>
+        /// How the parts are read (see ReadParts).
+        /// </summary>
+        [field: NonSerialized]
+        internal MimeConfiguration MimeConfiguration { get; set; } = new MimeConfiguration();
+
+        /// <summary>
+        /// Replaces the document: the headers are bound to its root and its parts read anew.
+        /// </summary>
+        internal void SetDocument(MimeDocument document)
+        {
+            BindDocument(document);
+            ReadParts();
+        }
+
+        /// <summary>
+        /// Sorts the document's parts into the bodies and collections (MailPartsReader), with
+        /// this mail's MimeConfiguration; what an earlier read found is dropped first.
+        /// </summary>
+        internal void ReadParts()
+        {
+            TextData = null;
+            HtmlData = null;
+            RtfData = null;
+            _visuals.Clear();
+            _nonVisuals.Clear();
+            _alternatives.Clear();
+            _appointments.Clear();
+            _readReceipts.Clear();
+            _deliveryStatuses.Clear();
+            _vCards.Clear();
+            new MailPartsReader { MimeConfiguration = MimeConfiguration }.Build(this);
         }
 
         /// <summary>
         /// Binds every header object to the new document's root headers.
         /// </summary>
-        internal void SetDocument(MimeDocument document)
+        private void BindDocument(MimeDocument document)
         {
             Check.Argument(document, "document");
             _document = document;
@@ -285,6 +321,28 @@ namespace Limilabs.Mail
         }
 
         /// <summary>
+        /// The business cards of the message's text/vcard parts.
+        /// </summary>
+        public IList<VCard> VCards
+        {
+            get { return _vCards; }
+        }
+
+        /// <summary>
+        /// The message class of a TNEF part the mail was read from (X-Tnef2Mime-MessageClass header).
+        /// </summary>
+        internal string XTnef2MimeMessageClass
+        {
+            get { return Headers["X-Tnef2Mime-MessageClass"]; }
+            set
+            {
+                Headers.Remove("X-Tnef2Mime-MessageClass");
+                if (value != null)
+                    Headers.Add("X-Tnef2Mime-MessageClass", value);
+            }
+        }
+
+        /// <summary>
         /// A part shown with the body: inline or referred to by its Content-ID, it is a visual;
         /// otherwise it is another view of the body.
         /// </summary>
@@ -328,6 +386,11 @@ namespace Limilabs.Mail
         internal void AppendDeliveryStatus(MimeDeliveryStatusNotification notification)
         {
             _deliveryStatuses.Add(notification);
+        }
+
+        internal void AppendVCard(VCard vCard)
+        {
+            _vCards.Add(vCard);
         }
 
         public string RenderEml()

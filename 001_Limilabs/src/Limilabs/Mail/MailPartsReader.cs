@@ -9,7 +9,7 @@ namespace Limilabs.Mail
 
     internal class MailPartsReader
     {
-        private ParsedMail mail;
+        private InternalMail mail;
         private List<MimeData> mimeDatas;
         private MimeConfiguration configuration;
 
@@ -24,13 +24,13 @@ namespace Limilabs.Mail
             this.MimeConfiguration = new MimeConfiguration();
         }
 
-        public ParsedMail Build(MimeDocument document)
+        public InternalMail Build(MimeDocument document)
         {
-            Build(new ParsedMail(document));
+            Build(new InternalMail(document));
             return mail;
         }
 
-        public void Build(ParsedMail parsedMail)
+        public void Build(InternalMail parsedMail)
         {
             mail = parsedMail;
             mimeDatas = new List<MimeData>();
@@ -50,7 +50,7 @@ namespace Limilabs.Mail
             if (data.ContentDisposition.Value == MimeDisposition.Attachment)
                 return;
 
-            if (data.ContentType == ContentType.TextPlain)
+            if (data.ContentType == ContentType.TextPlain || data.ContentType == null)
             {
                 mimeDatas.Add(data);
                 if (mail.TextData == null)
@@ -83,7 +83,7 @@ namespace Limilabs.Mail
             if (data is MimeCalendar)
             {
                 mimeDatas.Add(data);
-                Appointments.Appointment appointment = ((MimeCalendar)data).Appointment;
+                Appointments.Appointment appointment = ((MimeCalendar)data).GetAppointment();
                 if (appointment != null)
                 {
                     mail.AppendAppointment(appointment);
@@ -106,7 +106,7 @@ namespace Limilabs.Mail
                 return;
             }
 
-            if (data is MimeTnef)
+            if (data is MimeMsTnef)
             {
                 if (MimeConfiguration.ProcessTnefAutomatically)
                     return;
@@ -313,8 +313,8 @@ namespace Limilabs.Mail
 
         private void AddPart(MimeData data)
         {
-            if ((data is MimeTnef) && (MimeConfiguration.ProcessTnefAutomatically))
-                AddTnef((MimeTnef)data);
+            if ((data is MimeMsTnef) && (MimeConfiguration.ProcessTnefAutomatically))
+                AddTnef((MimeMsTnef)data);
             else if ((data is MimeBinHex) && (MimeConfiguration.ProcessBinHexAutomatically))
                 AddBinHexAttachment((MimeBinHex)data);
             else if ((data is MimeAppleSingle) && (MimeConfiguration.ProcessAppleAutomatically))
@@ -333,8 +333,8 @@ namespace Limilabs.Mail
         private void AddCalendar(MimeCalendar calendar)
         {
             mail.AppendAttachment(calendar);
-            if (calendar.Appointment != null)
-                mail.AppendAppointment(calendar.Appointment);
+            if (calendar.GetAppointment() != null)
+                mail.AppendAppointment(calendar.GetAppointment());
         }
 
         private void AddVCard(MimeVCard vcard)
@@ -392,9 +392,9 @@ namespace Limilabs.Mail
             }
         }
 
-        private void AddTnef(MimeTnef tnef)
+        private void AddTnef(MimeMsTnef tnef)
         {
-            foreach (MimeData md in tnef.GetData())
+            foreach (MimeData md in tnef.GetAttachments())
             {
                 mail.AppendAttachment(md);
             }
@@ -402,21 +402,21 @@ namespace Limilabs.Mail
             foreach (MimeCalendar cal in tnef.GetCalendars())
             {
                 mail.AppendAttachment(cal);
-                mail.AppendAppointment(cal.Appointment);
+                mail.AppendAppointment(cal.GetAppointment());
             }
 
-            mail.XTnef2MimeMessageClass = tnef.TnefMessage?.MessageClass;
+            mail.XTnef2MimeMessageClass = tnef.MessageClass;
 
             if (mail.RtfData == null)
-                mail.RtfData = tnef.GetRtfData();
+                mail.RtfData = tnef.GetRtf();
 
             if (mail.TextData == null)
-                mail.TextData = tnef.GetTextData();
+                mail.TextData = tnef.GetText();
 
             if (mail.HtmlData == null)
-                mail.HtmlData = tnef.GetHtmlData();
+                mail.HtmlData = tnef.GetHtml();
 
-            MimeMessageDispositionNotification dsn = tnef.GetReadReceipt();
+            MimeMessageDispositionNotification dsn = tnef.GetDispositionNotification();
             if (dsn != null)
             {
                 bool dsnFound = mail.ReadReceipts.Any(x => x.OriginalMessageID == dsn.OriginalMessageID);
@@ -427,7 +427,7 @@ namespace Limilabs.Mail
             }
 
 
-            MimeDeliveryStatusNotification mdn = tnef.GetDeliveryStatusNotification();
+            MimeDeliveryStatusNotification mdn = tnef.GetDeliveryStatus();
             if (mdn != null)
             {
                 bool mdnFound = mail.DeliveryStatuses.Any(x => x.FirstRecipient == mdn.FirstRecipient);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net;
 using System.Text;
 
 namespace Mail.IO;
@@ -24,12 +25,12 @@ class BigEndianReader
     }
     public short ReadInt16()
     {
-        return ___0000___.___(BitConverter.ToInt16(ReadBytes(2L), 0));
+        return IPAddress.NetworkToHostOrder(BitConverter.ToInt16(ReadBytes(2L), 0));
     }
 
     public int ReadInt32()
     {
-        return ___0000___.__00(BitConverter.ToInt32(ReadBytes(4L), 0));
+        return IPAddress.NetworkToHostOrder(BitConverter.ToInt32(ReadBytes(4L), 0));
     }
 
     public uint ReadUInt32()
@@ -44,11 +45,17 @@ class BigEndianReader
 
     public byte[] ReadBytes(long count)
     {
-        return ___00__0__.__0(this.BaseStream, count);
+        byte[] bytes = new BinaryReader(this.BaseStream).ReadBytes(checked((int)count));
+        if (bytes.Length != count)
+            throw new EndOfStreamException();
+        return bytes;
     }
 
     public byte ReadByte()
     {
-        return ___00__0__.___(this.BaseStream);
+        int value = this.BaseStream.ReadByte();
+        if (value == -1)
+            throw new EndOfStreamException();
+        return (byte)value;
     }
 }

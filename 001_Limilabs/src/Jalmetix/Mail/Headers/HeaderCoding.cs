@@ -130,7 +130,7 @@ namespace Limilabs.Mail.Headers
             switch (headerEncoding) {
                 case HeaderEncoding.Base64:
                     var ctr = new Base64();
-                    dataToAdd = ctr.EncodeBytes(data);
+                    dataToAdd = ctr.EncodeString(header, encoding);
                     type = 'B';
                     break;
 

@@ -9,9 +9,17 @@ namespace Limilabs.Mail.Builders
     {
         public MimeConfiguration MimeConfiguration { get; set; }
 
+        /// <summary>
+        /// The mail's bodies and collections are read from the document's parts with this
+        /// builder's MimeConfiguration.
+        /// </summary>
         public IMail From(MimeDocument document)
         {
-            return new InternalMail(document);
+            InternalMail mail = new InternalMail(document);
+            if (MimeConfiguration != null)
+                mail.MimeConfiguration = MimeConfiguration;
+            mail.ReadParts();
+            return mail;
         }
     }
 }

@@ -1,0 +1,23 @@
+namespace Limilabs.Mail.Apple
+{
+    /// <summary>
+    /// One entry of an AppleSingle file: its id, where it starts (_0) and how long it is (__),
+    /// as the entry descriptor gives them, and the bytes read from there.
+    /// </summary>
+    internal class Entry
+    {
+        public EntryId EntryId { get; set; }
+
+        /// <summary>
+        /// Offset of the entry's data from the start of the file.
+        /// </summary>
+        public int _0 { get; set; }
+
+        /// <summary>
+        /// Length of the entry's data.
+        /// </summary>
+        public int __ { get; set; }
+
+        public byte[] Data { get; set; }
+    }
+}
