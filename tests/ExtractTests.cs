@@ -21,21 +21,7 @@ namespace Tests
                 + "--b1\r\nContent-Type: application/pdf\r\nContent-ID: <doc@x>\r\nContent-Disposition: attachment; filename=\"doc.pdf\"\r\n"
                 + "Content-Transfer-Encoding: base64\r\n\r\nJVBERg==\r\n"
                 + extraPart + "--b1--\r\n";
-            IMail mail = new MailBuilder().CreateFromEml(eml);
-            // Until MailPartsReader is joined, the bodies and visuals are sorted here as it would.
-            var internalMail = (InternalMail)mail;
-            var parts = ((MimeMultipart)mail.Document.Root).Parts;
-            var main = (MimeText)parts[0];
-            if (main.ContentType == ContentType.TextHtml) internalMail.HtmlData = main;
-            else if (main.ContentType == ContentType.TextPlain) internalMail.TextData = main;
-            else internalMail.RtfData = main;
-            for (int i = 1; i < parts.Count; i++)
-            {
-                var data = (MimeData)parts[i];
-                if (data.ContentDisposition.Value == MimeDisposition.Attachment) internalMail.AppendAttachment(data);
-                else internalMail.PlusVisualAlternative(data);
-            }
-            return mail;
+            return new MailBuilder().CreateFromEml(eml);
         }
 
         [Fact]

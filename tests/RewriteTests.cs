@@ -31,36 +31,9 @@ namespace Tests
             return builder;
         }
 
-        /// <summary>
-        /// Parses through the library; while the parse read side (MailPartsReader) is not joined,
-        /// the mail's bodies, visuals and attachments are filled here as it will fill them.
-        /// </summary>
         private static IMail Parse(string eml)
         {
-            var mail = (InternalMail)new MailBuilder().CreateFromEml(eml);
-            if (!mail.IsText && !mail.IsHtml && mail.Attachments.Count == 0)
-                Fill(mail, mail.Document.Root, false);
-            return mail;
-        }
-
-        private static void Fill(InternalMail mail, MimeBase part, bool visual)
-        {
-            if (part is MimeMultipart multipart)
-            {
-                for (int i = 0; i < multipart.Parts.Count; i++)
-                    Fill(mail, multipart.Parts[i], multipart is MimeRelated && i > 0);
-                return;
-            }
-            var data = (MimeData)part;
-            bool body = data.ContentDisposition.Value != MimeDisposition.Attachment && !visual;
-            if (body && data.ContentType == ContentType.TextPlain && mail.TextData == null)
-                mail.TextData = (MimeText)data;
-            else if (body && data.ContentType == ContentType.TextHtml && mail.HtmlData == null)
-                mail.HtmlData = (MimeText)data;
-            else if (visual)
-                mail.PlusVisualAlternative(data);
-            else
-                mail.AppendAttachment(data);
+            return new MailBuilder().CreateFromEml(eml);
         }
 
         private static IMail Rendered(IMail mail)
