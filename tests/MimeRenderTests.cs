@@ -57,5 +57,43 @@ namespace Tests
             Assert.Equal("dane ż.bin", attachment.FileName);
             Assert.Equal(MimeEncoding.Base64, attachment.ContentTransferEncoding);
         }
+
+        [Fact]
+        public void BuiltMessageRenderedAndParsedBackIsTheSame()
+        {
+            var builder = new MailBuilder();
+            builder.From.Add(new MailBox("alice@example.com", "Alice"));
+            builder.To.Add(new MailBox("bob@example.com", "Bob"));
+            builder.Bcc.Add(new MailBox("hidden@example.com", "Hidden"));
+            builder.ReplyTo.Add(new MailBox("replies@example.com", "Replies"));
+            builder.Subject = "Report";
+            builder.Html = "<p>See <img src=\"cid:chart\"></p>";
+            builder.Text = "See the chart";
+            MimeData chart = builder.AddVisual(new byte[] { 137, 80, 78, 71 });
+            chart.ContentId = "chart";
+            builder.AddAttachment(new byte[] { 1, 2, 3 }).FileName = "a.bin";
+            builder.AddAttachment(new byte[] { 4, 5 }).FileName = "b.bin";
+            builder.PriorityHigh();
+            builder.AddCustomHeader("X-Tracking", "42");
+            builder.RequestReadReceipt();
+            IMail built = builder.Create();
+
+            IMail parsed = new MailBuilder().CreateFromEml(built.RenderEml());
+
+            Assert.Equal(built.Subject, parsed.Subject);
+            Assert.Equal(built.MessageID, parsed.MessageID);
+            Assert.Equal("hidden@example.com", ((MailBox)parsed.Bcc[0]).Address);
+            Assert.Equal("replies@example.com", ((MailBox)parsed.ReplyTo[0]).Address);
+            Assert.Equal(MimePriority.Urgent, parsed.Priority);
+            Assert.Equal(MimeImportance.High, parsed.Importance);
+            Assert.Equal(1, parsed.XPriority);
+            Assert.Equal("42", parsed.Headers["X-Tracking"]);
+            Assert.Equal("alice@example.com", parsed.NotificationTo[0].Address);
+            Assert.Equal("See the chart", parsed.Text);
+            Assert.Equal(builder.Html, parsed.Html);
+            Assert.Equal(new byte[] { 137, 80, 78, 71 }, parsed.Visuals["chart"].Data);
+            Assert.Equal(new[] { "a.bin", "b.bin" }, parsed.NonVisuals.ToList().ConvertAll(x => x.FileName));
+            Assert.Equal(new byte[] { 4, 5 }, parsed.NonVisuals[1].Data);
+        }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-namespace Jalmetix.Mail.Headers
+namespace Limilabs.Mail.Headers
 {
     [Serializable]
     public class ContentIdHeaderHelper

@@ -1,4 +1,4 @@
-namespace Jalmetix.Mail.Headers
+namespace Limilabs.Mail.Headers
 {
     // ReSharper disable PossibleInterfaceMemberAmbiguity
     /// <summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Jalmetix.Mail.Headers
+namespace Limilabs.Mail.Headers
 {
     /// <summary>
     /// Interface to list of mailboxes.

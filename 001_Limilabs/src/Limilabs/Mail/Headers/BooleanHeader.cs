@@ -3,7 +3,7 @@ using System;
 namespace Limilabs.Mail.Headers
 {
     [Serializable]
-    class BooleanHeader : NullableValueHeader<bool>
+    class BooleanHeader : NullableHeaderValue<bool>
     {
         public BooleanHeader(string header) : base(header)
         {

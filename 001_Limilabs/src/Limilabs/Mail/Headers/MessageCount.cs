@@ -9,7 +9,7 @@ namespace Limilabs.Mail.Headers
         protected override int? Parse(string value)
         {
             int count;
-            if (int.TryParse(new EncodedWordDecoder().Decode(value), out count))
+            if (int.TryParse(HeaderCoding.Decode(value), out count))
                 return count;
             return null;
         }
