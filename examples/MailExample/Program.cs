@@ -20,6 +20,7 @@ internal static class Program
         MimeData chart = builder.AddVisual(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });
         chart.ContentId = "chart";
         chart.FileName = "chart.png";
+        chart.ContentType = new ContentType("image", "png");
         builder.AddAttachment(Encoding.UTF8.GetBytes("q4;1200\r\n")).FileName = "report.csv";
         File.WriteAllText(eml, builder.Create().RenderEml());
         Console.WriteLine("Rendered to " + eml);
