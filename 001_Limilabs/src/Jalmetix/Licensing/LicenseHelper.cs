@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 
 #endregion
 
-namespace Jalmetix.Licensing
+namespace Limilabs.Mail.Licensing
 {
     /// <summary>
     /// License file helper

@@ -9,5 +9,6 @@ namespace Limilabs.Client
         public const string NotConnected = "Not connected to the server.";
         public const string Client = "C: ";
         public const string ConnectionClosed = "The server closed the connection.";
+        public const string NoCurrentFolder = "No folder is selected.";
     }
 }

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Jalmetix.Mail;
-using Jalmetix.Mail.Headers;
+using Limilabs.Mail;
+using Limilabs.Mail.Headers;
 
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
     /// <summary>
     /// Envelope data for one message from a FETCH reply. MessageNumber is set at construction.
@@ -60,6 +60,18 @@ namespace Jalmetix.Client.IMAP
             MessageNumber = seqno;
         }
 
+        /// <summary>
+        /// Fills the envelope from a message's FETCH data; false when the data has no ENVELOPE.
+        /// </summary>
+        internal bool Parse(TokenPart data)
+        {
+            if (data.GetPart("ENVELOPE") == null)
+                return false;
+
+            FromTokenPart(data);
+            return true;
+        }
+
         internal Envelope FromEnvelopeResponse(string response)
         {
             return FromTokenPart(TokenPart.Parse(response));
@@ -81,7 +93,7 @@ namespace Jalmetix.Client.IMAP
             // The ENVELOPE fields are read by position: 0 date, 1 subject, 2 from, 3 sender, 4
             // reply-to, 5 to, 6 cc, 7 bcc, 8 in-reply-to, 9 message-id.
             TokenPart envelopePart = token.GetPart("ENVELOPE");
-            Date = DateTimeParser.Parse(envelopePart.GetString(0));
+            Date = HeaderDateParser.Parse(envelopePart.GetString(0));
             Subject = fixEmpty(envelopePart.GetString(1));
 
             From = parseMailbox(envelopePart.GetParts()[2]);
@@ -98,7 +110,7 @@ namespace Jalmetix.Client.IMAP
 
             // Runs after the HeaderDecoder pass in fixEmpty, so Subject goes through both decoders
             // in this order.
-            Subject = Header.Text(this.Subject);
+            Subject = HeaderCoding.Decode(this.Subject);
 
             return this;
         }
@@ -182,7 +194,7 @@ namespace Jalmetix.Client.IMAP
         /// </summary>
         private static string fixEmpty(string input)
         {
-            return HeaderDecoder.Decode(input);
+            return HeaderCoding.Decode(input);
         }
 
         #endregion

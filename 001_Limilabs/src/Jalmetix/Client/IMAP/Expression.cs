@@ -1,8 +1,9 @@
 using System;
 using System.Linq;
-using Jalmetix.Mail;
+using Limilabs.Mail;
+using Limilabs.Client.IMAP.Queries;
 
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
     /// <summary>
     /// Factory for search criteria. Results nest through And, Or and Not, and FluentSearch renders
@@ -17,7 +18,7 @@ namespace Jalmetix.Client.IMAP
 
         public static ICriterion Subject(string subject)
         {
-            return new SubjectCriterion(subject);
+            return new KeyValueCriterion("SUBJECT", subject);
         }
 
         /// <summary>
@@ -38,27 +39,27 @@ namespace Jalmetix.Client.IMAP
 
         public static ICriterion UID(Range range)
         {
-            return new UIDCriterion(range);
+            return new RangeCriterion(range);
         }
 
         public static ICriterion From(string from)
         {
-            return new FromCriterion(from);
+            return new KeyValueCriterion("FROM", from);
         }
 
         public static ICriterion To(string to)
         {
-            return new ToCriterion(to);
+            return new KeyValueCriterion("TO", to);
         }
 
         public static ICriterion Cc(string cc)
         {
-            return new CcCriterion(cc);
+            return new KeyValueCriterion("CC", cc);
         }
 
         public static ICriterion Bcc(string bcc)
         {
-            return new BccCriterion(bcc);
+            return new KeyValueCriterion("BCC", bcc);
         }
 
         public static ICriterion Not(ICriterion criterion)
@@ -68,27 +69,27 @@ namespace Jalmetix.Client.IMAP
 
         public static ICriterion HasFlag(Flag flag)
         {
-            return new HasFlagCriterion(flag);
+            return new FlagCriterion(flag);
         }
 
         public static ICriterion Body(string text)
         {
-            return new BodyCriterion(text);
+            return new KeyValueCriterion("BODY", text);
         }
 
         public static ICriterion Text(string text)
         {
-            return new TextCriterion(text);
+            return new KeyValueCriterion("TEXT", text);
         }
 
         public static ICriterion Larger(long largerThan)
         {
-            return new LargerCriterion(largerThan);
+            return new KeyValueCriterion("LARGER", largerThan.ToString());
         }
 
         public static ICriterion Smaller(long smallerThan)
         {
-            return new SmallerCriterion(smallerThan);
+            return new KeyValueCriterion("SMALLER", smallerThan.ToString());
         }
 
         /// <summary>
@@ -97,37 +98,37 @@ namespace Jalmetix.Client.IMAP
         /// </summary>
         public static ICriterion On(DateTime dateTime)
         {
-            return new DateCompareCriterion("ON", dateTime);
+            return new DateCriterion("ON", dateTime);
         }
 
         public static ICriterion SentOn(DateTime dateTime)
         {
-            return new DateCompareCriterion("SENTON", dateTime);
+            return new DateCriterion("SENTON", dateTime);
         }
 
         public static ICriterion Before(DateTime dateTime)
         {
-            return new DateCompareCriterion("BEFORE", dateTime);
+            return new DateCriterion("BEFORE", dateTime);
         }
 
         public static ICriterion SentBefore(DateTime dateTime)
         {
-            return new DateCompareCriterion("SENTBEFORE", dateTime);
+            return new DateCriterion("SENTBEFORE", dateTime);
         }
 
         public static ICriterion Since(DateTime dateTime)
         {
-            return new DateCompareCriterion("SINCE", dateTime);
+            return new DateCriterion("SINCE", dateTime);
         }
 
         public static ICriterion SentSince(DateTime dateTime)
         {
-            return new DateCompareCriterion("SENTSINCE", dateTime);
+            return new DateCriterion("SENTSINCE", dateTime);
         }
 
         public static ICriterion Header(string header,string value)
         {
-            return new HeaderCriterion(header,value);
+            return new PrefixedCriterion(header,value);
         }
 
         /// <summary>
@@ -136,7 +137,7 @@ namespace Jalmetix.Client.IMAP
         /// </summary>
         public static ICriterion HasKeyword(string keyword)
         {
-            return new GmailStringCompareCriterion("X-GM-RAW", keyword);
+            return new KeyValueCriterion("X-GM-RAW", keyword);
         }
 
         /// <summary>
@@ -144,22 +145,22 @@ namespace Jalmetix.Client.IMAP
         /// </summary>
         public static ICriterion GmailMessageId(string messageId)
         {
-            return new GmailStringCompareCriterion("X-GM-MSGID", messageId);
+            return new KeyValueCriterion("X-GM-MSGID", messageId);
         }
 
         public static ICriterion GmailThreadId(string threadId)
         {
-            return new GmailStringCompareCriterion("X-GM-THRID", threadId);
+            return new KeyValueCriterion("X-GM-THRID", threadId);
         }
 
         public static ICriterion GmailRawSearch(string search)
         {
-            return new GmailStringCompareCriterion("X-GM-RAW", search);
+            return new KeyValueCriterion("X-GM-RAW", search);
         }
 
         public static ICriterion GmailLabel(string label)
         {
-            return new GmailStringCompareCriterion("X-GM-LABELS", label);
+            return new KeyValueCriterion("X-GM-LABELS", label);
         }
     }
 }

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
     /// <summary>
     /// Builds a search command from a criterion. Sending happens only in GetList or in the implicit
@@ -20,6 +22,23 @@ namespace Jalmetix.Client.IMAP
 
         private bool hasUsedEncoding;
         private Encoding encoding;
+
+        /// <summary>
+        /// A search that the client runs (UID mode).
+        /// </summary>
+        internal FluentSearch(Imap imap) : this(commands => imap.ExecuteCommand(imap.Command(commands.Command)), true)
+        {
+        }
+
+        /// <summary>
+        /// What the server supports, as the client read it.
+        /// </summary>
+        public ImapCapabilities SearchSettings { get; set; }
+
+        /// <summary>
+        /// Whether the server answers ESEARCH.
+        /// </summary>
+        public bool UseESearch { get; set; }
 
         internal FluentSearch(ImapCommandExecutor executor, bool isUidMode)
         {
@@ -86,6 +105,12 @@ namespace Jalmetix.Client.IMAP
             return new SearchResult(response).Ids();
         }
 
+        public async Task<List<long>> GetListAsync(CancellationToken cancel = default)
+        {
+            cancel.ThrowIfCancellationRequested();
+            return GetList();
+        }
+
         internal ImapCommandList BuildCommandList()
         {
             ThrowIfNoCriterion();
@@ -100,17 +125,17 @@ namespace Jalmetix.Client.IMAP
             if (IsUidMode)
             {
                 commands.Add(new ImapCommand("UID"));
-                commands.Add(new ImapCommand("SEARCH"));
+                commands.Add(new ImapCommand(' '));
             }
 
             if (HasSorter)
             {
                 commands.Add(new ImapCommand("RETURN"));
-                commands.Add(new ImapCommand("SEARCH"));
+                commands.Add(new ImapCommand(' '));
                 commands.Add(new ImapCommand("(ALL)"));
                 this.AddSorter(commands);
                 commands.Add(new ImapCommand("CHARSET"));
-                commands.Add(new ImapCommand("SEARCH"));
+                commands.Add(new ImapCommand(' '));
                 // The sort path always names a charset and falls back to US-ASCII. The plain path
                 // names one only when an encoding was chosen.
                 if (classEncoding == null)
@@ -121,18 +146,18 @@ namespace Jalmetix.Client.IMAP
                 {
                     commands.Add(new ImapCommand(classEncoding.HeaderName.ToUpper()));
                 }
-                commands.Add(new ImapCommand("SEARCH"));
+                commands.Add(new ImapCommand(' '));
             }
             else
             {
                 commands.Add(new ImapCommand("SEARCH"));
-                commands.Add(new ImapCommand("SEARCH"));
+                commands.Add(new ImapCommand(' '));
                 if (classEncoding != null)
                 {
                     commands.Add(new ImapCommand("CHARSET"));
-                    commands.Add(new ImapCommand("SEARCH"));
+                    commands.Add(new ImapCommand(' '));
                     commands.Add(new ImapCommand(classEncoding.HeaderName.ToUpper()));
-                    commands.Add(new ImapCommand("SEARCH"));
+                    commands.Add(new ImapCommand(' '));
                     
                 }
             }
@@ -181,15 +206,14 @@ namespace Jalmetix.Client.IMAP
 
         private bool HasSorter { get { return sorter != null; } }
 
-        private void AddSorter(List<ImapCommand> commands)
+        private void AddSorter(ImapCommand commands)
         {
             sorter.Render(commands);
         }
 
         /// <summary>
-        /// An explicit UseEncoding choice wins, even null. Otherwise the criterion is rendered into
-        /// a scratch list, and any non-ASCII part selects UTF-8. All-ASCII criteria get no
-        /// encoding.
+        /// An explicit UseEncoding choice wins, even null. Otherwise a criterion that is not all
+        /// ASCII selects UTF-8. All-ASCII criteria get no encoding.
         /// </summary>
         private Encoding findGoodEncoding()
         {
@@ -198,10 +222,7 @@ namespace Jalmetix.Client.IMAP
                 return encoding;
             }
 
-            List<ImapCommand> tempCommand = new List<ImapCommand>();
-            criterion.Render(tempCommand);
-
-            if (!hasUsedEncoding && tempCommand.Find(delegate(ImapCommand cmd) { return !cmd.IsAscii(); }) != null)
+            if (!hasUsedEncoding && !criterion.IsASCII())
             {
                 return Encoding.UTF8;
             }

@@ -1,6 +1,6 @@
-using Jalmetix.Mail;
+using Limilabs.Mail;
 
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
     /// <summary>
     /// Folder attributes from LIST replies. The X-prefixed names and the standard special-use names

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
     /// <summary>
     /// One folder from a LIST reply: its name, hierarchy separator and attributes.
@@ -33,6 +33,44 @@ namespace Jalmetix.Client.IMAP
         }
 
         internal FolderInfo(string name, char? separatorCharacter) : this(name, separatorCharacter, new List<FolderFlag>()) { }
+
+        /// <summary>
+        /// The inbox; every server has it under this name.
+        /// </summary>
+        public static FolderInfo Inbox
+        {
+            get { return new FolderInfo("INBOX", null); }
+        }
+
+        /// <summary>
+        /// The full name, separators included (the name as listed).
+        /// </summary>
+        public string FullName { get { return Name; } }
+
+        /// <summary>
+        /// The separator; '\0' when the server has no hierarchy.
+        /// </summary>
+        public char Separator { get { return SeparatorCharacter ?? '\0'; } }
+
+        /// <summary>
+        /// The folder this one was listed under; null for a top folder.
+        /// </summary>
+        public FolderInfo Parent { get; private set; }
+
+        /// <summary>
+        /// The folders listed under this one.
+        /// </summary>
+        public List<FolderInfo> SubFolders { get; } = new List<FolderInfo>();
+
+        public bool HasSubfolders { get { return SubFolders.Count > 0; } }
+
+        public bool HasNoChildren { get { return HasChildren == false; } }
+
+        internal void AddChild(FolderInfo child)
+        {
+            child.Parent = this;
+            SubFolders.Add(child);
+        }
 
         /// <summary>
         /// The folders status

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
     /// <summary>
     /// Gmail labels of one message from a FETCH reply. MessageNumber is set at construction, and

@@ -4,9 +4,9 @@ using System.Security.Cryptography.X509Certificates;
 using System.Security.Authentication;
 using System;
 using System.Collections.Generic;
-using Jalmetix.Mail;
+using Limilabs.Mail;
 
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
     #region Flags Class
     /// <summary>
@@ -73,6 +73,18 @@ namespace Jalmetix.Client.IMAP
         /// For searching only
         /// </summary>
         public static readonly Flag Unflagged = new Flag(hv.avv(-1291989289));
+        /// <summary>
+        /// In PERMANENTFLAGS: new keywords may be created. Not a flag of a message.
+        /// </summary>
+        public static readonly Flag Star = new Flag(@"\*");
+
+        /// <summary>
+        /// Refuses a missing flag before it is sent.
+        /// </summary>
+        internal static void EnsureValid(Flag flag)
+        {
+            hz.awe(flag, "flag");
+        }
 
         /// <summary>
         /// This is System Flag - starts with '\'
@@ -145,90 +157,4 @@ namespace Jalmetix.Client.IMAP
         }
     }
     #endregion
-
-    #region Folder status
-    /// <summary>
-    /// IMAP Folder Status
-    /// </summary>
-    public class FolderStatus
-    {
-        private long _count;
-        private long _recent;
-        private long _uidValidity;
-        private long _uidNext;
-        /// <summary>
-        /// Event calls on attribute's set
-        /// </summary>
-        internal event EventHandler OnStatusChanged;
-        /// <summary>
-        /// Only the library creates statuses. Flags starts empty and is never reassigned outside
-        /// this constructor, so it is never null.
-        /// </summary>
-        internal FolderStatus()
-        {
-            Flags = new List<Flag>();
-        }
-
-        /// <summary>
-        /// Message quantity
-        /// </summary>
-        public long MessageCount
-        {
-            get { return _count; }
-            set
-            {
-                // Every assignment raises the event, even when the value is unchanged. Changes
-                // made through the Flags list do not raise it.
-                _count = value;
-                RaiseOnStatusChanged();
-            }
-        }
-
-        /// <summary>
-        /// recent messages
-        /// </summary>
-        public long Recent
-        {
-            get { return _recent; }
-            set
-            {
-                _recent = value;
-                RaiseOnStatusChanged();
-            }
-        }
-
-        public long UIDValidity
-        {
-            get { return _uidValidity; }
-            set
-            {
-                _uidValidity = value;
-                RaiseOnStatusChanged();
-            }
-        }
-
-        public long UIDNext
-        {
-            get { return _uidNext; }
-            set
-            {
-                _uidNext = value;
-                RaiseOnStatusChanged();
-            }
-        }
-
-        /// <summary>
-        /// Folder's flags
-        /// </summary>
-        public List<Flag> Flags { get; private set; }
-
-        private void RaiseOnStatusChanged()
-        {
-            // With no subscribers the event is null, so raising it without this check would throw.
-            if (OnStatusChanged != null)
-                OnStatusChanged(this, EventArgs.Empty);
-        }
-    }
-    #endregion
-
 }

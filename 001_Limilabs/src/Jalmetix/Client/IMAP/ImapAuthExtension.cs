@@ -1,7 +1,7 @@
 /////////////////////////////////////////////////////////////////////
 //  Implementation reference: http://tools.ietf.org/html/rfc1731   //
 /////////////////////////////////////////////////////////////////////
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
 	/// <summary>
 	/// Denotes that the server supports AUTHENTICATE command

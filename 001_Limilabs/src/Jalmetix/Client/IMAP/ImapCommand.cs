@@ -1,6 +1,8 @@
+using System.IO;
 using System.Text;
+using Limilabs.Mail.Common;
 
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
     public class ImapCommand
     {
@@ -17,6 +19,92 @@ namespace Jalmetix.Client.IMAP
         }
         internal ImapCommand(char command) : this(command.ToString(), false)
         {
+        }
+
+        /// <summary>
+        /// A command being built: the client sets its tag, and the parts are added one by one.
+        /// </summary>
+        internal ImapCommand() : this(string.Empty, false)
+        {
+        }
+
+        /// <summary>
+        /// Tag that the command is sent with and its final reply comes back with.
+        /// </summary>
+        internal string Tag { get; set; }
+
+        internal ImapConfiguration Configuration { get; set; }
+
+        /// <summary>
+        /// The client's reader of server lines, for the continuation ("+") a literal waits for.
+        /// </summary>
+        internal TextReader Reader { get; set; }
+
+        /// <summary>
+        /// Adds text as it is.
+        /// </summary>
+        internal void Add(string text)
+        {
+            Command += text;
+        }
+
+        /// <summary>
+        /// Adds a part of a token list (quoted when it asks for it).
+        /// </summary>
+        internal void Add(ImapCommand part)
+        {
+            Add(part.AutoQuote().Command);
+        }
+
+        /// <summary>
+        /// Adds a folder's name as an argument.
+        /// </summary>
+        internal void Add(FolderInfo folder)
+        {
+            AddArgument(folder.Name);
+        }
+
+        /// <summary>
+        /// Adds a folder's name as an argument.
+        /// </summary>
+        internal void AddFolder(FolderInfo folder)
+        {
+            Add(folder);
+        }
+
+        /// <summary>
+        /// Adds the LIST pattern of a folder's children: its name and separator.
+        /// </summary>
+        internal void AddFolderPattern(FolderInfo folder)
+        {
+            AddArgument(folder.ToListName());
+        }
+
+        internal void AddSpace()
+        {
+            Add(" ");
+        }
+
+        /// <summary>
+        /// Adds a string argument, quoted when it is empty or holds a space or a special
+        /// character; null is sent as NIL.
+        /// </summary>
+        internal void AddArgument(string argument)
+        {
+            if (argument == null)
+            {
+                Add("NIL");
+                return;
+            }
+            Add(new ImapCommand(argument, true));
+        }
+
+        /// <summary>
+        /// The command line as sent: tag, space, command.
+        /// </summary>
+        public override string ToString()
+        {
+            return Tag + " " + Command;
         }
 
         internal string Command
@@ -61,7 +149,7 @@ namespace Jalmetix.Client.IMAP
         internal ImapCommand Encode(Encoding encoding)
         {
             byte[] encodedBytes = encoding.GetBytes(Command);
-            return new ImapCommand(Ascii.GetString(encodedBytes), Quoted);
+            return new ImapCommand(Encoding.ASCII.GetString(encodedBytes), Quoted);
         }
         internal ImapCommand AutoQuote()
         {
@@ -77,7 +165,7 @@ namespace Jalmetix.Client.IMAP
                     ContainsAsterisk ||
                     ContainsPercent)
                 {
-                    command = '"' + command.QuotedPrintableEncode() + '"';
+                    command = command.Wrap();
                 }
             }
             // The result is always unquoted, so calling AutoQuote on it again never adds a second

@@ -1,9 +1,9 @@
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
 	/// <summary>
 	/// Implementation reference: http://tools.ietf.org/html/rfc3501
 	/// </summary>
-	public class ImapExtension : Jalmetix.Mail.BasicConstant
+	public class ImapExtension : Limilabs.Mail.BasicConstant
 	{
 	    /// <summary>
 	    /// Internal so callers use the static instances; subclasses pass their capability name
@@ -70,6 +70,22 @@ namespace Jalmetix.Client.IMAP
 		/// Reference: http://tools.ietf.org/html/rfc4959
 		/// </summary>
 		public static ImapExtension SASLIR = new ImapExtension("SASL-IR");
+
+		/// <summary>
+		/// http://tools.ietf.org/html/rfc4731
+		/// </summary>
+		public static ImapExtension ESearch = new ImapExtension("ESEARCH");
+		public static ImapExtension MultiSearch = new ImapExtension("MULTISEARCH");
+		public static ImapExtension Move = new ImapExtension("MOVE");
+		public static ImapExtension Compress = new ImapExtension("COMPRESS=DEFLATE");
+		public static ImapExtension ImapUTF8 = new ImapExtension("UTF8");
+		public static ImapExtension QRESYNC = new ImapExtension("QRESYNC");
+		public static ImapExtension CONDSTORE = new ImapExtension("CONDSTORE");
+
+		/// <summary>
+		/// Name of the APPENDLIMIT extension (RFC 7889).
+		/// </summary>
+		internal const string APPENDLIMIT = "APPENDLIMIT";
 
         /// <summary>
         /// Reference: http://tools.ietf.org/html/rfc6154

@@ -1,8 +1,9 @@
 using System.Collections.Generic;
-using Jalmetix.Client.IMAP.ResponseParsers;
-using Jalmetix.Mail.Logging;
+using System.IO;
+using System.Text;
+using Limilabs.Mail.Logging;
 
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
 	/// <summary>
 	/// One reply to a tagged command. Untagged data lines go to Lines, and the final tagged or '+'
@@ -11,7 +12,8 @@ namespace Jalmetix.Client.IMAP
 	public class ImapResponse
 	{
 	    private string tag;
-	    private ImapResponseStatus imapResponseStatus;
+	    private ImapResponseStatus status;
+	    private readonly TextReader reader;
 	    private string message;
 	    private List<string> lines;
 	    private string statusLine;
@@ -22,16 +24,50 @@ namespace Jalmetix.Client.IMAP
 			Lines = new List<string>();
 		}
 
+		/// <summary>
+		/// The reply to the command tagged <paramref name="tag"/>, read from
+		/// <paramref name="reader"/> by ReadUntilFinalResponse.
+		/// </summary>
+		internal ImapResponse(TextReader reader, string tag) : this(tag)
+		{
+			this.reader = reader;
+		}
+
 		public string Tag
 		{
 		    get { return tag; }
             private set { tag = value; }
 		}
 
-		public ImapResponseStatus ImapResponseStatus
+		public ImapResponseStatus Status
 		{
-		    get { return imapResponseStatus; }
-            private set { imapResponseStatus = value; }
+		    get { return status; }
+            private set { status = value; }
+		}
+
+		/// <summary>
+		/// Encoding of the server's text (the client's configured encoding).
+		/// </summary>
+		public Encoding Encoding { get; set; }
+
+		/// <summary>
+		/// Set for the reply to LOGOUT: a server that says BYE and closes the connection without
+		/// the tagged OK has still logged the client out.
+		/// </summary>
+		internal bool IsImplicitLogout { get; set; }
+
+		/// <summary>
+		/// Whether the server takes and sends UTF-8 (UTF8=ACCEPT enabled) instead of modified
+		/// UTF-7 names.
+		/// </summary>
+		internal bool Utf8Enabled { get; set; }
+
+		/// <summary>
+		/// The data lines as bytes in the reply's encoding.
+		/// </summary>
+		internal List<ResponseLine> DataLines
+		{
+			get { return Lines.ConvertAll(x => new ResponseLine(Encoding.GetBytes(x), Encoding)); }
 		}
 
 		public string Message
@@ -58,7 +94,7 @@ namespace Jalmetix.Client.IMAP
         /// </summary>
         internal void Parse(System.IO.TextReader reader)
         {
-            TextAccessor access = new TextAccessor(reader);
+            PesimisticTextReader access = new PesimisticTextReader(reader);
 
             bool first = true;
 
@@ -108,7 +144,7 @@ namespace Jalmetix.Client.IMAP
                 // Parse status line
                 string[] statusLineData = line.Split(new char[] { ' ' }, 2);
 
-                ImapResponseStatus = ImapResponseStatus.SendMoreData;
+                Status = ImapResponseStatus.SendMoreData;
                 Message = statusLineData.Length == 2 ? statusLineData[1] : string.Empty;
 
                 return;
@@ -119,8 +155,50 @@ namespace Jalmetix.Client.IMAP
 
             // The status word is the second field. "A1 NO Mailbox missing" gives Negative with
             // message "Mailbox missing"; with no third field the message is empty.
-            ImapResponseStatus = MapResponseString(responseLineRaw[1]);
+            Status = MapResponseString(responseLineRaw[1]);
             Message = responseLineRaw.Length == 3 ? responseLineRaw[2] : string.Empty;
+        }
+
+        /// <summary>
+        /// Sends what the writer holds (the command), then reads the reply to its final line.
+        /// </summary>
+        internal void ReadUntilFinalResponse(TextWriter writer)
+        {
+            writer.Flush();
+            try
+            {
+                Parse(reader);
+            }
+            catch (ServerException) when (IsImplicitLogout && Lines.Exists(x => x.StartsWith("* BYE")))
+            {
+                OnStatusLineRead(Tag + " OK " + Lines.Find(x => x.StartsWith("* BYE")).Substring(6));
+            }
+        }
+
+        /// <summary>
+        /// Throws unless the server said OK.
+        /// </summary>
+        internal void ThrowIfResponseIsNotPositive()
+        {
+            if (Status != ImapResponseStatus.Positive)
+                throw Fail();
+        }
+
+        /// <summary>
+        /// Throws when the server said NO or BAD.
+        /// </summary>
+        internal void ThrowIfResponseIsNegative()
+        {
+            if (Status == ImapResponseStatus.Negative || Status == ImapResponseStatus.Error)
+                throw Fail();
+        }
+
+        /// <summary>
+        /// The error that tells the caller what the server said.
+        /// </summary>
+        internal ImapResponseException Fail()
+        {
+            return new ImapResponseException(this);
         }
 
 	    internal static ImapResponseStatus MapResponseString(string responseString)

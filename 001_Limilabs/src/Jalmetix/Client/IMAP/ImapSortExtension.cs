@@ -1,7 +1,7 @@
 ///////////////////////////////////////////////////////////////////
 //  Implementation reference: http://tools.ietf.org/html/rfc5256 //
 ///////////////////////////////////////////////////////////////////
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
 	/// <summary>
 	/// Denotes that server supports SORT commands

@@ -2,11 +2,9 @@
 //  Implementation reference: http://tools.ietf.org/html/rfc3501   //
 //  Implementation reference: http://tools.ietf.org/html/rfc4551   //        
 /////////////////////////////////////////////////////////////////////
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
 	using System;
-	using Jalmetix.Mail.Logging;
-    using Jalmetix.Client.IMAP.ResponseParsers;
 
 	/// <summary>
 	/// Holds the data about an individual that was parsed from FETCH BODY response
@@ -15,7 +13,7 @@ namespace Jalmetix.Client.IMAP
 	{
 	    private long? uid;
 	    private long messageNumber;
-	    private string emlData;
+	    private byte[] emlData;
 
 	    internal MessageData(long messageNumber)
         {
@@ -44,7 +42,7 @@ namespace Jalmetix.Client.IMAP
 		/// <summary>
 		/// Raw data (not MIME decoded)
 		/// </summary>
-	    public string EmlData
+	    public byte[] EmlData
 	    {
 	        get { return emlData; }
 	        private set { emlData = value; }
@@ -54,9 +52,9 @@ namespace Jalmetix.Client.IMAP
         /// Wraps the token as a node so both overloads share one parse, and returns this for
         /// chaining.
         /// </summary>
-        internal MessageData FillInfo(Jalmetix.Client.IMAP.ResponseParsers.ISubToken token, Predicate<string> readerTrace)
+        internal MessageData FillInfo(ISubToken token, Predicate<string> readerTrace)
         {
-            ObjectTokenNode node = ObjectTokenNode.Create(token);
+            TokenPart node = (TokenPart)token;
 
             this.FillInfo(node, readerTrace);
 
@@ -67,17 +65,18 @@ namespace Jalmetix.Client.IMAP
 		/// Parses the raw message data and fills the object properties
 		/// </summary>
 		/// <param name="node"></param>
-        internal void FillInfo(ObjectTokenNode node, Predicate<string> readerTrace)
+        internal void FillInfo(TokenPart node, Predicate<string> readerTrace)
 		{
 			// UID is optional in a FETCH reply. Missing or empty gives null, and non-numeric text
 			// makes long.Parse throw.
-			string uidString = node["UID"];
+			string uidString = node.Get("UID");
 
             this.UID = (string.IsNullOrEmpty(uidString) == false) ? new long?(long.Parse(uidString)) : null;
 
 			// readerTrace is passed through to GetValue. EmlData keeps the body text as received,
 			// without MIME decoding.
-			this.EmlData = node.GetValue(readerTrace);
+			string value = node.GetValue(readerTrace);
+			this.EmlData = value == null ? null : System.Text.Encoding.UTF8.GetBytes(value);
 		}
 	}
 }

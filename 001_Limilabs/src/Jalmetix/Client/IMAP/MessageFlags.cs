@@ -2,10 +2,9 @@
 //  Implementation reference: http://tools.ietf.org/html/rfc3501   //
 //  Implementation reference: http://tools.ietf.org/html/rfc4551   //
 /////////////////////////////////////////////////////////////////////
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
 	using System.Collections.Generic;
-    using Jalmetix.Client.IMAP.ResponseParsers;
 
 	/// <summary>
 	/// Holds the data about an individual flags that was parsed from FETCH FLAGS response
@@ -49,7 +48,7 @@ namespace Jalmetix.Client.IMAP
         public List<Flag> Flags
         {
             get { return flags; }
-            private set { flags = value; }
+            internal set { flags = value; }
         }
 
         /// <summary>
@@ -58,7 +57,7 @@ namespace Jalmetix.Client.IMAP
         /// </summary>
         internal MessageFlags FillInfo(string source)
         {
-            ObjectTokenNode node = ObjectTokenNode.Parse(source);
+            TokenPart node = TokenPart.Parse(source);
 
             return this.FillInfo(node);
         }
@@ -67,22 +66,22 @@ namespace Jalmetix.Client.IMAP
 		/// Fills the information about flags from the "* 123 FETCH (UID 333 FLAGS (FLAG1 FLAG2 FLAG3))" string
 		/// </summary>
 		/// <param name="node"></param>
-	    internal MessageFlags FillInfo(ObjectTokenNode node)
+	    internal MessageFlags FillInfo(TokenPart node)
 		{
-			string uidString = node["UID"];
+			string uidString = node.Get("UID");
 
 			// A missing or empty UID gives null; non-numeric text makes long.Parse throw.
 			this.UID = !string.IsNullOrEmpty(uidString) ? new long?(long.Parse(uidString)) : null;
 
 			// With no FLAGS item, Flags stays as it is. Each call appends, so filling the same
 			// object twice duplicates the flags.
-			ObjectTokenNode flagNode = node.FindNode("FLAGS");
+			TokenPart flagNode = node.GetPart("FLAGS");
 
 			if (flagNode != null)
 			{
-				foreach (ObjectTokenNode flag in flagNode.GetChildren())
+				foreach (TokenPart flag in flagNode.GetParts())
 				{
-					Flags.Add(new Flag(flag.GetValue()));
+					Flags.Add(new Flag(flag.GetString()));
 				}
 			}
 

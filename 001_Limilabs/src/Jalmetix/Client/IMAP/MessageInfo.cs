@@ -1,6 +1,5 @@
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
-    using Jalmetix.Client.IMAP.ResponseParsers;
 
 	/// <summary>
 	/// Holds the meta information about an individual message 

@@ -1,10 +1,10 @@
 using System;
 using System.Text;
-using Jalmetix.Mail;
-using Jalmetix.Mail.Headers;
-using Jalmetix.Mail.Headers.Constants;
+using Limilabs.Mail;
+using Limilabs.Mail.Headers;
+using Limilabs.Mail.Headers.Constants;
 
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
     /// <summary>
     /// Holds the high-level information about individual leaf
@@ -34,6 +34,18 @@ namespace Jalmetix.Client.IMAP
             ID = id;
         }
 
+        /// <summary>
+        /// The message the part belongs to.
+        /// </summary>
+        public long? UID { get; internal set; }
+
+        public long MessageNumber { get; internal set; }
+
+        /// <summary>
+        /// The part's content, decoded, once it is fetched.
+        /// </summary>
+        public byte[] Data { get; internal set; }
+
         public string ID
         {
             get { return id; }
@@ -49,7 +61,7 @@ namespace Jalmetix.Client.IMAP
         public string SafeFileName
         {
             // Derived from FileName on every read, so it follows later FileName changes.
-            get { return new Mail.Internal.MimePart.FilePath(FileName).SafeNamePart; }
+            get { return new SafeFileName(FileName).GetName(); }
         }
 
         public MimeEncoding ContentTransferEncoding
@@ -98,7 +110,7 @@ namespace Jalmetix.Client.IMAP
         /// </summary>
         private void EreaseTransferEcoding()
         {
-            ContentTransferEncoding = Jalmetix.Mail.Headers.Constants.MimeEncoding.Bit7;
+            ContentTransferEncoding = MimeEncoding.Bit7;
         }
 
         internal void SetCharacterSet(string characterSet)
@@ -132,7 +144,7 @@ namespace Jalmetix.Client.IMAP
 
             // Any non-empty name becomes a MimeEncoding, known or not. An unknown one falls
             // through to the last return in EstimateActualSize.
-            ContentTransferEncoding = new Jalmetix.Mail.Headers.Constants.MimeEncoding(encoding);
+            ContentTransferEncoding = new MimeEncoding(encoding);
         }
 
         internal void SetSize(string size)
@@ -173,16 +185,16 @@ namespace Jalmetix.Client.IMAP
         {
             // For these encodings the wire size is returned unchanged. A Size of -1 comes back as
             // -1.
-            if (ContentTransferEncoding == Jalmetix.Mail.Headers.Constants.MimeEncoding.Bit7
-               || ContentTransferEncoding == Jalmetix.Mail.Headers.Constants.MimeEncoding.Bit8
-               || ContentTransferEncoding == Jalmetix.Mail.Headers.Constants.MimeEncoding.Binary
-               || ContentTransferEncoding == Jalmetix.Mail.Headers.Constants.MimeEncoding.QuotedPrintable)
+            if (ContentTransferEncoding == MimeEncoding.Bit7
+               || ContentTransferEncoding == MimeEncoding.Bit8
+               || ContentTransferEncoding == MimeEncoding.Binary
+               || ContentTransferEncoding == MimeEncoding.QuotedPrintable)
             {
                 return Size;
             }
 
             // Source: http://tools.ietf.org/html/rfc2045#section-6.8
-            if (ContentTransferEncoding == Jalmetix.Mail.Headers.Constants.MimeEncoding.Base64)
+            if (ContentTransferEncoding == MimeEncoding.Base64)
             {
                 // Base64 writes 4 characters per 3 bytes plus line breaks, so 1370 wire bytes
                 // estimate 1000 decoded bytes. A Size of -1 truncates to 0 here.
@@ -190,7 +202,7 @@ namespace Jalmetix.Client.IMAP
             }
 
             // warning: there is no RFC who gives any hit about this
-            if (ContentTransferEncoding == Jalmetix.Mail.Headers.Constants.MimeEncoding.XUUE || ContentTransferEncoding == Jalmetix.Mail.Headers.Constants.MimeEncoding.UUE)
+            if (ContentTransferEncoding == MimeEncoding.XUUE || ContentTransferEncoding == MimeEncoding.UUE)
             {
                 // For uuencode, 1330 wire bytes estimate 1000 decoded bytes.
                 return (long)(Size / 1.33);

@@ -1,7 +1,6 @@
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
 	using System.Collections.Generic;
-	using Jalmetix.Client.IMAP.ResponseParsers;
 
 	/// <summary>
 	/// Holds the high-level information about the Quota settings
@@ -67,33 +66,33 @@ namespace Jalmetix.Client.IMAP
 		{
 			Quota result = new Quota();
 
-			List<ObjectTokenNode> nodes = ObjectTokenNode.ParseList(response);
+			List<TokenPart> nodes = TokenPart.ParseList(response);
 
 		    // An empty node list throws here.
-		    result.Name = nodes[0].GetValue();
+		    result.Name = nodes[0].GetString();
 
 			for (int i = 1; i < nodes.Count; i++)
 			{
 				// Nodes with no children carry no resource name and are skipped.
-				if (nodes[i].GetChildren().Count == 0) continue;
+				if (nodes[i].GetParts().Count == 0) continue;
 
-				string name = nodes[i].GetChildValue(0);
+				string name = nodes[i].GetString(0);
 			    
                 //////////////////////////////////////////////// 1
 				QuotaLimit limit = new QuotaLimit(name);
                 // (it can be only a definition without any limits)
 
-				if (nodes[i].GetChildren().Count > 1)
+				if (nodes[i].GetParts().Count > 1)
 				{
 			        //////////////////////////////////////////////// 2
-                    limit.Current = long.Parse(nodes[i].GetChildValue(1));
+                    limit.Current = long.Parse(nodes[i].GetString(1));
 
 			        // With only a name, Current and Maximum stay 0; with one value, Maximum stays
 			        // 0. Non-numeric values make long.Parse throw.
-			        if (nodes[i].GetChildren().Count > 2)
+			        if (nodes[i].GetParts().Count > 2)
 				    {
 			            //////////////////////////////////////////////// 3
-				        limit.Maximum = long.Parse(nodes[i].GetChildValue(2));
+				        limit.Maximum = long.Parse(nodes[i].GetString(2));
 				    }
 				}
 

@@ -1,4 +1,4 @@
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
 	/// <summary>
 	/// Holds the start and end UID or Msg Number

@@ -1,4 +1,4 @@
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
   /// <summary>
   /// Plain holder for mailbox status counters. Every field starts at zero until a caller assigns

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
   /// <summary>
   /// Informations about message ready to upload to the server.
@@ -15,6 +15,14 @@ namespace Jalmetix.Client.IMAP
     public UploadMessageInfo()
     {
       Flags = new List<Flag>();
+    }
+
+    /// <summary>
+    /// No flags and no date: the server's defaults.
+    /// </summary>
+    public static UploadMessageInfo Empty()
+    {
+      return new UploadMessageInfo();
     }
 
     /// <summary>
@@ -45,7 +53,7 @@ namespace Jalmetix.Client.IMAP
     {
       // The date is formatted with the invariant culture so month names and digits do not follow
       // the local culture. The fixed time-zone suffix is appended after formatting.
-      InternalDate = dateTime.ToString(ImapTextClient.InternalDateStringFormat, System.Globalization.DateTimeFormatInfo.InvariantInfo) + ImapTextClient.InternalDateStringFormatTimeZone;
+      InternalDate = dateTime.ToString(Imap.InternalDateStringFormat, System.Globalization.DateTimeFormatInfo.InvariantInfo) + Imap.InternalDateStringFormatTimeZone;
     }
 
     /// <summary>
@@ -53,7 +61,7 @@ namespace Jalmetix.Client.IMAP
     /// so whatever the caller adds next starts after a separator. With no flags and a null date,
     /// nothing is written.
     /// </summary>
-    internal void Render(CommandCollection commands)
+    internal void Render(ImapCommandList commands)
     {
       // An empty flag list writes nothing, not an empty pair of delimiters.
       if (Flags.Count > 0)
@@ -68,9 +76,9 @@ namespace Jalmetix.Client.IMAP
       }
     }
 
-    private void RenderFlags(CommandCollection commands)
+    private void RenderFlags(ImapCommandList commands)
     {
-      commands.Add(new ImapCommand(ImapTextClient.BeginFlagsDelimiter));
+      commands.Add(new ImapCommand(Imap.BeginFlagsDelimiter));
       for (int i = 0; i < Flags.Count; i++)
       {
         commands.Add(new ImapCommand(Flags[i].FullName));
@@ -81,10 +89,10 @@ namespace Jalmetix.Client.IMAP
           commands.Add(new ImapCommand(" "));
         }
       }
-      commands.Add(new ImapCommand(ImapTextClient.EndFlagsDelimiter));
+      commands.Add(new ImapCommand(Imap.EndFlagsDelimiter));
     }
 
-    private void RenderInternalDate(CommandCollection commands)
+    private void RenderInternalDate(ImapCommandList commands)
     {
       // The date is sent inside double quotes because the formatted value contains spaces.
       commands.Add(new ImapCommand('\"'));

@@ -15,6 +15,13 @@ namespace Limilabs.Client.IMAP
             _format = format;
         }
 
+        /// <summary>
+        /// For the server the client talks to; no server identity asks for the extended format.
+        /// </summary>
+        public BodyStructureParser(ImapResponse response, ImapIdentity identity) : this(response, BodyStructureFormat.Default)
+        {
+        }
+
         public List<BodyStructure> Parse()
         {
             var actual = new List<BodyStructure>();

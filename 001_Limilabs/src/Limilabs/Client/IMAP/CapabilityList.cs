@@ -51,6 +51,16 @@ namespace Limilabs.Client.IMAP
             ImapCapabilitiesObject = new ImapCapabilities(this);
         }
 
+        /// <summary>
+        /// Tag of the reply that reported the capabilities last ("*" for the greeting).
+        /// </summary>
+        public string ReportedIn { get; set; }
+
+        public bool WasReportedIn(string tag)
+        {
+            return ReportedIn == tag;
+        }
+
         public bool IsServer(string server)
         {
             return this.ServerName == server;

@@ -15,7 +15,7 @@ namespace Limilabs.Client.IMAP
             var resultList = base.ParseTuples();
             foreach (var it in resultList)
             {
-                var envelope = new Envelope(it.MessageNumber, it.Uid);
+                var envelope = new Envelope(it.MessageNumber) { UID = it.Uid };
 
                 if (envelope.Parse(it.Data))
                 {

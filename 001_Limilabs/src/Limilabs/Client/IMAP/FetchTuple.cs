@@ -5,7 +5,7 @@ namespace Limilabs.Client.IMAP
     class FetchTuple
     {
         private long _messageNo;
-        private Token _data;
+        private TokenPart _data;
 
         public long MessageNumber
         {
@@ -23,11 +23,11 @@ namespace Limilabs.Client.IMAP
         {
             get
             {
-                return TokenConverter.ToNullableLong(Data.Find(_.__0(102)));
+                return TokenConverter.ToNullableLong(Data.GetPart(_.__0(102)));
             }
         }
 
-        public Token Data
+        public TokenPart Data
         {
             get
             {

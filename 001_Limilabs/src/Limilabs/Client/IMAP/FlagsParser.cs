@@ -4,22 +4,22 @@ namespace Limilabs.Client.IMAP
 {
     class FlagsParser
     {
-        public List<Flag> Parse(ParsedItem root)
+        public List<Flag> Parse(TokenPart root)
         {
-            var structure = root.GetChild(Strings.Get(@""));
+            var structure = root.GetPart(Strings.Get(@""));
             if (structure == null) return null;
 
             List<Flag> flags = new List<Flag>();
 
-            foreach (ParsedItem flag in structure.Children)
+            foreach (TokenPart flag in structure.GetParts())
             {
-                flags.Add(Flag.Parse(flag.Value));
+                flags.Add(new Flag(flag.GetString()));
             }
 
             return flags;
         }
 
-		public bool Fill(MessageFlags message, ParsedItem information)
+		public bool Fill(MessageFlags message, TokenPart information)
         {
             List<Flag> flags = Parse(information);
             if (flags == null) return false;

@@ -16,9 +16,9 @@ namespace Limilabs.Client.IMAP
         {
             List<MessageFlags> flags = new List<MessageFlags>();
 
-            foreach (FetchItemInfo info in base.GetItems())
+            foreach (FetchTuple info in base.GetItems())
             {
-                MessageFlags message = new MessageFlags(info.MessageNumber, info.Uid);
+                MessageFlags message = new MessageFlags(info.MessageNumber) { UID = info.Uid };
 
                 if (this._parser.Fill(message, info.Data))
                 {
@@ -28,13 +28,13 @@ namespace Limilabs.Client.IMAP
             return flags;
         }
 
-        public List<Flag> GetFlags(MessageId messageId)
+        public List<Flag> GetFlags(MessageKey messageId)
         {
             var id = messageId;
 
             List<MessageFlags> allMessages = GetFlags();
             MessageFlags seek = allMessages.Find(x =>
-                new MessageId(x.MessageNumber, x.UID) == id
+                new MessageKey(x.MessageNumber, x.UID) == id
                 ) ?? allMessages.Head();
 
             if (seek == null) return null;

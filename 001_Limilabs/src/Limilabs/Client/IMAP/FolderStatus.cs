@@ -4,8 +4,13 @@ using System.Collections.Generic;
 namespace Limilabs.Client.IMAP;
 
 [Serializable]
-internal class FolderStatus
+public class FolderStatus
 {
+    /// <summary>
+    /// The folder this status belongs to (set when it is selected).
+    /// </summary>
+    public FolderInfo? Folder { get; private set; }
+
     public bool? IsReadOnly { get; set; }
 
     public long? Exists { get; set; }
@@ -38,6 +43,11 @@ internal class FolderStatus
     {
         Expunged = new List<long>();
         ResponseCodes = new List<string>();
+    }
+
+    internal FolderStatus(FolderInfo folder) : this()
+    {
+        Folder = folder;
     }
 
     public bool IsEmpty()

@@ -4,14 +4,10 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Limilabs.Client.Authentication;
-using Limilabs.Client.IMAP.Monad;
-using Limilabs.Client.Native;
-using Limilabs.Client.Pop.Monad;
-using Limilabs.Client.SSPI;
+using Limilabs.Client.Authentication.Google;
+using Limilabs.Client.SSPIAuth;
 using Limilabs.Mail;
-using Limilabs.Mail.Fluent;
 using Limilabs.Mail.Headers;
-using Limilabs.Mail.Utilities;
 
 namespace Limilabs.Client.IMAP
 {
@@ -19,7 +15,7 @@ namespace Limilabs.Client.IMAP
     {
         /// <exception cref="ImapResponseException"/>
         /// <exception cref="ProxyException"/>
-        internal List<FolderInfo> GetFolderList(ListCommand.Subject subject)
+        internal List<FolderInfo> GetFolderList(FolderCommand subject)
         {
             var command = Command("", subject);
             command.Add(" ");
@@ -39,12 +35,12 @@ namespace Limilabs.Client.IMAP
             return new FolderListResponse(response).GetFolders();
         }
 
-        List<FolderInfo> GetFolderListWithLSUB(ListCommand.Subject subject)
+        List<FolderInfo> GetFolderListWithLSUB(FolderCommand subject)
         {
             return new ListResponseWithLSUB(ExecuteCommand(Command("", subject))).GetFolders();
         }
 
-        List<FolderInfo> GetFolderListWithStarParameter(ListCommand.Subject subject)
+        List<FolderInfo> GetFolderListWithStarParameter(FolderCommand subject)
         {
             return new FolderListResponse(ExecuteCommand(Command("", subject))).GetFolders();
         }
@@ -74,8 +70,8 @@ namespace Limilabs.Client.IMAP
 
         public void RenameFolder(FolderInfo existingFolder, string newFolder)
         {
-            argcheck.NotNull(existingFolder, "existingFolder");
-            argcheck.NotNull(newFolder, "newFolder");
+            Guard.NotNull(existingFolder, "existingFolder");
+            Guard.NotNull(newFolder, "newFolder");
 
             var command = Command("RENAME");
             command.Add(" ");
@@ -87,12 +83,12 @@ namespace Limilabs.Client.IMAP
 
         public void RenameFolder(string existingFolder, string newFolder)
         {
-            argcheck.NotNull(existingFolder, "existingFolder");
+            Guard.NotNull(existingFolder, "existingFolder");
 
             RenameFolder(ToFolder(existingFolder), newFolder);
         }
 
-        List<FolderInfo> GetFolderListTree(ListCommand.Subject subject)
+        List<FolderInfo> GetFolderListTree(FolderCommand subject)
         {
             return ListFolders(subject).FindAll(x => x.Parent == null);
         }
@@ -106,7 +102,7 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when there are proxy server connection problems.</exception>
         public List<FolderInfo> GetFoldersTree(SubFolders subFolders)
         {
-            return GetFolderListTree(ListCommand.Subject.FromNamespace(subFolders));
+            return GetFolderListTree(FolderCommand.SubFoldersOf(subFolders));
         }
 
         /// <summary>
@@ -119,9 +115,9 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when there are proxy server connection problems.</exception>
         public List<FolderInfo> GetFoldersTree(FolderInfo parent, SubFolders subFolders)
         {
-            argcheck.NotNull(parent, "parent");
+            Guard.NotNull(parent, "parent");
 
-            return GetFolderListTree(ListCommand.Subject.FromParent(parent, subFolders));
+            return GetFolderListTree(FolderCommand.SubFoldersOf(parent, subFolders));
         }
 
         /// <summary>
@@ -144,7 +140,7 @@ namespace Limilabs.Client.IMAP
 
         FolderInfo? GetOneFolder(FolderInfo folder)
         {
-            var list = ListFolders(ListCommand.Subject.FromFolder(folder));
+            var list = ListFolders(FolderCommand.Single(folder));
             if (list.Count == 0)
                 return null;
 
@@ -162,7 +158,7 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when there are proxy server connection problems.</exception>
         public void DeleteFolderRecursively(string folder)
         {
-            argcheck.NotNull(folder, "folder");
+            Guard.NotNull(folder, "folder");
 
             FolderInfo? parent = GetOneFolder(folder);
             if (parent == null)
@@ -182,7 +178,7 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when there are proxy server connection problems.</exception>
         public void DeleteFolderRecursively(FolderInfo folder)
         {
-            argcheck.NotNull(folder, "folder");
+            Guard.NotNull(folder, "folder");
 
             IList<FolderInfo> collection;
             if (folder.HasNoChildren)
@@ -203,7 +199,7 @@ namespace Limilabs.Client.IMAP
 
         internal char? GetDirectorySeparator()
         {
-            var parent = GetFolderListWithStarParameter(ListCommand.Subject.Root());
+            var parent = GetFolderListWithStarParameter(FolderCommand.Empty());
 
             if (parent.Count == 0)
                 return null;
@@ -218,7 +214,7 @@ namespace Limilabs.Client.IMAP
         /// <returns>Converted folder.</returns>
         FolderInfo ToFolder(string ambiguousFolder)
         {
-            argcheck.NotNull(ambiguousFolder, "ambiguousFolder");
+            Guard.NotNull(ambiguousFolder, "ambiguousFolder");
             return new FolderInfo(ambiguousFolder, ____00__);
         }
 
@@ -298,8 +294,8 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when there are proxy server connection problems.</exception>
         public long? UploadMessage(FolderInfo folder, byte[] eml)
         {
-            argcheck.NotNull(folder, nameof(folder));
-            argcheck.NotNull(eml, nameof(eml));
+            Guard.NotNull(folder, nameof(folder));
+            Guard.NotNull(eml, nameof(eml));
 
             return UploadMessage(folder, eml, UploadMessageInfo.Empty());
         }
@@ -315,9 +311,9 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when there are proxy server connection problems.</exception>
         public long? UploadMessage(FolderInfo folder, IMail email, UploadMessageInfo? messageInfo)
         {
-            argcheck.NotNull(email, nameof(email));
+            Guard.NotNull(email, nameof(email));
 
-            return UploadMessage(folder, email.Render(AddressHeaderRenderMode.Full), messageInfo);
+            return UploadMessage(folder, Encoding.UTF8.GetBytes(email.RenderEml()), messageInfo);
         }
 
         /// <summary>
@@ -430,7 +426,7 @@ namespace Limilabs.Client.IMAP
         /// </summary>
         public void StopIdle()
         {
-            ____0_00.StopIdle();
+            ____0_00.Stop();
         }
 
         internal ImapResponse SendFormattedCommand(string format, params object[] args)
@@ -516,7 +512,7 @@ namespace Limilabs.Client.IMAP
             {
                 var untaggedHandler = new OnUntaggedHandler(response);
 
-                ____0_0_.ApplyChanges(untaggedHandler.Handle());
+                ____0_0_.Merge(untaggedHandler.Handle());
             }
 
             new CapabilityResponseHandler(response).Apply(____0__0);
@@ -539,7 +535,7 @@ namespace Limilabs.Client.IMAP
             return imapCommand;
         }
 
-        internal ImapCommand Command(string command, ListCommand.Subject subject)
+        internal ImapCommand Command(string command, FolderCommand subject)
         {
             var mailbox = Command();
             new Lister(command, subject).Configure(mailbox);
@@ -624,7 +620,7 @@ namespace Limilabs.Client.IMAP
         internal void CheckCurrentFolderIsSelected()
         {
             if (____0_0_ == null)
-                throw new Exception(Resource.NoCurrentFolder);
+                throw new Exception(Messages.NoCurrentFolder);
         }
 
         public void Noop()
@@ -659,7 +655,7 @@ namespace Limilabs.Client.IMAP
         public async Task<List<string>> CapabilityAsync(CancellationToken cancel = default)
         {
             await SendCapabilityAsync(true, cancel);
-            return ____0__0.Get();
+            return ____0__0.GetRawCapabilities();
         }
 
         Task SendCapabilityAsync(bool throwException, CancellationToken cancel = default)
@@ -688,33 +684,33 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when packet exchange between proxy and mail server fails.</exception>
         public async Task UseBestLoginAsync(string user, string password, CancellationToken cancel = default)
         {
-            if (!IsEncrypted && ____0__0.HasStartTLS())
+            if (!IsEncrypted && ____0__0.SupportsStartTls())
                 await StartTLSAsync(cancel);
 
-            switch (____0__0.GetBestMechanism())
+            switch (____0__0.GetPreferredAuthType())
             {
-                case ImapServerCapabilities.BestMechanism.ClearTextLogin:
-                case ImapServerCapabilities.BestMechanism.LOGIN:
+                case ImapSslAuthType.None:
+                case ImapSslAuthType.Login:
                     await ClearTextLoginAsync(user, password, cancel);
                     break;
 
-                case ImapServerCapabilities.BestMechanism.PLAIN:
+                case ImapSslAuthType.Plain:
                     await LoginPLAINAsync(user, password, cancel);
                     break;
 
-                case ImapServerCapabilities.BestMechanism.CRAM:
+                case ImapSslAuthType.CramMD5:
                     await LoginCRAMAsync(user, password, cancel);
                     break;
 
-                case ImapServerCapabilities.BestMechanism.DIGEST:
+                case ImapSslAuthType.DigestMD5:
                     await LoginDIGESTAsync(user, password, cancel);
                     break;
 
-                case ImapServerCapabilities.BestMechanism.NTLM:
+                case ImapSslAuthType.NTLM:
                     await LoginSSPIAsync(SSPIMechanism.NTLM, user, password, cancel);
                     break;
 
-                case ImapServerCapabilities.BestMechanism.Negotiate:
+                case ImapSslAuthType.GssApi:
                     await LoginSSPIAsync(SSPIMechanism.Negotiate, user, password, cancel);
                     break;
 
@@ -727,7 +723,7 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when there are proxy server connection problems.</exception>
         public Task LoginAsync(string user, string password, CancellationToken cancel = default)
         {
-            if (____0__0.HasLoginDisabled())
+            if (____0__0.IsLoginDisabled())
                 return UseBestLoginAsync(user, password, cancel);
 
             return ClearTextLoginAsync(user, password, cancel);
@@ -755,10 +751,10 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when there are proxy server connection problems.</exception>
         public async Task LoginPLAINAsync(string user, string adminUser, string adminPassword, CancellationToken cancel = default)
         {
-            ClientBase.ThrowOnMissingCredentials(adminUser, adminPassword);
+            CheckUserNameAndPasswordForNull(adminUser, adminPassword);
 
             //#rfc4959
-            await SendCommand2Async("PLAIN", new PlainCredentialsEncoder(Encoding.UTF8).Encode(user, adminUser, adminPassword), cancel);
+            await SendCommand2Async("AUTHENTICATE PLAIN", new LoginAuthentication(Encoding.UTF8).GetAnswer(user, adminUser, adminPassword), cancel);
         }
 
         public Task LoginDIGESTAsync(
@@ -775,10 +771,10 @@ namespace Limilabs.Client.IMAP
             string? uri,
             CancellationToken cancel = default)
         {
-            ClientBase.ThrowOnMissingCredentials(user, password);
+            CheckUserNameAndPasswordForNull(user, password);
 
             ImapResponse challenge = await SendContinuationCommandAsync("AUTHENTICATE DIGEST-MD5", cancel);
-            string response = new DigestMd5CredentialsEncoder().Encode(user, password, "imap", uri, challenge.Message);
+            string response = new DigestMD5Login(user, password, "imap", challenge.Message).Prepare();
             await SendResponseAsync(response, cancel);
 
             var step2Response = await ReceiveResponseAsync(challenge.Tag, cancel);
@@ -803,7 +799,7 @@ namespace Limilabs.Client.IMAP
         /// </exception>
         public Task LoginSSPIAsync(SSPIMechanism mechanism, CancellationToken cancel = default)
         {
-            return LoginSSPIAsync(mechanism, new CredentialsCurrentUser(GetDefaultDomain()), cancel);
+            return LoginSSPIAsync(mechanism, new ClientAuthenticationRequest_Default(GetDefaultDomain()), cancel);
         }
 
         /// <exception cref="ImapResponseException">
@@ -811,8 +807,8 @@ namespace Limilabs.Client.IMAP
         /// </exception>
         public Task LoginSSPIAsync(SSPIMechanism mechanism, string target, CancellationToken cancel = default)
         {
-            argcheck.NotEmpty(target, nameof(target));
-            return LoginSSPIAsync(mechanism, new CredentialsCurrentUser(target), cancel);
+            Guard.NotEmpty(target, nameof(target));
+            return LoginSSPIAsync(mechanism, new ClientAuthenticationRequest_Default(target), cancel);
         }
 
         /// <exception cref="ImapResponseException">
@@ -820,9 +816,9 @@ namespace Limilabs.Client.IMAP
         /// </exception>
         public Task LoginSSPIAsync(SSPIMechanism mechanism, string userWithDomain, string password, CancellationToken cancel = default)
         {
-            ClientBase.ThrowOnMissingCredentials(userWithDomain, password);
+            CheckUserNameAndPasswordForNull(userWithDomain, password);
             return LoginSSPIAsync(mechanism,
-                                  new CredentialsUserSupplied(userWithDomain, password,
+                                  new ClientAuthenticationRequest_Credentials(userWithDomain, password,
                                                               GetDefaultDomain()), cancel);
         }
 
@@ -836,10 +832,10 @@ namespace Limilabs.Client.IMAP
             string target,
             CancellationToken cancel = default)
         {
-            ClientBase.ThrowOnMissingCredentials(userWithDomain, password);
-            argcheck.NotEmpty(target, nameof(target));
+            CheckUserNameAndPasswordForNull(userWithDomain, password);
+            Guard.NotEmpty(target, nameof(target));
             return LoginSSPIAsync(mechanism,
-                                  new CredentialsUserSupplied(userWithDomain, password, target), cancel);
+                                  new ClientAuthenticationRequest_Credentials(userWithDomain, password, target), cancel);
         }
 
         /// <summary>
@@ -847,7 +843,7 @@ namespace Limilabs.Client.IMAP
         /// </summary>
         public Task LoginOAUTHAsync(string key, CancellationToken cancel = default)
         {
-            argcheck.NotNull(key, nameof(key));
+            Guard.NotNull(key, nameof(key));
 
             return SendCommand2Async("AUTHENTICATE XOAUTH",
                                      Convert.ToBase64String(Encoding.UTF8.GetBytes(key)), cancel);
@@ -859,10 +855,10 @@ namespace Limilabs.Client.IMAP
         /// </exception>
         public async Task LoginOAUTH2Async(string user, string accessToken, CancellationToken cancel = default)
         {
-            argcheck.NotEmpty(user, nameof(user));
-            argcheck.NotNull(accessToken, nameof(accessToken));
+            Guard.NotEmpty(user, nameof(user));
+            Guard.NotNull(accessToken, nameof(accessToken));
 
-            string message = new XOAuth2Encoder(user, accessToken).Encode();
+            string message = new XOAuth2(user, accessToken).Render();
 
             ImapResponse initial;
             if (Configuration.AuthWithoutInitialResponse)
@@ -922,7 +918,7 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when packet exchange between proxy and mail server fails.</exception>
         public async Task<List<Quota>> GetQuotaRootAsync(FolderInfo folder, CancellationToken cancel = default)
         {
-            return new QuotaResponse(await SendCommandWithFolderAsync("GETQUOTAROOT", folder, cancel)).GetQuotas();
+            return new QuotaResponse(await ExecuteFolderCommandAsync("GETQUOTAROOT", folder, cancel)).GetQuotas();
         }
 
         public Task<List<Quota>> GetQuotaRootAsync(string folder, CancellationToken cancel = default)
@@ -934,11 +930,11 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when packet exchange between proxy and mail server fails.</exception>
         public async Task<Quota> GetQuotaAsync(string name, CancellationToken cancel = default)
         {
-            argcheck.NotNull(name, "name");
+            Guard.NotNull(name, "name");
             ImapCommand command = Command("GETQUOTA");
             command.Add(" ");
             command.AddArgument(name);
-            ImapResponse response = await ExecuteCommandAsync(command, cancel);
+            ImapResponse response = await ExecuteCommandAsync(command, true, cancel);
             return new QuotaResponse(response).GetQuota();
         }
 
@@ -960,12 +956,12 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when packet exchange between proxy and mail server fails.</exception>
         public async Task<FolderStatus> SelectAsync(FolderInfo folder, CancellationToken cancel = default)
         {
-            argcheck.NotNull(folder, nameof(folder));
+            Guard.NotNull(folder, nameof(folder));
             var previous = ____0_0_;
             try
             {
                 ____0_0_ = new FolderStatus(folder);
-                await SendCommandWithFolderAsync("SELECT", folder, cancel);
+                await ExecuteFolderCommandAsync("SELECT", folder, cancel);
                 return ____0_0_;
             }
             catch
@@ -994,12 +990,12 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when packet exchange between proxy and mail server fails.</exception>
         public async Task<FolderStatus> ExamineAsync(FolderInfo folder, CancellationToken cancel = default)
         {
-            argcheck.NotNull(folder, nameof(folder));
+            Guard.NotNull(folder, nameof(folder));
             var previous = ____0_0_;
             try
             {
                 ____0_0_ = new FolderStatus(folder);
-                await SendCommandWithFolderAsync("EXAMINE", folder, cancel);
+                await ExecuteFolderCommandAsync("EXAMINE", folder, cancel);
                 return ____0_0_;
             }
             catch
@@ -1014,7 +1010,7 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when packet exchange between proxy and mail server fails.</exception>
         public async Task<Status> StatusAsync(FolderInfo folder, CancellationToken cancel = default)
         {
-            argcheck.NotNull(folder, nameof(folder));
+            Guard.NotNull(folder, nameof(folder));
             return await new StatusSender(this).SendAsync(folder, cancel);
         }
 
@@ -1022,7 +1018,7 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when packet exchange between proxy and mail server fails.</exception>
         public async Task<Status> StatusAsync(string folder, CancellationToken cancel = default)
         {
-            argcheck.NotNull(folder, nameof(folder));
+            Guard.NotNull(folder, nameof(folder));
             return await StatusAsync(ToFolder(folder), cancel);
         }
 

@@ -4,12 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
 using Limilabs.Client;
-using Limilabs.Client.IMAP.Parsers;
-using Limilabs.Client.IMAP.Extensions;
-using Limilabs.Client.IMAP.Tools;
-using Limilabs.Client.IMAP.Commands;
 using Limilabs.Mail;
-using Limilabs.Mail.MIME;
 
 using Limilabs.Mail.Headers;
 using System.Threading;
@@ -29,7 +24,7 @@ namespace Limilabs.Client.IMAP
         public Task<List<long>> GetAllAsync (CancellationToken cancel = default)
         {
             if (____0___ == ImapIdentity.UidSearchFirst)
-                return new CommandFallback (this).FirstSuccessfulAsync<List<long>>
+                return new ImapResponseStrategy (this).TryAsync<List<long>>
                 (
                     new Func<Imap, Task<List<long>>> [3]
                     {
@@ -39,7 +34,7 @@ namespace Limilabs.Client.IMAP
                     }
                 );
 
-            return new CommandFallback (this).FirstSuccessful<Task<List<long>>>
+            return new ImapResponseStrategy (this).TryAsync<List<long>>
             (
                 new Func<Imap, Task<List<long>>> [3]
                 {
@@ -62,7 +57,7 @@ namespace Limilabs.Client.IMAP
             EnsureFolderSelected();
             return new FluentSearch(this)
             {
-                SearchSettings = ____0__0.GetSearchSettings (),
+                SearchSettings = ____0__0.ImapCapabilitiesObject,
                 UseESearch = ____0__0.Supports (ImapExtension.ESearch)
             };
         }
@@ -153,7 +148,7 @@ namespace Limilabs.Client.IMAP
             if (uids.Count == 0)
                 return new List<MessageData>();
 
-            var r = await SendCommandAsync (
+            var r = await AssureOkAsync (
                             "UID FETCH {0} (UID BODY[HEADER])",
                             new SequenceSet (uids).ToImapString (),
                             cancel);
@@ -172,7 +167,7 @@ namespace Limilabs.Client.IMAP
             if (messageNumbers.Count == 0)
                 return new List<MessageData>();
 
-            var r = await SendCommandAsync (
+            var r = await AssureOkAsync (
                             "FETCH {0} (UID BODY[HEADER])",
                             new SequenceSet (messageNumbers).ToImapString (),
                             cancel);
@@ -192,7 +187,7 @@ namespace Limilabs.Client.IMAP
         {
             EnsureFolderSelected();
 
-            var r = await SendCommandAsync (
+            var r = await AssureOkAsync (
                             "UID FETCH {0} (UID BODY.PEEK[HEADER])",
                             uid,
                             cancel);
@@ -208,7 +203,7 @@ namespace Limilabs.Client.IMAP
         {
             EnsureFolderSelected();
 
-            var r = await SendCommandAsync (
+            var r = await AssureOkAsync (
                             "FETCH {0} (UID BODY.PEEK[HEADER])",
                             messageNumber,
                             cancel);
@@ -227,7 +222,7 @@ namespace Limilabs.Client.IMAP
             if (uids.Count == 0)
                 return new List<MessageData>();
 
-            var r = await SendCommandAsync (
+            var r = await AssureOkAsync (
                             "UID FETCH {0} (UID BODY.PEEK[HEADER])",
                             new SequenceSet (uids).ToImapString (),
                             cancel);
@@ -246,7 +241,7 @@ namespace Limilabs.Client.IMAP
             if (messageNumbers.Count == 0)
                 return new List<MessageData>();
 
-            var r = await SendCommandAsync (
+            var r = await AssureOkAsync (
                             "FETCH {0} (UID BODY.PEEK[HEADER])",
                             new SequenceSet (messageNumbers).ToImapString (),
                             cancel);
@@ -297,7 +292,7 @@ namespace Limilabs.Client.IMAP
 
             var headersAsString = string.Join (" ", SanitizeHeaderNames (headers)).ToUpper ();
 
-            var r = await SendCommandWithArgsAsync (
+            var r = await AssureOkAsync (
                             "UID FETCH {0} (UID BODY[HEADER.FIELDS ({1})])",
                             new SequenceSet (uids).ToImapString (),
                             headersAsString,
@@ -319,7 +314,7 @@ namespace Limilabs.Client.IMAP
 
             var headersAsString = string.Join (" ", SanitizeHeaderNames (headers)).ToUpper ();
 
-            var r = await SendCommandWithArgsAsync (
+            var r = await AssureOkAsync (
                             "FETCH {0} (UID BODY[HEADER.FIELDS ({1})])",
                             new SequenceSet (messageNumbers).ToImapString (),
                             headersAsString,
@@ -371,7 +366,7 @@ namespace Limilabs.Client.IMAP
 
             var headersAsString = string.Join (" ", SanitizeHeaderNames (headers)).ToUpper ();
 
-            var r = await SendCommandWithArgsAsync (
+            var r = await AssureOkAsync (
                             "UID FETCH {0} (UID BODY.PEEK[HEADER.FIELDS ({1})])",
                             new SequenceSet (uids).ToImapString (),
                             headersAsString,
@@ -393,7 +388,7 @@ namespace Limilabs.Client.IMAP
 
             var headersAsString = string.Join (" ", SanitizeHeaderNames (headers)).ToUpper ();
 
-            var r = await SendCommandWithArgsAsync (
+            var r = await AssureOkAsync (
                             "FETCH {0} (UID BODY.PEEK[HEADER.FIELDS ({1})])",
                             new SequenceSet (messageNumbers).ToImapString (),
                             headersAsString,
@@ -436,7 +431,7 @@ namespace Limilabs.Client.IMAP
         {
             EnsureFolderSelected();
 
-            var r = await SendCommandAsync (
+            var r = await AssureOkAsync (
                             "UID FETCH {0} (UID BODY[])",
                             uid,
                             cancel);
@@ -452,7 +447,7 @@ namespace Limilabs.Client.IMAP
         {
             EnsureFolderSelected();
 
-            var r = await SendCommandAsync (
+            var r = await AssureOkAsync (
                             "FETCH {0} (UID BODY[])",
                             messageNumber,
                             cancel);
@@ -472,7 +467,7 @@ namespace Limilabs.Client.IMAP
         {
             EnsureFolderSelected();
 
-            var r = await SendCommandAsync (
+            var r = await AssureOkAsync (
                             "UID FETCH {0} (UID BODY.PEEK[])",
                             uid,
                             cancel);
@@ -488,7 +483,7 @@ namespace Limilabs.Client.IMAP
         {
             EnsureFolderSelected();
 
-            var r = await SendCommandAsync (
+            var r = await AssureOkAsync (
                             "FETCH {0} (UID BODY.PEEK[])",
                             messageNumber,
                             cancel);
@@ -508,7 +503,7 @@ namespace Limilabs.Client.IMAP
             EnsureFolderSelected();
 
             var response  = await FetchMessageInfoByUidAsync (new SequenceSet(uid), cancel);
-            var responses = response.GetMessageInfo(MessageLocator.ForUid(uid));
+            var responses = response.GetMessage(MessageKey.ForUid(uid));
 
             return responses;
         }
@@ -521,7 +516,7 @@ namespace Limilabs.Client.IMAP
             EnsureFolderSelected();
 
             var response  = await FetchMessageInfoByNumberAsync(new SequenceSet(messageNumber), cancel);
-            var responses = response.GetMessageInfo(MessageLocator.ForNumber(messageNumber));
+            var responses = response.GetMessage(MessageKey.ForNumber(messageNumber));
 
             return responses;
         }
@@ -546,7 +541,7 @@ namespace Limilabs.Client.IMAP
 
             var response = await FetchMessageInfoByUidAsync(sequence, cancel);
 
-            var responses = response.GetMessageInfosByUid();
+            var responses = response.GetByUid();
 
             return responses;
         }
@@ -571,7 +566,7 @@ namespace Limilabs.Client.IMAP
 
             var response = await FetchMessageInfoByNumberAsync(sequence, cancel);
 
-            var responses = response.GetMessageInfosByNumber();
+            var responses = response.GetByNumber();
 
             return responses;
         }
@@ -589,7 +584,7 @@ namespace Limilabs.Client.IMAP
             EnsureFolderSelected();
 
             var response  = await FetchEnvelopeByUidAsync(new SequenceSet(uid), cancel);
-            var responses = new EnvelopeParser(response).GetEnvelope(MessageLocator.ForUid(uid));
+            var responses = new EnvelopeParser(response).Find(MessageKey.ForUid(uid));
 
             return responses;
         }
@@ -603,7 +598,7 @@ namespace Limilabs.Client.IMAP
             EnsureFolderSelected();
 
             var response  = await FetchEnvelopeByNumberAsync(new SequenceSet(messageNumber), cancel);
-            var responses = new EnvelopeParser(response).GetEnvelope(MessageLocator.ForNumber(messageNumber));
+            var responses = new EnvelopeParser(response).Find(MessageKey.ForNumber(messageNumber));
 
             return responses;
         }
@@ -629,7 +624,7 @@ namespace Limilabs.Client.IMAP
                 return new List<Envelope>();
 
             var response  = await FetchEnvelopeByUidAsync(sequence, cancel);
-            var responses = new EnvelopeParser(response).GetEnvelopes();
+            var responses = new EnvelopeParser(response).Parse();
 
             return responses;
         }
@@ -655,7 +650,7 @@ namespace Limilabs.Client.IMAP
                 return new List<Envelope>();
 
             var response  = await FetchEnvelopeByNumberAsync(sequence, cancel);
-            var responses = new EnvelopeParser(response).GetEnvelopes();
+            var responses = new EnvelopeParser(response).Parse();
 
             return responses;
         }
@@ -664,7 +659,7 @@ namespace Limilabs.Client.IMAP
             SequenceSet sequence,
             CancellationToken cancel = default
         ) {
-            return SendCommandWithArgsAsync(
+            return AssureOkAsync(
                 (EncodedStrings.Decode ("")),
                 sequence.ToImapString (),
                 GetExtraFetchItems (),
@@ -675,7 +670,7 @@ namespace Limilabs.Client.IMAP
             SequenceSet sequence,
             CancellationToken cancel = default
         ) {
-            return SendCommandWithArgsAsync(
+            return AssureOkAsync(
                 (EncodedStrings.Decode ("")),
                 sequence.ToImapString (),
                 GetExtraFetchItems (),
@@ -697,7 +692,7 @@ namespace Limilabs.Client.IMAP
 
             return new BodyStructureParser (
                 response,
-                ____0___).GetBodyStructure(MessageLocator.ForUid(uid));
+                ____0___).Find(MessageKey.ForUid(uid));
         }
 
         /// <summary>
@@ -711,7 +706,7 @@ namespace Limilabs.Client.IMAP
 
             return new BodyStructureParser (
                 response,
-                ____0___).GetBodyStructure(MessageLocator.ForNumber(messageNumber));
+                ____0___).Find(MessageKey.ForNumber(messageNumber));
         }
 
         /// <summary>
@@ -736,7 +731,7 @@ namespace Limilabs.Client.IMAP
 
             return new BodyStructureParser (
                 response,
-                ____0___).GetBodyStructures ();
+                ____0___).Parse ();
         }
 
         /// <summary>
@@ -761,14 +756,14 @@ namespace Limilabs.Client.IMAP
 
             return new BodyStructureParser (
                 response,
-                ____0___).GetBodyStructures ();
+                ____0___).Parse ();
         }
 
         private Task<ImapResponse> FetchBodyStructureByUidAsync (
             SequenceSet sequence,
             CancellationToken cancel = default
         ) {
-            return SendCommandAsync(
+            return AssureOkAsync(
                  (EncodedStrings.Decode ("OW4QnL/XOliZXxxnfQT60VF14cwNM8yQAYgzqhazl5zoogTGJJ32TTVh5rL/v5Ev")),
                  sequence.ToImapString (),
                  cancel);
@@ -778,7 +773,7 @@ namespace Limilabs.Client.IMAP
             SequenceSet sequence,
             CancellationToken cancel = default
         ) {
-            return SendCommandAsync(
+            return AssureOkAsync(
                  (EncodedStrings.Decode ("")),
                  sequence.ToImapString (),
                  cancel);
@@ -1085,7 +1080,7 @@ namespace Limilabs.Client.IMAP
             EnsureFolderSelected();
 
             var response  = await FetchFlagsByUidAsync(new SequenceSet(uid), cancel);
-            var responses = response.GetFlags(MessageLocator.ForUid(uid));
+            var responses = response.GetFlags(MessageKey.ForUid(uid));
 
             return responses;
         }
@@ -1099,7 +1094,7 @@ namespace Limilabs.Client.IMAP
             EnsureFolderSelected();
 
             var response  = await FetchFlagsByNumberAsync(new SequenceSet(messageNumber), cancel);
-            var responses = response.GetFlags(MessageLocator.ForNumber(messageNumber));
+            var responses = response.GetFlags(MessageKey.ForNumber(messageNumber));
 
             return responses;
         }
@@ -1125,7 +1120,7 @@ namespace Limilabs.Client.IMAP
                 return new List<MessageFlags>();
 
             var response  = await FetchFlagsByUidAsync(sequence, cancel);
-            var responses = response.GetMessageFlags();
+            var responses = response.GetFlags();
 
             return responses;
         }
@@ -1151,7 +1146,7 @@ namespace Limilabs.Client.IMAP
                 return new List<MessageFlags>();
 
             var response  = await FetchFlagsByNumberAsync(sequence, cancel);
-            var responses = response.GetMessageFlags();
+            var responses = response.GetFlags();
 
             return responses;
         }
@@ -1171,7 +1166,7 @@ namespace Limilabs.Client.IMAP
             Flag.EnsureValid (flag);
 
             var response  = await StoreFlagByUidAsync(new SequenceSet(uid), false, flag, cancel);
-            var responses = new FlagsResponse(response).GetFlags(MessageLocator.ForUid(uid));
+            var responses = new FlagsResponse(response).GetFlags(MessageKey.ForUid(uid));
 
             return responses;
         }
@@ -1187,7 +1182,7 @@ namespace Limilabs.Client.IMAP
             Flag.EnsureValid (flag);
 
             var response  = await StoreFlagByNumberAsync(new SequenceSet(messageNumber), false, flag, cancel);
-            var responses = new FlagsResponse(response).GetFlags(MessageLocator.ForNumber(messageNumber));
+            var responses = new FlagsResponse(response).GetFlags(MessageKey.ForNumber(messageNumber));
 
             return responses;
         }

@@ -17,7 +17,7 @@ namespace Limilabs.Client.IMAP
         /// </summary>
         public Task<List<FolderInfo>> GetFoldersTreeAsync(SubFolders subFolders, CancellationToken cancel = default)
         {
-            return GetFoldersTreeAsync(GetFolders.ForRoot(subFolders), cancel);
+            return GetFoldersTreeAsync(FolderCommand.SubFoldersOf(subFolders), cancel);
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace Limilabs.Client.IMAP
         /// </summary>
         public Task<List<FolderInfo>> GetFoldersTreeAsync(FolderInfo parent, SubFolders subFolders, CancellationToken cancel = default)
         {
-            return GetFoldersTreeAsync(GetFolders.ForParent(parent, subFolders), cancel);
+            return GetFoldersTreeAsync(FolderCommand.SubFoldersOf(parent, subFolders), cancel);
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace Limilabs.Client.IMAP
         /// </summary>
         public Task<List<FolderInfo>> GetFoldersTreeAsync(string parent, SubFolders subFolders, CancellationToken cancel = default)
         {
-            var folderInfo = ToFolderInfo(parent);
+            var folderInfo = ToFolder(parent);
             return GetFoldersTreeAsync(folderInfo, subFolders, cancel);
         }
 
@@ -41,7 +41,7 @@ namespace Limilabs.Client.IMAP
 
         Task<FolderInfo> FindFolderAsync(string folder, CancellationToken cancel = default)
         {
-            var folderInfo = ToFolderInfo(folder);
+            var folderInfo = ToFolder(folder);
             return FindFolderAsync(folderInfo, cancel);
         }
 
@@ -120,16 +120,14 @@ namespace Limilabs.Client.IMAP
 
             //delete folder itself
             if (folder.CanSelect)
-                await DeleteFolderAsync(folder, cancel);
+                DeleteFolder(folder);
         }
 
         #endregion
 
         internal async Task<char?> GetFolderSeparatorAsync(CancellationToken cancel = default)
         {
-            var response = await GetFolderStatusForAnyFolderAsync("INBOX", "HIERARCHY_DELIMITER", cancel);
-            var x = response.Results["HIERARCHY_DELIMITER"].SingleOrDefault();
-            return !string.IsNullOrEmpty(x) && x.Length == 1 ? x[0] : default(char?);
+            return GetDirectorySeparator();
         }
 
         /// <summary>
@@ -142,7 +140,7 @@ namespace Limilabs.Client.IMAP
         /// <returns>Appended message UID in remote mailbox.</returns>
         public Task<long?> UploadMessageAsync(string folder, byte[] eml, UploadMessageInfo messageInfo, CancellationToken cancel = default)
         {
-            var folderInfo = ToFolderInfo(folder);
+            var folderInfo = ToFolder(folder);
             return UploadMessageAsync(folderInfo, eml, messageInfo, cancel);
         }
 
@@ -156,7 +154,7 @@ namespace Limilabs.Client.IMAP
         public Task<long?> UploadMessageAsync(string folder, Limilabs.Mail.IMail email, CancellationToken cancel = default)
         {
             Guard.NotNull(email, StringTable.Get("nmlygw10OOMPknBZTExqvw=="));
-            return UploadMessageAsync(folder, email.Render(), cancel);
+            return UploadMessageAsync(folder, System.Text.Encoding.UTF8.GetBytes(email.RenderEml()), cancel);
         }
 
         /// <summary>
@@ -168,7 +166,7 @@ namespace Limilabs.Client.IMAP
         /// <returns>Appended message UID in remote mailbox.</returns>
         public Task<long?> UploadMessageAsync(string folder, byte[] eml, CancellationToken cancel = default)
         {
-            var folderInfo = ToFolderInfo(folder);
+            var folderInfo = ToFolder(folder);
             return UploadMessageAsync(folderInfo, eml, cancel);
         }
 
@@ -183,7 +181,7 @@ namespace Limilabs.Client.IMAP
         public Task<long?> UploadMessageAsync(string folder, Limilabs.Mail.IMail email, UploadMessageInfo messageInfo, CancellationToken cancel = default)
         {
             Guard.NotNull(email, StringTable.Get("nmlygw10OOMPknBZTExqvw=="));
-            return UploadMessageAsync(folder, email.Render(), messageInfo, cancel);
+            return UploadMessageAsync(folder, System.Text.Encoding.UTF8.GetBytes(email.RenderEml()), messageInfo, cancel);
         }
 
         /// <summary>
@@ -196,7 +194,7 @@ namespace Limilabs.Client.IMAP
         public Task<long?> UploadMessageAsync(FolderInfo folder, Limilabs.Mail.IMail email, CancellationToken cancel = default)
         {
             Guard.NotNull(email, StringTable.Get("nmlygw10OOMPknBZTExqvw=="));
-            return UploadMessageAsync(folder, email.Render(), cancel);
+            return UploadMessageAsync(folder, System.Text.Encoding.UTF8.GetBytes(email.RenderEml()), cancel);
         }
 
         /// <summary>
@@ -224,7 +222,7 @@ namespace Limilabs.Client.IMAP
         /// <returns>Appended message UID in remote mailbox.</returns>
         public Task<long?> UploadMessageAsync(FolderInfo folder, byte[] eml, UploadMessageInfo messageInfo, CancellationToken cancel = default)
         {
-            return new UploadOperation(this).ExecuteAsync(folder, eml, messageInfo, cancel);
+            return new MessageUploader(this).UploadAsync(folder, eml, messageInfo, cancel);
         }
 
         /// <summary>
@@ -238,7 +236,7 @@ namespace Limilabs.Client.IMAP
         public Task<long?> UploadMessageAsync(FolderInfo folder, Limilabs.Mail.IMail email, UploadMessageInfo messageInfo, CancellationToken cancel = default)
         {
             Guard.NotNull(email, StringTable.Get("nmlygw10OOMPknBZTExqvw=="));
-            return UploadMessageAsync(folder, email.Render(), messageInfo, cancel);
+            return UploadMessageAsync(folder, System.Text.Encoding.UTF8.GetBytes(email.RenderEml()), messageInfo, cancel);
         }
 
         /// <summary>
@@ -249,7 +247,7 @@ namespace Limilabs.Client.IMAP
         /// <returns>Appended message UID in remote mailbox.</returns>
         public Task<long?> UploadMessageAsync(Limilabs.Mail.IMail email, CancellationToken cancel = default)
         {
-            ThrowIfCurrentFolderNotSelected();
+            CheckCurrentFolderIsSelected();
             return UploadMessageAsync(CurrentFolder.Folder, email, cancel);
         }
 
@@ -261,7 +259,7 @@ namespace Limilabs.Client.IMAP
         /// <returns>Appended message UID in remote mailbox.</returns>
         public Task<long?> UploadMessageAsync(byte[] eml, CancellationToken cancel = default)
         {
-            ThrowIfCurrentFolderNotSelected();
+            CheckCurrentFolderIsSelected();
             return UploadMessageAsync(CurrentFolder.Folder, eml, cancel);
         }
 
@@ -274,7 +272,7 @@ namespace Limilabs.Client.IMAP
         /// <returns>Appended message UID in remote mailbox.</returns>
         public Task<long?> UploadMessageAsync(byte[] eml, UploadMessageInfo messageInfo, CancellationToken cancel = default)
         {
-            ThrowIfCurrentFolderNotSelected();
+            CheckCurrentFolderIsSelected();
             return UploadMessageAsync(CurrentFolder.Folder, eml, messageInfo, cancel);
         }
 
@@ -287,7 +285,7 @@ namespace Limilabs.Client.IMAP
         /// <returns>Appended message UID in remote mailbox.</returns>
         public Task<long?> UploadMessageAsync(Limilabs.Mail.IMail email, UploadMessageInfo messageInfo, CancellationToken cancel = default)
         {
-            ThrowIfCurrentFolderNotSelected();
+            CheckCurrentFolderIsSelected();
             return UploadMessageAsync(CurrentFolder.Folder, email, messageInfo, cancel);
         }
 
@@ -307,9 +305,9 @@ namespace Limilabs.Client.IMAP
         /// <returns>Folder status.</returns>
         public async Task<FolderStatus> IdleAsync(TimeSpan timeout)
         {
-            ThrowIfCurrentFolderNotSelected();
+            CheckCurrentFolderIsSelected();
 
-            await ____0_00.Idle(timeout);
+            await ____0_00.IdleAsync(timeout);
             return ____0_0_;
         }
 
@@ -355,8 +353,8 @@ namespace Limilabs.Client.IMAP
         /// <returns>Server response</returns>
         public Task<ImapResponse> SendCommandAsync(string command, bool throwException, CancellationToken cancel = default)
         {
-            var imapCommand = CreateCommand();
-            imapCommand.Append(command);
+            var imapCommand = Command();
+            imapCommand.Add(command);
             return ExecuteCommandAsync(imapCommand, throwException, cancel);
         }
 
@@ -369,8 +367,8 @@ namespace Limilabs.Client.IMAP
         {
             await WriteCommandAsync(command, cancel);
             var imapResponse = await ReceiveResponseAsync(command.Tag, cancel);
-            if (throwException && imapResponse.Status != ImapResponse.ResponseStatus.OK)
-                throw new Exception("Server did not respond with 'OK' to the command '" + MaskCommand(command.Message) + "'(response = " + imapResponse.Response + ")." + imapResponse.ResponseText);
+            if (throwException && imapResponse.Status != ImapResponseStatus.Positive)
+                throw new Exception("Server did not respond with 'OK' to the command '" + MaskCommand(command.Command) + "'(response = " + imapResponse.Status + ")." + imapResponse.Message);
 
             return imapResponse;
         }
@@ -388,8 +386,8 @@ namespace Limilabs.Client.IMAP
         /// <returns>Server response</returns>
         internal Task<ImapResponse> StartCommandAsync(string command, CancellationToken cancel = default)
         {
-            var cmd = CreateCommand();
-            cmd.Append(command);
+            var cmd = Command();
+            cmd.Add(command);
             return StartCommandAsync(cmd, cancel);
         }
 
@@ -413,22 +411,19 @@ namespace Limilabs.Client.IMAP
         /// <returns>Server response</returns>
         public async Task<ImapResponse> ReceiveResponseAsync(string tag, CancellationToken cancel = default)
         {
-            var response = CreateResponse(tag);
+            var response = ReceiveResponseNow(tag);
             await ReadResponseAsync(response, cancel);
             return response;
         }
 
         internal async Task ReadResponseAsync(ImapResponse response, CancellationToken cancel = default)
         {
-            if (!_pendingResponses.HasTag(response.Tag))
-                await ReceiveLinesAsync(false, cancel);
-            await ProcessPendingAsync(cancel);
-            _folderSeparator = await GetFolderSeparatorAsync(cancel);
+            OnReceivedResponse(response);
         }
 
         Task<ImapResponse> ExecuteFolderCommandAsync(string command, FolderInfo folder, CancellationToken cancel = default)
         {
-            return new FolderCommand(this).ExecuteAsync(command, folder, cancel);
+            return new CommandWithFolderSender(this).SendAsync(command, folder, cancel);
         }
 
         /// <summary>

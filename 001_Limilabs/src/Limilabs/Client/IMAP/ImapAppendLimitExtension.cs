@@ -21,7 +21,7 @@ namespace Limilabs.Client.IMAP
         {
         }
 
-        internal override void Parse(string extensions)
+        internal override void ParseValue(string extensions)
         {
             var result = 0L;
             _ = long.TryParse(extensions, out result);

@@ -197,45 +197,45 @@ namespace Limilabs.Client.IMAP
         /// assigned once here and never updated. If the capability list changes, for example after
         /// STARTTLS or after authentication, a new instance has to be built to see the new values.
         /// </summary>
-        internal ImapCapabilities(__000__0000 extensions)
+        internal ImapCapabilities(CapabilityList extensions)
         {
-            imap4Rev1 = extensions.___0(ImapExtension._0);
-            idle = extensions.___0(ImapExtension.Idle);
-            uniqueIdPlus = extensions.___0(ImapExtension.UniqueIdPlus);
-            xList = extensions.___0(ImapExtension.XList);
-            sort = extensions.___0(ImapExtension.Sort);
+            imap4Rev1 = extensions.Supports(ImapExtension.IMAP4rev1);
+            idle = extensions.Supports(ImapExtension.Idle);
+            uniqueIdPlus = extensions.Supports(ImapExtension.UniqueIdPlus);
+            xList = extensions.Supports(ImapExtension.XList);
+            sort = extensions.Supports(ImapExtension.Sort);
             // True means the server offers an encryption upgrade. Seen together with
             // LoginDisabled, it signals that plain login should wait until STARTTLS has been sent.
-            startTls = extensions.___0(ImapExtension.StartTLS);
-            loginDisabled = extensions.___0(ImapExtension.LoginDisabled);
-            namespaceSupported = extensions.___0(ImapExtension.Namespace);
-            quota = extensions.___0(ImapExtension.Quota);
-            id = extensions.___0(ImapExtension.ID);
-            xGMailExtensions1 = extensions.___0(ImapExtension.XGMailExtensions1);
-            saslInitialResponse = extensions.___0(ImapExtension.SASLInitialResponse);
-            specialUse = extensions.___0(ImapExtension.SpecialUse);
-            move = extensions.___0(ImapExtension.Move);
-            eSearch = extensions.___0(ImapExtension.ESearch);
-            multiSearch = extensions.___0(ImapExtension.MultiSearch);
-            compress = extensions.___0(ImapExtension.Compress);
+            startTls = extensions.Supports(ImapExtension.StartTLS);
+            loginDisabled = extensions.Supports(ImapExtension.LoginDisabled);
+            namespaceSupported = extensions.Supports(ImapExtension.Namespace);
+            quota = extensions.Supports(ImapExtension.Quota);
+            id = extensions.Supports(ImapExtension.ID);
+            xGMailExtensions1 = extensions.Supports(ImapExtension.XGMailExtensions1);
+            saslInitialResponse = extensions.Supports(ImapExtension.SASLIR);
+            specialUse = extensions.Supports(ImapExtension.SpecialUse);
+            move = extensions.Supports(ImapExtension.Move);
+            eSearch = extensions.Supports(ImapExtension.ESearch);
+            multiSearch = extensions.Supports(ImapExtension.MultiSearch);
+            compress = extensions.Supports(ImapExtension.Compress);
             // Only reports that the extension was listed by the server. It does not mean the
             // session has already switched to UTF-8 handling.
-            utf8 = extensions.___0(ImapExtension.ImapUTF8);
+            utf8 = extensions.Supports(ImapExtension.ImapUTF8);
             // Stays null when the server sent no APPENDLIMIT entry, so callers must treat null as
             // "no stated limit" rather than as zero. When the entry is present, its numeric value
             // is copied as is, for example APPENDLIMIT=35882577 gives 35882577.
-            appendLimit = extensions.__0_<ImapAppendLimitExtension>()?.Value;
-            qresync = extensions.___0(ImapExtension.QRESYNC);
+            appendLimit = extensions.GetExtension<ImapAppendLimitExtension>()?.Value;
+            qresync = extensions.Supports(ImapExtension.QRESYNC);
             // Reads the QRESYNC property, so it must stay after the assignment on the line above;
             // moved earlier, it would see false and drop the implied flag. A server announcing
             // QRESYNC is treated as also having CONDSTORE, since QRESYNC builds on mod-sequences,
             // even when CONDSTORE itself is not listed.
-            condStore = QRESYNC || extensions.___0(ImapExtension.CONDSTORE);
+            condStore = QRESYNC || extensions.Supports(ImapExtension.CONDSTORE);
             // Whatever list comes back here is stored as is and later returned by ThreadMethods.
-            threadMethods = extensions.__000();
+            threadMethods = extensions.GetThreadMethods();
             // Stored as is and exposed by AuthenticationMethods. Client code reads this list to
             // choose a sign-in method the server offers.
-            authenticationMethods = extensions.__00_();
+            authenticationMethods = extensions.GetAuthenticationMethods();
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Limilabs.Client.IMAP
         /// <param name="strategies">The list of strategies to try.</param>
         /// <exception cref="System.ArgumentNullException">Thrown when <paramref name="strategies" /> is null.</exception>
         /// <exception cref="System.ArgumentException">Thrown when <paramref name="strategies" /> is empty.</exception>
-        /// <exception cref="Limilabs.Client.IMAP.ImapResponseException">Thrown when all strategies fail with an <see cref="Limilabs.Client.IMAP.ImapResponseStatus.Error"/> (NO) or <see cref="Limilabs.Client.IMAP.ImapResponseStatus.Invalid"/> (BAD) status.</exception>
+        /// <exception cref="Limilabs.Client.IMAP.ImapResponseException">Thrown when all strategies fail with an <see cref="Limilabs.Client.IMAP.ImapResponseStatus.Negative"/> (NO) or <see cref="Limilabs.Client.IMAP.ImapResponseStatus.Error"/> (BAD) status.</exception>
         public T Try<T>(params Func<Imap, T>[] strategies)
         {
             Guard.NotNull(strategies, "strategies");
@@ -38,7 +38,7 @@ namespace Limilabs.Client.IMAP
                 }
                 catch (ImapResponseException e)
                 {
-                    if (e.Response.Status == ImapResponseStatus.Invalid || e.Response.Status == ImapResponseStatus.Error)
+                    if (e.Response.Status == ImapResponseStatus.Negative || e.Response.Status == ImapResponseStatus.Error)
                         error = e;
                     else
                         throw;
@@ -62,7 +62,7 @@ namespace Limilabs.Client.IMAP
                 }
                 catch (ImapResponseException e)
                 {
-                    if (e.Response.Status == ImapResponseStatus.Invalid || e.Response.Status == ImapResponseStatus.Error)
+                    if (e.Response.Status == ImapResponseStatus.Negative || e.Response.Status == ImapResponseStatus.Error)
                         error = e;
                     else
                         throw;

@@ -41,11 +41,11 @@ namespace Limilabs.Client.IMAP
 
 		void Parse()
 		{
-			foreach (FetchItemInfo info in base.GetItems())
+			foreach (FetchTuple info in base.GetItems())
 			{
 				long? uid = info.Uid;
 
-				var envelope = new Envelope(info.MessageNumber, uid);
+				var envelope = new Envelope(info.MessageNumber) { UID = uid };
 				if (envelope.Parse(info.Data))
 				{
 					this._envelopes.Add(envelope);
@@ -57,13 +57,13 @@ namespace Limilabs.Client.IMAP
 					this._structures.Add(structure);
 				}
 
-				var flags = new MessageFlags(info.MessageNumber, uid);
+				var flags = new MessageFlags(info.MessageNumber) { UID = uid };
 				if (this._flagsParser.Fill(flags, info.Data))
 				{
 					this._flags.Add(flags);
 				}
 
-				var labels = new GmailMessageLabels(info.MessageNumber, uid);
+				var labels = new GmailMessageLabels(info.MessageNumber) { UID = uid };
 				if (this._labelsParser.Parse(labels, info.Data))
 				{
 					this._labels.Add(labels);
@@ -71,13 +71,13 @@ namespace Limilabs.Client.IMAP
 			}
 		}
 
-		public MessageInfo GetMessage(MessageId messageId)
+		public MessageInfo GetMessage(MessageKey messageId)
 		{
 			var id = messageId;
 
 			var list = id.Uid.HasValue ? this.GetByUid() : this.GetByNumber();
 			MessageInfo message = list.Find(x =>
-				new MessageId(x.MessageNumber, x.UID) == id
+				new MessageKey(x.MessageNumber, x.UID) == id
 			) ?? list.Head();
 
 			return message;

@@ -20,7 +20,7 @@ namespace Limilabs.Client.IMAP
 			List<ResponseLine> responses = this.GetData(ResponseKeyword.Create(Strings.Get(@"2LPGPEiCtHuPUHufNfXyHA==")));
 			foreach (ResponseLine item in responses)
 			{
-				quotas.Add(Quota.Parse(item));
+				quotas.Add(Quota.Parse(item.ToString()));
 			}
 			return quotas;
 		}

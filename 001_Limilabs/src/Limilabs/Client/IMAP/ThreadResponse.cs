@@ -28,17 +28,17 @@ namespace Limilabs.Client.IMAP
 			return this.ParseThreads(new ItemParser(answer).Parse());
 		}
 
-		List<MessageThread> ParseThreads(List<ParsedItem> items)
+		List<MessageThread> ParseThreads(List<TokenPart> items)
 		{
 			List<MessageThread> threads = new List<MessageThread>();
 			if (items.Count == 0) return threads;
 
-			List<ParsedItem> children = new List<ParsedItem>(items);
+			List<TokenPart> children = new List<TokenPart>(items);
 			if (children[0].IsNumber)
 			{
 				var thread = new MessageThread();
 
-				string number = children[0].Value;
+				string number = children[0].GetString();
 				this.SetNumber(thread, long.Parse(number, System.Globalization.CultureInfo.InvariantCulture.NumberFormat));
 				threads.Add(thread);
 				children.RemoveAt(0);
@@ -47,21 +47,21 @@ namespace Limilabs.Client.IMAP
 				return threads;
 			}
 
-			foreach (ParsedItem item in items)
+			foreach (TokenPart item in items)
 			{
 				threads.Add(this.ParseThread(item));
 			}
 			return threads;
 		}
 
-        MessageThread ParseThread(ParsedItem group)
+        MessageThread ParseThread(TokenPart group)
         {
             var thread = new MessageThread();
 
-            List<ParsedItem> children = new List<ParsedItem>(group.Children);
+            List<TokenPart> children = new List<TokenPart>(group.GetParts());
 			if (children[0].IsNumber)
 			{
-				string number = children[0].Value;
+				string number = children[0].GetString();
 				this.SetNumber(thread, long.Parse(number, System.Globalization.CultureInfo.InvariantCulture.NumberFormat));
 				children.RemoveAt(0);
 			}

@@ -22,7 +22,7 @@ namespace Limilabs.Client.Authentication.Google
 
 		internal byte[] GetBytes()
 		{
-            Encoding encoding = Codepage.Default;
+            Encoding encoding = Encoding.Default;
             MemoryStream stream = new MemoryStream();
 
 		    byte[] user = encoding.GetBytes("user=" + _email);

@@ -18,19 +18,19 @@ internal class AndCriterion : CompositeCriterion, ICriterion
     {
         if (this.UseParentheses)
         {
-            command._0(____00._0(""));
+            command.Add(____00._0(""));
         }
         for (var index = 0; index < this.Criteria.Count; index++)
         {
             this.Criteria[index].Render(command);
             if (index != this.Criteria.Count - 1)
             {
-                command.__();
+                command.AddSpace();
             }
         }
         if (this.UseParentheses)
         {
-            command._0(____00._0("iNAGYmi5GG5/4Ew7KJHkVQ=="));
+            command.Add(____00._0("iNAGYmi5GG5/4Ew7KJHkVQ=="));
         }
     }
 

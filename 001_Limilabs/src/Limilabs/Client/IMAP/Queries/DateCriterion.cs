@@ -1,3 +1,5 @@
+using Limilabs.Mail.Headers;
+
 using System;
 using System.Globalization;
 
@@ -16,13 +18,13 @@ internal class DateCriterion : ICriterion
 
     public void Render(ImapCommand command)
     {
-        command._0(this.keyword);
-        command.__();
-        command._0(this.date.ToString(____00._0("PhIl0vxnyPmZZRBYF0ulMg=="), CultureInfo.InvariantCulture));
+        command.Add(this.keyword);
+        command.AddSpace();
+        command.Add(this.date.ToString(____00._0("PhIl0vxnyPmZZRBYF0ulMg=="), CultureInfo.InvariantCulture));
     }
 
     public bool IsASCII()
     {
-        return __0____0_0.___0(this.keyword);
+        return MailAddress.IsAscii(this.keyword);
     }
 }

@@ -1,3 +1,5 @@
+using Limilabs.Mail.Headers;
+
 using System;
 
 namespace Limilabs.Client.IMAP.Queries;
@@ -22,11 +24,11 @@ internal class FlagCriterion : ICriterion
             new KeyValueCriterion(____00._0(""), this.flag.Name).Render(command);
             return;
         }
-        command.__0(this.flag.Name);
+        command.AddArgument(this.flag.Name);
     }
 
     public bool IsASCII()
     {
-        return __0____0_0.___0(this.flag.Name);
+        return MailAddress.IsAscii(this.flag.Name);
     }
 }

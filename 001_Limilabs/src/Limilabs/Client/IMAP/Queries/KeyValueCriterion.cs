@@ -1,3 +1,5 @@
+using Limilabs.Mail.Headers;
+
 namespace Limilabs.Client.IMAP.Queries;
 
 internal class KeyValueCriterion : ICriterion
@@ -7,25 +9,25 @@ internal class KeyValueCriterion : ICriterion
 
     public KeyValueCriterion(string key, string value)
     {
-        __0__00_00.__00(key, ____00._0(""));
+        hz.awe(key, ____00._0(""));
         this.key = key;
         this.value = value;
     }
 
     public void Render(ImapCommand command)
     {
-        command.__0(this.key);
-        command.__();
+        command.AddArgument(this.key);
+        command.AddSpace();
         if (this.value == null)
         {
-            command.__0(____00._0(""));
+            command.AddArgument(____00._0(""));
             return;
         }
-        command.__0(this.value);
+        command.AddArgument(this.value);
     }
 
     public bool IsASCII()
     {
-        return __0____0_0.___0(this.key) && (this.value == null || __0____0_0.___0(this.value));
+        return MailAddress.IsAscii(this.key) && (this.value == null || MailAddress.IsAscii(this.value));
     }
 }

@@ -17,14 +17,14 @@ internal class NotCriterion : CompositeCriterion, ICriterion
     {
         if (this.UseParentheses)
         {
-            command._0(____00._0(""));
+            command.Add(____00._0(""));
         }
-        command._0(____00._0(""));
-        command.__();
+        command.Add(____00._0(""));
+        command.AddSpace();
         this.Criterion.Render(command);
         if (this.UseParentheses)
         {
-            command._0(____00._0("iNAGYmi5GG5/4Ew7KJHkVQ=="));
+            command.Add(____00._0("iNAGYmi5GG5/4Ew7KJHkVQ=="));
         }
     }
 

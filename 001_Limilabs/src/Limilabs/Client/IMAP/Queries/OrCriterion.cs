@@ -21,16 +21,16 @@ internal class OrCriterion : CompositeCriterion, ICriterion
     {
         if (base.UseParentheses)
         {
-            command._0(____00._0(""));
+            command.Add(____00._0(""));
         }
-        command._0(____00._0(""));
-        command.__();
+        command.Add(____00._0(""));
+        command.AddSpace();
         this.Left.Render(command);
-        command.__();
+        command.AddSpace();
         this.Right.Render(command);
         if (base.UseParentheses)
         {
-            command._0(____00._0("iNAGYmi5GG5/4Ew7KJHkVQ=="));
+            command.Add(____00._0("iNAGYmi5GG5/4Ew7KJHkVQ=="));
         }
     }
 

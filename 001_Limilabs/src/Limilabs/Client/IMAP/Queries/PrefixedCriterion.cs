@@ -11,8 +11,8 @@ internal class PrefixedCriterion : ICriterion
 
     public void Render(ImapCommand command)
     {
-        command._0(____00._0("5no0VuSZSIZAJQda7rkR5w=="));
-        command.__();
+        command.Add(____00._0("5no0VuSZSIZAJQda7rkR5w=="));
+        command.AddSpace();
         this.inner.Render(command);
     }
 

@@ -13,9 +13,9 @@ internal class RangeCriterion : ICriterion
 
     public void Render(ImapCommand command)
     {
-        command._0(____00._0(""));
-        command.__();
-        command._0(this.range.Render());
+        command.Add(____00._0(""));
+        command.AddSpace();
+        command.Add(this.range.ToString());
     }
 
     public bool IsASCII()
