@@ -1,3 +1,6 @@
+using Limilabs.Mail;
+using DataReader = Mail.IO.LittleEndianReader;
+
 internal class CompressedRtf {
     private readonly DataReader reader;
     private RtfCompression compression;
@@ -5,7 +8,7 @@ internal class CompressedRtf {
     private readonly int dataLength;
     private int compressedSize;
     private int rawSize;
-    private const string RtfPrefix = "{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\n\r\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx";
+    private const string RtfPrefix = "{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\r\n\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx";
     public int CompressedSize {
         get {
             return this.compressedSize;
@@ -98,9 +101,9 @@ internal class CompressedRtf {
             rtf.ReadHeader();
             return rtf.Decompress();
         } catch (System.Exception e) {
-            Limilabs.Mail.Log.Warning(e.Message);
+            Limilabs.Client.Log.Write(e.Message);
             return null;
         }
     }
-    private static readonly byte[] Prefix = Encodings.Ascii.GetBytes(Constants.Get(""));
+    private static readonly byte[] Prefix = Encodings.Ascii.GetBytes(RtfPrefix);
 }

@@ -1,10 +1,5 @@
 using System.Text;
 
-internal interface ITextSource
-{
-    string GetText(Encoding encoding);
-}
-
 internal interface IDocumentBuilder
 {
     void BeginDocument(DocumentContext context);

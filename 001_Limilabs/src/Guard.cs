@@ -36,6 +36,11 @@ class Guard {
         IsTrue(!condition, name);
     }
 
+    public static void ThrowIf(bool condition, string message) {
+        if (condition)
+            throw new ArgumentException(message);
+    }
+
     public static void NotEmpty(string value, string parameterName) {
         CheckParameterName(parameterName, "parameterName");
         if (value == null)

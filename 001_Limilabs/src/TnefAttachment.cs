@@ -1,3 +1,13 @@
+using Limilabs.Mail;
+using OpenMcdf;
+using MapiIntProperty = Limilabs.Mail.Rtf.Integer32Part;
+using MapiObjectProperty = Limilabs.Mail.Rtf.ObjectPart;
+using MapiProps = Limilabs.Mail.Rtf.PropertiesAttribute;
+using PropertyId = Limilabs.Mail.Rtf.Group;
+using TnefDateValue = Limilabs.Mail.Rtf.DateAttribute;
+using TnefStringValue = Limilabs.Mail.Rtf.TextAttribute;
+using TnefValue = Limilabs.Mail.Rtf.AttributeValue;
+
 internal class TnefAttachment : TnefItem {
     public System.Nullable<System.DateTime> GetCreationDate() {
         TnefDateValue date = this.FindAttribute<TnefDateValue>(AttributeId.DateCreated);
@@ -17,24 +27,24 @@ internal class TnefAttachment : TnefItem {
         return this.GetDataFromProperties() ?? this.GetDataFromAttribute() ?? new byte[0];
     }
     private byte[] GetDataFromProperties() {
-        MapiObjectProperty property = base.Properties.Get<MapiObjectProperty>(PropertyId.AttachDataObject);
+        MapiObjectProperty property = base.Properties.Find<MapiObjectProperty>(PropertyId.AttachDataObject);
         if (property == null) {
             return null;
         }
-        byte[] data = property.Value;
+        byte[] data = property.Data;
         if (this.IsOle()) {
             try {
-                using (CompoundFile file = new CompoundFile(new System.IO.MemoryStream(data))) {
-                    data = file.RootStorage.GetStream(Constants.Get("")).Data;
+                using (RootStorage file = RootStorage.Open(new System.IO.MemoryStream(data))) {
+                    data = Mail.StreamUtils.ReadToEnd(file.OpenStream(Constants.Get("")));
                 }
             } catch (System.Exception e) {
-                Limilabs.Mail.Log.Warning(Constants.Get("") + e.Message);
+                Limilabs.Client.Log.Write(Constants.Get("") + e.Message);
             }
         }
         return data;
     }
     public System.Nullable<AttachMethod> GetAttachMethod() {
-        MapiIntProperty property = base.Properties.Get<MapiIntProperty>(PropertyId.AttachMethod);
+        MapiIntProperty property = base.Properties.Find<MapiIntProperty>(PropertyId.AttachMethod);
         if (property == null) {
             return null;
         }
@@ -44,32 +54,32 @@ internal class TnefAttachment : TnefItem {
         return this.GetAttachMethod().GetValueOrDefault() == AttachMethod.Ole;
     }
     private byte[] GetDataFromAttribute() {
-        return this.FindAttribute<TnefValue>(AttributeId.AttachData)?.GetBytes();
+        return this.FindAttribute<TnefValue>(AttributeId.AttachData)?.GetData();
     }
     public string GetFileName() {
         return this.GetLongFileName() ?? this.GetTitle();
     }
     private string GetTitle() {
-        return this.FindAttribute<TnefStringValue>(AttributeId.AttachTitle)?.GetString(base.ContentEncoding);
+        return this.FindAttribute<TnefStringValue>(AttributeId.AttachTitle)?.GetText(base.ContentEncoding);
     }
     private string GetLongFileName() {
-        return base.Properties.GetString(PropertyId.AttachLongFileName, base.ContentEncoding);
+        return base.Properties.Find(PropertyId.AttachLongFileName, base.ContentEncoding);
     }
     public string GetDisplayName() {
-        return base.Properties.GetString(PropertyId.DisplayName, base.ContentEncoding);
+        return base.Properties.Find(PropertyId.DisplayName, base.ContentEncoding);
     }
     public string GetContentId() {
-        return base.Properties.GetString(PropertyId.AttachContentId, base.ContentEncoding);
+        return base.Properties.Find(PropertyId.AttachContentId, base.ContentEncoding);
     }
     public string GetContentLocation() {
-        return base.Properties.GetString(PropertyId.AttachContentLocation, base.ContentEncoding);
+        return base.Properties.Find(PropertyId.AttachContentLocation, base.ContentEncoding);
     }
     public string GetMimeTag() {
-        return base.Properties.GetString(PropertyId.AttachMimeTag, base.ContentEncoding);
+        return base.Properties.Find(PropertyId.AttachMimeTag, base.ContentEncoding);
     }
     public Limilabs.Mail.Headers.ContentType GetContentType() {
         if (this.GetAttachMethod().GetValueOrDefault() == AttachMethod.EmbeddedMessage) {
-            return Limilabs.Mail.Headers.ContentType.ApplicationVndMsTnef;
+            return Limilabs.Mail.Headers.ContentType.ApplicationMsTnef;
         }
         string mimeTag = this.GetMimeTag();
         if (mimeTag == null) {
@@ -78,7 +88,7 @@ internal class TnefAttachment : TnefItem {
         return Limilabs.Mail.Headers.ContentType.Parse(mimeTag);
     }
     public System.Nullable<int> GetRenderingPosition() {
-        return base.Properties.Get<MapiIntProperty>(PropertyId.RenderingPosition)?.Value;
+        return base.Properties.Find<MapiIntProperty>(PropertyId.RenderingPosition)?.Value;
     }
     protected override MapiProps GetMapiProps() {
         return this.FindAttribute<MapiProps>(AttributeId.Attachment);

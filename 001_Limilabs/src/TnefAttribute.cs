@@ -1,3 +1,6 @@
+using Limilabs.Mail;
+using MapiBinary = Limilabs.Mail.Rtf.BinaryPart;
+
 internal class TnefAttribute {
     private AttributeLevel level;
     private AttributeId id;
@@ -68,6 +71,6 @@ internal class TnefAttribute {
         return string.Format(Constants.Get(""), (object)this.Id, (object)this.Type, (object)this.GetString(Encodings.Latin1));
     }
     public string GetString(System.Text.Encoding encoding) {
-        return MapiBinary.TrimNulls(encoding.GetString(this.Data));
+        return MapiBinary.RemoveNulls(encoding.GetString(this.Data));
     }
 }

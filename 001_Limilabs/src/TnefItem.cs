@@ -1,3 +1,9 @@
+using Limilabs.Mail;
+using MapiPropertyCollection = Limilabs.Mail.Rtf.ControlWordCollection;
+using MapiProps = Limilabs.Mail.Rtf.PropertiesAttribute;
+using TnefCodePage = Limilabs.Mail.Rtf.CodePageAttribute;
+using TnefValue = Limilabs.Mail.Rtf.AttributeValue;
+
 internal abstract class TnefItem {
     private TnefItem parent;
     private readonly System.Collections.Generic.List<TnefValue> attributes;

@@ -1,3 +1,18 @@
+using Limilabs.Mail;
+using DataReader = Mail.IO.LittleEndianReader;
+using MapiBinary = Limilabs.Mail.Rtf.BinaryPart;
+using MapiIntProperty = Limilabs.Mail.Rtf.Integer32Part;
+using MapiProperty = Limilabs.Mail.Rtf.ControlWord;
+using MapiPropertyCollection = Limilabs.Mail.Rtf.ControlWordCollection;
+using MapiPropertyReader = Limilabs.Mail.Rtf.RtfParser;
+using MapiProps = Limilabs.Mail.Rtf.PropertiesAttribute;
+using MapiTextValue = ITextSource;
+using PropertyId = Limilabs.Mail.Rtf.Group;
+using TnefAddressValue = Limilabs.Mail.Rtf.TriplesAttribute;
+using TnefStringValue = Limilabs.Mail.Rtf.TextAttribute;
+using TnefValue = Limilabs.Mail.Rtf.AttributeValue;
+using Utility = StringUtils;
+
 internal class TnefMessage : TnefItem {
     private readonly System.Collections.Generic.List<TnefAttachment> attachments;
     public System.Collections.Generic.List<TnefAttachment> Attachments {
@@ -10,14 +25,14 @@ internal class TnefMessage : TnefItem {
             MapiProperty property = base.Properties.Find(PropertyId.MessageClass);
             TnefValue attribute;
             if (property != null) {
-                string text = property.GetValue<MapiTextValue>().GetText(Encodings.Ascii);
+                string text = property.GetFirst<MapiTextValue>().GetText(Encodings.Ascii);
                 if (text != null) {
                     return text;
                 }
             }
             attribute = this.FindAttribute<TnefValue>(AttributeId.MessageClass);
             if (attribute != null) {
-                string value = attribute.GetString(Encodings.Ascii);
+                string value = attribute.GetText(Encodings.Ascii);
                 return new MessageClassMapper().Map(value);
             }
             return null;
@@ -25,12 +40,12 @@ internal class TnefMessage : TnefItem {
     }
     public string InternetMessageId {
         get {
-            return base.Properties.GetString(PropertyId.InternetMessageId, Encodings.Ascii) ?? base.Properties.GetString(PropertyId.MessageId, Encodings.Ascii);
+            return base.Properties.Find(PropertyId.InternetMessageId, Encodings.Ascii) ?? base.Properties.Find(PropertyId.MessageId, Encodings.Ascii);
         }
     }
     public string InReplyTo {
         get {
-            return base.Properties.GetString(PropertyId.InReplyToId, Encodings.Ascii);
+            return base.Properties.Find(PropertyId.InReplyToId, Encodings.Ascii);
         }
     }
     public bool IsSchedule {
@@ -77,21 +92,21 @@ internal class TnefMessage : TnefItem {
         this.attachments = new System.Collections.Generic.List<TnefAttachment>();
     }
     public string GetSubjectFromProperties() {
-        return base.Properties.GetString(PropertyId.Subject, base.ContentEncoding);
+        return base.Properties.Find(PropertyId.Subject, base.ContentEncoding);
     }
     public string GetMessageId() {
         TnefStringValue value = this.FindAttribute<TnefStringValue>(AttributeId.MessageId);
         if (value == null) {
             return null;
         }
-        return value.GetString(base.ContentEncoding);
+        return value.GetText(base.ContentEncoding);
     }
     public string GetSubject() {
         TnefStringValue value = this.FindAttribute<TnefStringValue>(AttributeId.Subject);
         if (value == null) {
             return this.GetSubjectFromProperties();
         }
-        return value.GetString(base.ContentEncoding);
+        return value.GetText(base.ContentEncoding);
     }
     public TnefAddress GetFrom() {
         TnefAddressValue from = this.FindAttribute<TnefAddressValue>(AttributeId.From);
@@ -106,24 +121,24 @@ internal class TnefMessage : TnefItem {
         if (table == null) {
             return recipients;
         }
-        DataReader reader = new DataReader(table.GetBytes());
+        DataReader reader = new DataReader(table.GetData());
         ushort count = (ushort)reader.ReadUInt32();
         for (int i = 0; i < count; i++) {
-            MapiPropertyCollection properties = new MapiPropertyReader(reader).Read();
+            MapiPropertyCollection properties = new MapiPropertyReader(reader).Parse();
             TnefRecipient recipient = new TnefRecipient();
-            recipient.Type = (RecipientType)properties.Get<MapiIntProperty>(PropertyId.RecipientType).Value;
-            recipient.Address = properties.GetString(PropertyId.EmailAddress, base.ContentEncoding);
-            recipient.Name = properties.GetString(PropertyId.DisplayName, base.ContentEncoding);
-            recipient.AddressType = properties.GetString(PropertyId.AddressType, base.ContentEncoding);
+            recipient.Type = (RecipientType)properties.Find<MapiIntProperty>(PropertyId.RecipientType).Value;
+            recipient.Address = properties.Find(PropertyId.EmailAddress, base.ContentEncoding);
+            recipient.Name = properties.Find(PropertyId.DisplayName, base.ContentEncoding);
+            recipient.AddressType = properties.Find(PropertyId.AddressType, base.ContentEncoding);
             recipients.Add(recipient);
         }
         return recipients;
     }
     public string GetHtmlBody() {
-        return base.Properties.GetString(PropertyId.BodyHtml, base.Properties.Encoding ?? base.ContentEncoding);
+        return base.Properties.Find(PropertyId.BodyHtml, base.Properties.Encoding ?? base.ContentEncoding);
     }
     public string GetRtfBody() {
-        MapiBinary rtf = base.Properties.Get<MapiBinary>(PropertyId.RtfCompressed);
+        MapiBinary rtf = base.Properties.Find<MapiBinary>(PropertyId.RtfCompressed);
         if (rtf == null) {
             return null;
         }

@@ -1,3 +1,6 @@
+using Limilabs.Mail;
+using TnefValueFactory = Limilabs.Mail.Rtf.AttributeValueFactory;
+
 internal class TnefParser {
     private readonly System.IO.BinaryReader reader;
     public TnefParser(System.IO.Stream stream) {
@@ -7,7 +10,7 @@ internal class TnefParser {
         try {
             return Parse(new TnefReader(this.reader){Lenient = true});
         } catch (System.Exception e) {
-            Limilabs.Mail.Log.Warning(e.Message);
+            Limilabs.Client.Log.Write(e.Message);
             return null;
         }
     }

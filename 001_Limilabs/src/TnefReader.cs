@@ -46,7 +46,7 @@ internal class TnefReader {
         }
         if (!attribute.IsChecksumValid()) {
             if (this.Lenient) {
-                Limilabs.Mail.Log.Warning(Constants.Get(""));
+                Limilabs.Client.Log.Write(Constants.Get(""));
             } else {
                 throw new System.Exception(Constants.Get(""));
             }

@@ -57,11 +57,11 @@ class LittleEndianReader
 
     public byte[] ReadBytes(long count)
     {
-        return ___00__0__.__0(_stream, count);
+        return StreamUtils.ReadBytes(_stream, count);
     }
 
     public byte ReadByte()
     {
-        return ___00__0__.___(_stream);
+        return StreamUtils.ReadByteOrThrow(_stream);
     }
 }

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Text;
+using RtfReader = Mail.IO.LittleEndianReader;
+using TnefAttributeId = AttributeId;
+using TnefAttributeType = AttributeType;
 
 namespace Limilabs.Mail.Rtf;
 
@@ -29,7 +32,7 @@ internal class AttributeValue
 
     public string GetText(Encoding encoding)
     {
-        return Attribute.GetText(encoding);
+        return Attribute.GetString(encoding);
     }
 }
 
@@ -50,7 +53,7 @@ internal class AttributeValueFactory
                 switch (attribute.Id)
                 {
                     case TnefAttributeId.MessageProperties:
-                    case TnefAttributeId.RecipientTable:
+                    case TnefAttributeId.Attachment:
                         return new PropertiesAttribute(attribute);
                     case TnefAttributeId.OemCodePage:
                         return new CodePageAttribute(attribute);

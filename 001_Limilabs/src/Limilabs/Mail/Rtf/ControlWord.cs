@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using ControlWordType = MapiPropertyType;
+using RtfReader = Mail.IO.LittleEndianReader;
 
 namespace Limilabs.Mail.Rtf;
 
@@ -88,7 +90,7 @@ internal class ControlWord
     private void ReadRtfControlWord(RtfReader r)
     {
         WordType = (ControlWordType)r.ReadUInt16();
-        hasParameter = (WordType & ControlWordType.ParameterMask) != 0;
+        hasParameter = (WordType & ControlWordType.MultiValue) != 0;
         WordType &= (ControlWordType)0xEFFF; // Drop the parameter mask
     }
 

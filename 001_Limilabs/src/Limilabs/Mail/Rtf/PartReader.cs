@@ -2,6 +2,9 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using ControlWordType = MapiPropertyType;
+using ITextPart = ITextSource;
+using RtfReader = Mail.IO.LittleEndianReader;
 
 namespace Limilabs.Mail.Rtf;
 
@@ -26,17 +29,17 @@ class PartReader
         return wordType switch
         {
             ControlWordType.Null => new ZeroPart(),
-            ControlWordType.Integer32 => new Integer32Part(),
+            ControlWordType.Long => new Integer32Part(),
             ControlWordType.Boolean => new BooleanPart(),
             ControlWordType.Integer16 or
-            ControlWordType.Floating32 or
-            ControlWordType.ErrorCode => new FixedSizePart(4),
-            ControlWordType.Time => new TimeStampPart(),
-            ControlWordType.Floating64 or
+            ControlWordType.Float or
+            ControlWordType.Error => new FixedSizePart(4),
+            ControlWordType.SysTime => new TimeStampPart(),
+            ControlWordType.Double or
             ControlWordType.Currency or
-            ControlWordType.FloatingTime or
-            ControlWordType.Integer64 => new FixedSizePart(8),
-            ControlWordType.Guid => new GuidPart(),
+            ControlWordType.AppTime or
+            ControlWordType.LongLong => new FixedSizePart(8),
+            ControlWordType.ClassId => new GuidPart(),
             ControlWordType.Unicode => new UnicodeStringPart(),
             ControlWordType.String8 => new String8Part(),
             ControlWordType.Binary => new BinaryPart(),

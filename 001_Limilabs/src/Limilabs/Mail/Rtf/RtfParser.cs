@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using ITextPart = ITextSource;
+using RtfReader = Mail.IO.LittleEndianReader;
 
 namespace Limilabs.Mail.Rtf;
 

@@ -1,0 +1,6 @@
+using System.Text;
+
+internal interface ITextSource
+{
+    string GetText(Encoding encoding);
+}
