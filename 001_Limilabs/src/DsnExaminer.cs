@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Limilabs.Mail;
 using Limilabs.Mail.Tools;
 
-class DsnExaminer : ___00_0
+class DsnExaminer : IBounceExaminer
 {
 	public List<BounceResult> Examine(IMail mail)
 	{

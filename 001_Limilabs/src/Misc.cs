@@ -100,11 +100,6 @@ internal enum MessagePartType
     Full = 5,
 }
 
-internal interface IBounceExaminer
-{
-    List<Limilabs.Mail.Tools.BounceResult> Examine(Limilabs.Mail.IMail mail);
-}
-
 internal enum DecoderState
 {
     Start = 0,

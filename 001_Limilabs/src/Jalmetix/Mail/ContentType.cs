@@ -260,6 +260,7 @@ namespace Limilabs.Mail.Headers {
 		public static readonly ContentType TextCalendar = Parse("text/calendar");
 		public static readonly ContentType TextRfc822Headers = Parse("text/rfc822-headers");
 		public static readonly ContentType MessageRfc822 = Parse("message/rfc822");
+		public static readonly ContentType MessagePartial = Parse("message/partial");
 		public static readonly ContentType MessageDeliveryStatus = Parse("message/delivery-status");
 		public static readonly ContentType MessageXDeliveryStatus = Parse("message/x-delivery-status");
 		public static readonly ContentType MessageDispositionNotification = Parse("message/disposition-notification");

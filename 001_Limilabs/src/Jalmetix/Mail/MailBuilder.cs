@@ -716,6 +716,14 @@ namespace Limilabs.Mail {
       return CreateFromDocument(mimeDocument);
     }
 
+    /// <summary>
+    /// Parses the message from its bytes, read as UTF-8 (as CreateFromEmlFile reads a file).
+    /// </summary>
+    public IMail CreateFromEml(byte[] eml) {
+      Check.Require(eml, "eml can't be null");
+      return CreateFromEml(Encodings.Utf8WithoutBom().GetString(eml));
+    }
+
     public IMail CreateFromEmlFile(string path) {
       // A byte order mark in the file still takes precedence over the given encoding.
       string eml = System.IO.File.ReadAllText(path, Encodings.Utf8WithoutBom());

@@ -113,6 +113,21 @@ namespace Limilabs.Mail.MIME {
     }
 
     /// <summary>
+    /// Whether the part was made from a TNEF (winmail.dat) part (X-Tnef2Mime header).
+    /// </summary>
+    internal bool XTnef2Mime {
+      get {
+        return Headers.Contains("X-Tnef2Mime");
+      }
+      set {
+        Headers.Remove("X-Tnef2Mime");
+        if (value) {
+          Headers.Add("X-Tnef2Mime", "true");
+        }
+      }
+    }
+
+    /// <summary>
     /// Returns whether the attachment has a filename.
     /// </summary>
     internal bool HasFilename() {

@@ -165,6 +165,9 @@ namespace Limilabs.Mail.MIME {
 			} else if(contentType == Limilabs.Mail.Headers.ContentType.ApplicationAppleFile) {
 				// AppleSingle
 				return new MimeAppleSingle(headerCollection);
+			} else if(contentType == Limilabs.Mail.Headers.ContentType.MessagePartial) {
+				// Fragment of a larger message (RFC 2046 5.2.2)
+				return new MimeMessagePartial(headerCollection);
 			} else if(contentType == null
 				|| contentType.MimeType == MimeType.Message
 				|| contentType.MimeType == MimeType.Text) {
@@ -247,6 +250,16 @@ namespace Limilabs.Mail.MIME {
 		public MimeData CreateMimeData() {
 			MimeData mimeData = new MimeData(new HeaderCollection());
             mimeData.ContentType = Limilabs.Mail.Headers.ContentType.ApplicationOctetStream;
+			return mimeData;
+		}
+
+		/// <summary>
+		/// Creates the part class that parsing makes for <paramref name="contentType"/>: a
+		/// MimeText for text, a MimeData for a file.
+		/// </summary>
+		public MimeData CreateMimeData(Limilabs.Mail.Headers.ContentType contentType) {
+			MimeData mimeData = (MimeData)parseProperMime(contentType, new HeaderCollection());
+			mimeData.ContentType = contentType;
 			return mimeData;
 		}
 

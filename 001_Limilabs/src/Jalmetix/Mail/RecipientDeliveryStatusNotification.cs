@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Limilabs.Mail.Headers;
 using Limilabs.Mail;
 
-namespace Limilabs.Mail {
+namespace Limilabs.Mail.MIME {
 	/// <summary>
 	/// Describes the Delivery Status Notification related to one Recipient
 	/// </summary>

@@ -124,6 +124,16 @@ namespace Limilabs.Mail
         IList<MimeDeliveryStatusNotification> DeliveryStatuses { get; }
 
         /// <summary>
+        /// Whether the message is a forward: its subject starts with "Fw:" or "Fwd:".
+        /// </summary>
+        bool IsForward { get; }
+
+        /// <summary>
+        /// Whether the message is one fragment of a larger one (message/partial, RFC 2046 5.2.2).
+        /// </summary>
+        bool IsPartial { get; }
+
+        /// <summary>
         /// Asks the recipient's client for a read receipt sent to the From addresses.
         /// </summary>
         void RequestReadReceipt();

@@ -352,6 +352,21 @@ namespace Limilabs.Mail
             get { return _deliveryStatuses; }
         }
 
+        public bool IsForward
+        {
+            get
+            {
+                string subject = (Subject ?? string.Empty).TrimStart();
+                return subject.StartsWith("Fw:", StringComparison.OrdinalIgnoreCase)
+                    || subject.StartsWith("Fwd:", StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
+        public bool IsPartial
+        {
+            get { return _document.Root is MimeMessagePartial; }
+        }
+
         /// <summary>
         /// The business cards of the message's text/vcard parts.
         /// </summary>

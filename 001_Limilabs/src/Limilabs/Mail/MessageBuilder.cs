@@ -1,5 +1,4 @@
 using Limilabs.Mail.Headers;
-using Limilabs.Text.MIME.Headers;
 
 namespace Limilabs.Mail
 {
@@ -8,13 +7,13 @@ namespace Limilabs.Mail
 	/// </summary>
 	class MessageBuilder
 	{
-		readonly MessageConstructor message;
+		readonly IMail message;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="MessageBuilder"/> class.
 		/// </summary>
 		/// <param name="message">The message.</param>
-		public MessageBuilder(MessageConstructor message)
+		public MessageBuilder(IMail message)
 		{
 			this.message = message;
 		}

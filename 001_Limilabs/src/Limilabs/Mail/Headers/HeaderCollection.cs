@@ -53,6 +53,23 @@ namespace Limilabs.Mail.Headers
             return FindAll(name).ConvertAll(x => x.GetValue());
         }
 
+        /// <summary>
+        /// The names of the fields, each once, as first written.
+        /// </summary>
+        public List<string> AllKeys
+        {
+            get
+            {
+                var keys = new List<string>();
+                foreach (HeaderField item in _fields)
+                {
+                    if (!keys.Exists(x => HeaderField.NormalizeKey(x) == item.Key))
+                        keys.Add(item.Name.Trim());
+                }
+                return keys;
+            }
+        }
+
         public void Add(HeaderField field)
         {
             _fields.Add(field);

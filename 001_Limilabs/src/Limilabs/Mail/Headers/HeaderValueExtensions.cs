@@ -16,4 +16,16 @@ static class HeaderValueExtensions
 
         return value.ToLowerInvariant();
     }
+
+    /// <summary>
+    /// The value as a decimal number, or null when it is missing or not a number.
+    /// </summary>
+    public static int? ToInt32(this string value)
+    {
+        int result;
+        if (int.TryParse(value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out result))
+            return result;
+
+        return null;
+    }
 }

@@ -31,6 +31,14 @@ class Text
     }
 
     /// <summary>
+    /// The current character.
+    /// </summary>
+    public char Current
+    {
+        get { return _value[Index]; }
+    }
+
+    /// <summary>
     /// Whether the current character is <paramref name="c"/>.
     /// </summary>
     public bool Is(char c)

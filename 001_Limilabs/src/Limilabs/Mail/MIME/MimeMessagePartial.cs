@@ -42,6 +42,9 @@ namespace Limilabs.Mail.MIME
 
         // ------------------------------------------------------
 
+        // id, number and total are parameters of the Content-Type header.
+        IContentTypeHeader m_headers => ContentTypeHeader;
+
         internal MimeMessagePartial(HeaderCollection headers) : base(headers) { }
 
         static string TotalToString(int? value)

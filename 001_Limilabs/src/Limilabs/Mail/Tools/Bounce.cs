@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Limilabs.Mail.Tools.Bounces;
 
 namespace Limilabs.Mail.Tools
 {
@@ -12,20 +11,9 @@ namespace Limilabs.Mail.Tools
         /// Detectors run in this order and the first one that reports any address wins, so the
         /// order sets precedence between them.
         /// </summary>
-        private readonly List<IBounceDetector> _detectors = new()
+        private readonly List<IBounceExaminer> _detectors = new()
         {
-            new NoSuchUser(),
-            new Google(),
-            new MDaemon(),
-            new Exchange(),
-            new Lotus(),
-            new GroupWise(),
-            new Yahoo(),
-            new LetoMail(),
-            new QMail(),
-            new MimeECV(),
-            new TrendMicro(),
-            new US1(),
+            new DsnExaminer(),
         };
 
         /// <summary>

@@ -129,7 +129,7 @@ namespace Limilabs.Mail.Tools
             {
                 string encoding = attachment.ContentType.CharSet;
                 // The view's charset is used to decode the text part.
-                text.Encoding = new JEncoding(TextEncodings.None).Parse(encoding);
+                text.Encoding = new Limilabs.Infrastructure.Text.Encoding.CharsetTools(null).GetEncoding(encoding, out _);
             }
 
             // The stream position is saved and restored so the source MailMessage stream can still

@@ -72,6 +72,8 @@ namespace Limilabs.Mail.Tools
 		    if (!IgnoreFirstMessageHeaders)
 		    {
 		        CopyHeaders(firstEmail, joinedEmail);
+		        // Read again, so that the mail's fields show the headers copied.
+		        joinedEmail = new MailBuilder().CreateFromEml(joinedEmail.RenderEml());
 		    }
 
 		    list.Clear();
@@ -204,9 +206,9 @@ namespace Limilabs.Mail.Tools
             if (first > last)
                 return;
             if (first == last)
-                report.Errors.Add(string.Format("Missing part: {0}", first));
+                report.Errors.Add(string.Format("Missing part: {0}", first + 1));
             else
-                report.Errors.Add(string.Format("Missing parts: {0}-{1}", first, last));
+                report.Errors.Add(string.Format("Missing parts: {0}-{1}", first + 1, last + 1));
         }
 
         /// <summary>
@@ -281,21 +283,22 @@ namespace Limilabs.Mail.Tools
                              {
                                  HeaderNames.MessageId,
                                  HeaderNames.MimeVersion,
+                                 HeaderNames.Subject,
                                  HeaderNames.XMailer
                              };
 
             foreach (string header in to.Headers.AllKeys)
             {
-                if (header.StartsWith("X-") || ignore.Contains(header))
+                if (header.StartsWith("X-") || header.StartsWith("Content-") || ignore.Contains(header))
                     continue;
                 to.Headers.Remove(header);
             }
 
-            foreach (HeaderItem item in from.Headers.GetRawCollection())
+            foreach (HeaderField item in from.Headers)
             {
-                if (item.Key.StartsWith("X-") || ignore.Contains(item.Key))
+                if (item.Name.StartsWith("X-") || item.Name.StartsWith("Content-") || ignore.Contains(item.Name))
                     continue;
-                to.Headers.Insert(item);
+                to.Headers.Add(item.Clone());
             }
         }
 

@@ -1,4 +1,4 @@
-namespace Jalmetix.Mail.Tools.Spam
+namespace Limilabs.Mail.Tools.Spam
 {
 	/// <summary>
 	/// Interfejs filtrowania wiadomości email

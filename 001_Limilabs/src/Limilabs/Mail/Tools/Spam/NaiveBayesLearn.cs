@@ -6,7 +6,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Limilabs.Mail.Tools.Spam
 {
-    internal class NaiveBayesLearn
+    public class NaiveBayesLearn : ISpamFilter
     {
         /// <summary>
         /// Gets or sets the weight given to spam classifications due to abstaining decisions.
@@ -167,6 +167,30 @@ namespace Limilabs.Mail.Tools.Spam
             return new SpamResult(probability, probability >= SpamClassificationThreshold);
         }
 
+        /// <summary>
+        /// Learns the words of the message (body, subject, addresses, headers) as spam.
+        /// </summary>
+        public void LearnSpam(IMail email)
+        {
+            LearnAsSpam(new NaiveBayesMailFeatureExtractor().GetFeaturesFrom(email));
+        }
+
+        /// <summary>
+        /// Learns the words of the message as ham.
+        /// </summary>
+        public void LearnHam(IMail email)
+        {
+            LearnAsHam(new NaiveBayesMailFeatureExtractor().GetFeaturesFrom(email));
+        }
+
+        /// <summary>
+        /// The spam probability of the message's words.
+        /// </summary>
+        public SpamResult Examine(IMail email)
+        {
+            return Analyze(new NaiveBayesMailFeatureExtractor().GetFeaturesFrom(email));
+        }
+
         #region DataStorage
 
         /// <summary>
@@ -209,7 +233,7 @@ namespace Limilabs.Mail.Tools.Spam
             using (FileStream fs = File.OpenRead(path))
             {
                 BinaryFormatter bf = new BinaryFormatter();
-                bf.Binder = new PreviousVersionBinder();
+                bf.Binder = new LearnedWordBinder();
                 Dictionary <string, LearnedWordPreviousVersionFormat> oldList = (Dictionary<string, LearnedWordPreviousVersionFormat>) bf.Deserialize(fs);
                 learned_facts = new Dictionary<string, LearnedWord>();
 

@@ -34,7 +34,7 @@ namespace Limilabs.Mail.Tools.Spam
             list.AddRange(featureSplitter.GetFeaturesFrom(message.To).ConvertAll(x => "to: " + x));
             list.AddRange(featureSplitter.GetFeaturesFrom(message.Cc).ConvertAll(x => "cc: " + x));
             list.AddRange(featureSplitter.GetFeaturesFrom(message.ReplyTo).ConvertAll(x => "reply-to: " + x));
-            list.AddRange(featureSplitter.GetFeaturesFrom(message.SenderHeader).ConvertAll(x => "sender: " + x));
+            list.AddRange(featureSplitter.GetFeaturesFrom(message.Sender).ConvertAll(x => "sender: " + x));
             list.AddRange(GetHostname(message.MessageID));
 
             list.AddRange(GetContentType(message.Document.Root.ContentTypeHeader));
@@ -50,7 +50,7 @@ namespace Limilabs.Mail.Tools.Spam
             headers.Remove(HeaderNames.Subject);        /* added above */
             
             foreach (string header in headers)
-                foreach (string value in message.Headers.GetUnfoldedValues(header))
+                foreach (string value in message.Headers.GetValues(header))
                     foreach (string word in wordSplitter.SplitWords(value))
                         list.Add(header + " " + word);  
 

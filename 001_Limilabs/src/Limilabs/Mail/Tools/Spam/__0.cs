@@ -9,7 +9,7 @@ class LearnedWordBinder : SerializationBinder
         if (assemblyName.Contains(____00._0("xn9Ot7Of+aPculGXMRkDIw=="))
             && typeName.Contains(____00._0(""))) {
 #pragma warning disable 618
-            return typeof(____<string, LearnedWordPreviousVersionFormat>);
+            return typeof(System.Collections.Generic.Dictionary<string, LearnedWordPreviousVersionFormat>);
 #pragma warning restore 618
         }
         if (assemblyName.Contains(____00._0("sqeBJVOFEu+OFbXqsiZ8gg=="))

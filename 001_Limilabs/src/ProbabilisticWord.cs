@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-class WordProbability
+class ProbabilisticWord
 {
     readonly string _word;
     readonly double _probability;
@@ -17,12 +17,12 @@ class WordProbability
         get { return _probability; }
     }
 
-    public double Interest
+    public double Significance
     {
         get { return _interest; }
     }
 
-    public WordProbability(string word, double probability)
+    public ProbabilisticWord(string word, double probability)
     {
         _word = word;
         _probability = probability;

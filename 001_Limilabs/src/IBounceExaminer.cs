@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+internal interface IBounceExaminer
+{
+    List<Limilabs.Mail.Tools.BounceResult> Examine(Limilabs.Mail.IMail mail);
+}

@@ -1,0 +1,40 @@
+using System.IO;
+
+/// <summary>
+/// Reads a stream line by line as bytes: ___ gives the next line without its line end (CRLF or
+/// LF), or null once the stream is read.
+/// </summary>
+internal class ___00__0_0
+{
+    readonly Stream _stream;
+
+    public ___00__0_0(Stream stream)
+    {
+        _stream = stream;
+    }
+
+    public byte[] ___()
+    {
+        var line = new MemoryStream();
+        int b;
+        while ((b = _stream.ReadByte()) != -1)
+        {
+            if (b == '\n')
+                return WithoutCr(line.ToArray());
+
+            line.WriteByte((byte)b);
+        }
+
+        return line.Length == 0 ? null : WithoutCr(line.ToArray());
+    }
+
+    static byte[] WithoutCr(byte[] line)
+    {
+        if (line.Length == 0 || line[line.Length - 1] != '\r')
+            return line;
+
+        byte[] result = new byte[line.Length - 1];
+        System.Array.Copy(line, result, result.Length);
+        return result;
+    }
+}
