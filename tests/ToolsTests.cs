@@ -180,5 +180,23 @@ namespace Tests
             Assert.False(ham.IsSpam);
             Assert.True(spam.Probability > 0.9 && ham.Probability < 0.1);
         }
+        [Fact]
+        public void SpamScoreCountsEachWordOnce()
+        {
+            var filter = new NaiveBayesLearn();
+            for (int i = 0; i < 5; i++)
+            {
+                filter.LearnAsSpam(new[] { "pills" });
+                filter.LearnAsHam(new[] { "meeting" });
+            }
+
+            // A spam word among the first fifteen and an equally strong ham word after them cancel out.
+            var words = new List<string> { "pills" };
+            for (int i = 0; i < 14; i++)
+                words.Add("unknown" + i);
+            words.Add("meeting");
+
+            Assert.Equal(0.5, filter.Analyze(words).Probability, 6);
+        }
     }
 }

@@ -122,14 +122,8 @@ namespace Limilabs.Mail.Tools.Spam
         private List<ProbabilisticWord> GetMostSignificant(IEnumerable<string> words)
         {
             List <ProbabilisticWord> probabilistics = new List <ProbabilisticWord>();
-            int i=0;
             foreach (string word in words)
             {
-                if (i++ < 15)
-                {
-                    probabilistics.Add(Probabilistic(word));
-                }
-
                 probabilistics.Add(Probabilistic(word));
             }
 
