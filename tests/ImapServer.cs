@@ -12,8 +12,8 @@ namespace Tests
 {
     /// <summary>
     /// A scripted IMAP server for the tests: it greets, answers CAPABILITY, LOGIN, AUTHENTICATE
-    /// PLAIN, SELECT, UID SEARCH, UID FETCH (ENVELOPE) and LOGOUT from its fields, and records the
-    /// client's commands. With implicit TLS it listens on localhost:993 (where MailService
+    /// PLAIN, SELECT, UID SEARCH, UID FETCH (ENVELOPE), APPEND, IDLE and LOGOUT from its fields,
+    /// answers the commands of Data with their untagged lines, and records the client's commands. With implicit TLS it listens on localhost:993 (where MailService
     /// connects) with Data/imap.pfx, else on a free port of 127.0.0.1.
     /// </summary>
     public sealed class ImapServer : IDisposable
@@ -33,6 +33,12 @@ namespace Tests
         /// <summary>Tagged replies that replace the normal one, each used once, by command ("UID SEARCH").</summary>
         public readonly Dictionary<string, Queue<string>> Replies = new Dictionary<string, Queue<string>>();
         public readonly List<string> Commands = new List<string>();
+        /// <summary>Untagged lines (literals included) that answer a command, by command ("LIST"), before its OK.</summary>
+        public readonly Dictionary<string, string> Data = new Dictionary<string, string>();
+        /// <summary>The messages that APPEND sent.</summary>
+        public readonly List<string> Appended = new List<string>();
+        /// <summary>Untagged lines sent while the client idles; without them the server waits for DONE.</summary>
+        public string IdleData;
 
         public ImapServer(bool tls = false)
         {
@@ -95,6 +101,13 @@ namespace Tests
                     writer.WriteLine(tag + " " + replies.Dequeue());
                     continue;
                 }
+                if (Data.TryGetValue(verb, out string data))
+                {
+                    if (data.Length > 0)
+                        writer.WriteLine(data);
+                    writer.WriteLine(tag + " OK done");
+                    continue;
+                }
                 switch (verb)
                 {
                     case "CAPABILITY":
@@ -122,6 +135,25 @@ namespace Tests
                         foreach (int uid in Uids(words[3]))
                             writer.WriteLine("* " + uid + " FETCH (UID " + uid + " FLAGS (\\Seen) ENVELOPE (\"Mon, 14 Dec 2026 10:00:00 +0000\" "
                                 + Subjects[uid - 1] + " ((" + From + ")) NIL NIL NIL NIL NIL NIL \"<" + uid + "@example.com>\"))");
+                        break;
+                    case "APPEND":
+                        int size = int.Parse(line.Substring(line.LastIndexOf('{') + 1).TrimEnd('}'));
+                        writer.WriteLine("+ ready");
+                        var message = new char[size];
+                        for (int read = 0; read < size; )
+                            read += reader.Read(message, read, size - read);
+                        reader.ReadLine();
+                        Appended.Add(new string(message));
+                        break;
+                    case "IDLE":
+                        writer.WriteLine("+ idling");
+                        if (IdleData != null)
+                        {
+                            Thread.Sleep(200);
+                            writer.WriteLine(IdleData);
+                        }
+                        lock (Commands)
+                            Commands.Add(reader.ReadLine());
                         break;
                     case "LOGOUT":
                         writer.WriteLine("* BYE logging out");

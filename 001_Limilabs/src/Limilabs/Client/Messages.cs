@@ -10,5 +10,6 @@ namespace Limilabs.Client
         public const string Client = "C: ";
         public const string ConnectionClosed = "The server closed the connection.";
         public const string NoCurrentFolder = "No folder is selected.";
+        public const string NotLoggedIn = "The client is not logged in.";
     }
 }

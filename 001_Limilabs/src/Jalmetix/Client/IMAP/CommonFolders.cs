@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
     /// <summary>
     /// Picks the usual folders out of one folder list by their special-use flags. Each property

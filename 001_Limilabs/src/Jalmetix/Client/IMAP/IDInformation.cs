@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
-namespace Jalmetix.Client.IMAP {
+using System.Text;
+using Limilabs.Mail.Encoding2;
+namespace Limilabs.Client.IMAP {
     /// <summary>
     /// Client's id used in the ID command.
     /// </summary>
@@ -38,6 +41,13 @@ namespace Jalmetix.Client.IMAP {
             get { return this.i_contact; }
             set { this.i_contact = value; }
         }
+        /// <summary>
+        /// The identification a server sent: the values of its name/value list, by lower-case key.
+        /// </summary>
+        internal static IDInformation Build(Dictionary<string, string> values) {
+            string Value(string key) => values.TryGetValue(key, out string value) ? value : null;
+            return new IDInformation { Name = Value("name"), Version = Value("version"), Vendor = Value("vendor"), Contact = Value("support-url") };
+        }
         internal string GetIDCommand() {
             // The four values fill the name/value list sent with the ID command; each placeholder
             // gets the encoded value of the property at call time, so changes made after
@@ -53,7 +63,7 @@ namespace Jalmetix.Client.IMAP {
         /// being placed in the list.
         /// </summary>
         private static string CreateClientEncoded(string p_text) {
-            return new ClientEncoding.QuotedPrintable().EncodeString(HeaderTools.AsciiToMime(p_text));
+            return new QuotedPrintable().EncodeBytes(Encoding.ASCII.GetBytes(p_text));
         }
     }
 }

@@ -1,4 +1,4 @@
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
 	/// <summary>
 	/// Holds the high-level information about server folders

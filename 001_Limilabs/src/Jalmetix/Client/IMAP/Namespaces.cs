@@ -1,4 +1,4 @@
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
 	using System.Collections.Generic;
 

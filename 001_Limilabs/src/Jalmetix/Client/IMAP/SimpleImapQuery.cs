@@ -1,4 +1,4 @@
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
     using System.Collections.Generic;
 
@@ -246,7 +246,17 @@ namespace Jalmetix.Client.IMAP
         /// Creates the Imap SEARCH query from itself
         /// </summary>
         /// <param name="commands">Commands</param>
-        public void Render(List<ImapCommand> commands)
+        public void Render(ImapCommand command)
+        {
+            ToCriterion().Render(command);
+        }
+
+        public bool IsASCII()
+        {
+            return ToCriterion().IsASCII();
+        }
+
+        private ICriterion ToCriterion()
         {
             // All set criteria are joined with And. Null or empty strings and null sizes are
             // skipped. Order is text fields, then the larger bound, then the smaller bound, then
@@ -283,7 +293,7 @@ namespace Jalmetix.Client.IMAP
             }
 
             // Render values
-            Expression.And(tokens.ToArray()).Render(commands);
+            return Expression.And(tokens.ToArray());
         }
     }
 }

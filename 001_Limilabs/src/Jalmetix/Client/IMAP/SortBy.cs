@@ -1,7 +1,7 @@
 ////////////////////////////////////////////////////////////////////
 // Implementation reference: http://tools.ietf.org/html/rfc5256   //
 ////////////////////////////////////////////////////////////////////
-namespace Jalmetix.Client.IMAP
+namespace Limilabs.Client.IMAP
 {
 	/// <summary>
 	/// Specifies the order of the retrieved message
@@ -16,7 +16,7 @@ namespace Jalmetix.Client.IMAP
 		public static ISorter Reverse(ISorter sorter)
 		{
 			// Wraps any sorter, a Multiple included, and inverts its order.
-			return new ReverseSortCriterion(sorter);
+			return new InverseSortQuery(sorter);
 		}
 
 		/// <summary>
@@ -28,7 +28,7 @@ namespace Jalmetix.Client.IMAP
 		{
 			// Array order sets priority, with the first sorter as the primary key. The array is
 			// passed on unchecked, so an empty one is not rejected here.
-			return new MultipleSortCriterion(sorters);
+			return new CompositeSortQuery(sorters);
 		}
 
 		/// <summary>
@@ -39,7 +39,7 @@ namespace Jalmetix.Client.IMAP
         {
             // Each method returns a new criterion whose name is sent as the SORT key. ARRIVAL uses
             // the server's internal date.
-            return new BasicCriterion("ARRIVAL");
+            return new BaseSortQuery("ARRIVAL");
         }
 
 		/// <summary>
@@ -48,7 +48,7 @@ namespace Jalmetix.Client.IMAP
 		/// <returns></returns>
         public static ISorter Cc()
         {
-            return new BasicCriterion("CC");
+            return new BaseSortQuery("CC");
         }
 
 		/// <summary>
@@ -58,7 +58,7 @@ namespace Jalmetix.Client.IMAP
 	    public static ISorter Date()
 	    {
             // DATE uses the message's sent date, unlike ARRIVAL.
-            return new BasicCriterion("DATE");
+            return new BaseSortQuery("DATE");
 	    }
 
 		/// <summary>
@@ -67,7 +67,7 @@ namespace Jalmetix.Client.IMAP
 		/// <returns></returns>
 		public static ISorter From()
 		{
-            return new BasicCriterion("FROM");
+            return new BaseSortQuery("FROM");
 		}
 
 		/// <summary>
@@ -76,7 +76,7 @@ namespace Jalmetix.Client.IMAP
 		/// <returns></returns>
         public static ISorter Size()
         {
-            return new BasicCriterion("SIZE");
+            return new BaseSortQuery("SIZE");
         }
 
 		/// <summary>
@@ -85,7 +85,7 @@ namespace Jalmetix.Client.IMAP
 		/// <returns></returns>
 		public static ISorter Subject()
 		{
-            return new BasicCriterion("SUBJECT");
+            return new BaseSortQuery("SUBJECT");
 		}
 
 		/// <summary>
@@ -94,7 +94,7 @@ namespace Jalmetix.Client.IMAP
 		/// <returns></returns>
         public static ISorter To()
         {
-            return new BasicCriterion("TO");
+            return new BaseSortQuery("TO");
         }
 	}
 }

@@ -13,7 +13,7 @@ namespace Limilabs.Client.IMAP
 
         public void Render(ImapCommand imapCommand)
         {
-            imapCommand.Append(_sortBy);
+            imapCommand.Add(_sortBy);
         }
     }
 }

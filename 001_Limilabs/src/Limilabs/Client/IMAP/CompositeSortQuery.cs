@@ -16,7 +16,7 @@ namespace Limilabs.Client.IMAP
                 _commands[i].Render(imapCommand);
                 if (i != (_commands.Length - 1))
                 {
-                    imapCommand.Space();      
+                    imapCommand.AddSpace();      
                 }
             }
         }

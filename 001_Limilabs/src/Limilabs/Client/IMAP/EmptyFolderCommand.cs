@@ -11,7 +11,7 @@ namespace Limilabs.Client.IMAP
         {
             command.AddArgument("");
             command.AddSpace();
-            command.AddArgument("\"\"");
+            command.AddArgument("");
         }
     }
 }

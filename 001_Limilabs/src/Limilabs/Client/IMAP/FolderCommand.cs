@@ -2,7 +2,7 @@ using System;
 
 namespace Limilabs.Client.IMAP
 {
-    internal abstract class FolderCommand
+    public abstract class FolderCommand
     {
         readonly private bool isRecursive;
 

@@ -16,7 +16,7 @@ namespace Limilabs.Client.IMAP
         {
         }
 
-        protected FolderListResponse(ImapResponse response, string keyword)
+        internal FolderListResponse(ImapResponse response, string keyword)
         {
             _response = response;
             _keyword = "* " + keyword + " ";

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Limilabs.Client.IMAP;
 
 namespace Limilabs.Client.IMAP {
-	[NoLogging(128)]
 	class Id : ImapTask
 	{
 		public Id(IMAP.Imap imap)
@@ -14,19 +13,19 @@ namespace Limilabs.Client.IMAP {
 
 		public IDInformation Send(IDInformation id)
 		{
-			return new IdResponse( base.Send(Build(id), false)).ID();
+			return new ID( base.Send(Build(id), false)).Parse();
 		}
 
 		public async Task<IDInformation> SendAsync(IDInformation id, CancellationToken cancel = default)
 		{
-			return new IdResponse(await base.SendAsync(Build(id), false, cancel)).ID();
+			return new ID(await base.SendAsync(Build(id), false, cancel)).Parse();
 		}
 
 		ImapCommand Build(IDInformation id)
 		{
 			var cmd = Cmd("");
-			cmd.Space();
-			id.Prepare(cmd);
+			cmd.AddSpace();
+			cmd.Add(id.GetIDCommand());
 			return cmd;
 		}
 	}

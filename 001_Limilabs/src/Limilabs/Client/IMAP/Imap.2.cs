@@ -215,6 +215,8 @@ namespace Limilabs.Client.IMAP
         FolderInfo ToFolder(string ambiguousFolder)
         {
             Guard.NotNull(ambiguousFolder, "ambiguousFolder");
+            if (____00__ == null && State == ClientState.LoggedIn)
+                ____00__ = GetFolderSeparatorCharacter(default).GetAwaiter().GetResult();
             return new FolderInfo(ambiguousFolder, ____00__);
         }
 

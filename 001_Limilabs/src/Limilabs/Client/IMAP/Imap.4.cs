@@ -1,7 +1,6 @@
-using Limilabs.Client.IMAP.UnsafeInternals;
-using Limilabs.IMAP.Parsers;
-using Limilabs.IMAP.Protected.Commands;
-using Limilabs.IMAP.Protected.Parsers;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Limilabs.Client.IMAP;
 
@@ -15,14 +14,7 @@ public partial class Imap
         if (uids.Count == 0)
             return [];
 
-        ImapResponse response = await SendUIDCommandAsync(new CommandBuilder()
-            .STORE(IMAP_Flags.Add,
-                new SequenceSet(uids).ToString(),
-                silent,
-                flag
-            ), cancel).ConfigureAwait(false);
-
-        return new StoreResponses(response).Parse(x => x.RespondTo("UID"));
+        return await StoreFlagsByUidListAsync(uids, silent, flag, cancel).ConfigureAwait(false);
     }
 
     /// <summary>Adds/Overrides flag to message by message number (from 1 to N).</summary>
@@ -39,43 +31,38 @@ public partial class Imap
         if (messageNumbers.Count == 0)
             return [];
 
-        ImapResponse response = await SendCommandAsync(new CommandBuilder()
-            .STORE(IMAP_Flags.Add,
-                new SequenceSet(messageNumbers).ToString(),
-                silent,
-                flag
-            ), cancel).ConfigureAwait(false);
+        ImapResponse response = await StoreFlagByNumberAsync(new SequenceSet(messageNumbers), silent, flag, cancel).ConfigureAwait(false);
 
-        return new StoreResponses(response).Parse();
+        return new FlagsResponse(response).GetFlags();
     }
 
     /// <summary>Removes the specified flag from the set of specified message's flags.</summary>
     public async Task<List<Flag>> UnflagMessageByUIDAsync(long uid, Flag flag, CancellationToken cancel = default)
     {
         EnsureFolderSelected();
-        Flag.EnsureNotDefault(flag);
+        Flag.EnsureValid(flag);
 
         ImapResponse response = await SendUID_UnflagMessageAsync(new SequenceSet(uid), flag, cancel).ConfigureAwait(false);
 
-        return new StoreResponses(response).ParseFlags(MessageKey.UID(uid));
+        return new FlagsResponse(response).GetFlags(MessageKey.ForUid(uid));
     }
 
     /// <summary>Removes the specified flag from the set of specified message's flags.<br />Requires message number (1 based).</summary>
     public async Task<List<Flag>> UnflagMessageByNumberAsync(long messageNumber, Flag flag, CancellationToken cancel = default)
     {
         EnsureFolderSelected();
-        Flag.EnsureNotDefault(flag);
+        Flag.EnsureValid(flag);
 
         ImapResponse response = await SendNumber_UnflagMessageAsync(new SequenceSet(messageNumber), flag, cancel).ConfigureAwait(false);
 
-        return new StoreResponses(response).ParseFlags(MessageKey.Number(messageNumber));
+        return new FlagsResponse(response).GetFlags(MessageKey.ForNumber(messageNumber));
     }
 
     /// <summary>Removes the specified flag from the set of specified messages flags.</summary>
     public async Task<List<MessageFlags>> UnflagMessageByUIDAsync(List<long> uids, Flag flag, CancellationToken cancel = default)
     {
         EnsureFolderSelected();
-        Flag.EnsureNotDefault(flag);
+        Flag.EnsureValid(flag);
 
         if (uids.Count == 0)
             // Early return for performance gain
@@ -83,14 +70,14 @@ public partial class Imap
 
         ImapResponse response = await SendUID_UnflagMessageAsync(new SequenceSet(uids), flag, cancel).ConfigureAwait(false);
 
-        return new StoreResponses(response).Parse();
+        return new FlagsResponse(response).GetFlags();
     }
 
     /// <summary>Removes the specified flag from the set of specified message's flags.<br />Requires message number (1 based).</summary>
     public async Task<List<MessageFlags>> UnflagMessageByNumberAsync(List<long> messageNumbers, Flag flag, CancellationToken cancel = default)
     {
         EnsureFolderSelected();
-        Flag.EnsureNotDefault(flag);
+        Flag.EnsureValid(flag);
 
         if (messageNumbers.Count == 0)
             // Early return for performance gain
@@ -98,47 +85,27 @@ public partial class Imap
 
         ImapResponse response = await SendNumber_UnflagMessageAsync(new SequenceSet(messageNumbers), flag, cancel).ConfigureAwait(false);
 
-        return new StoreResponses(response).Parse();
+        return new FlagsResponse(response).GetFlags();
     }
 
     Task<ImapResponse> SendUID_UnflagMessageAsync(SequenceSet sequence, bool silent, Flag flag, CancellationToken cancel = default)
     {
-        return SendUIDCommandAsync(new CommandBuilder()
-            .STORE(IMAP_Flags.Remove,
-                sequence.ToSequenceString(),
-                silent,
-                flag.FullName
-            ), cancel);
+        return AssureOkAsync("UID STORE {0} {1} ({2})", sequence.ToImapString(), silent ? "-FLAGS.SILENT" : "-FLAGS", flag.FullName, cancel);
     }
 
     Task<ImapResponse> SendUID_UnflagMessageAsync(SequenceSet sequence, Flag flag, CancellationToken cancel = default)
     {
-        return SendUIDCommandAsync(new CommandBuilder()
-            .STORE(IMAP_Flags.Remove,
-                sequence.ToSequenceString(),
-                false,
-                flag.FullName
-            ), cancel);
+        return AssureOkAsync("UID STORE {0} {1} ({2})", sequence.ToImapString(), "-FLAGS", flag.FullName, cancel);
     }
 
     Task<ImapResponse> SendNumber_UnflagMessageAsync(SequenceSet sequence, bool silent, Flag flag, CancellationToken cancel = default)
     {
-        return SendCommandAsync(new CommandBuilder()
-            .STORE(IMAP_Flags.Remove,
-                sequence.ToSequenceString(),
-                silent,
-                flag.FullName
-            ), cancel);
+        return AssureOkAsync("STORE {0} {1} ({2})", sequence.ToImapString(), silent ? "-FLAGS.SILENT" : "-FLAGS", flag.FullName, cancel);
     }
 
     Task<ImapResponse> SendNumber_UnflagMessageAsync(SequenceSet sequence, Flag flag, CancellationToken cancel = default)
     {
-        return SendCommandAsync(new CommandBuilder()
-            .STORE(IMAP_Flags.Remove,
-                sequence.ToSequenceString(),
-                false,
-                flag.FullName
-            ), cancel);
+        return AssureOkAsync("STORE {0} {1} ({2})", sequence.ToImapString(), "-FLAGS", flag.FullName, cancel);
     }
 
     /// <summary>Marks the message with UID as 'visited'.</summary>
@@ -199,7 +166,7 @@ public partial class Imap
         ImapResponse data = await Internal_GmailGetLabelsByUIDAsync(new SequenceSet(uid), cancel)
             .ConfigureAwait(false);
 
-        return new GmailLabels(data).Parse(MessageKey.UID(uid));
+        return new GmailLabels(data).GetLabels(MessageKey.ForUid(uid));
     }
 
     /// <summary>
@@ -212,7 +179,7 @@ public partial class Imap
         ImapResponse data = await Internal_GmailGetLabelsByNumberAsync(new SequenceSet(messageNumber), cancel)
             .ConfigureAwait(false);
 
-        return new GmailLabels(data).Parse(MessageKey.Number(messageNumber));
+        return new GmailLabels(data).GetLabels(MessageKey.ForNumber(messageNumber));
     }
 
     /// <summary>
@@ -228,7 +195,7 @@ public partial class Imap
         ImapResponse data = await Internal_GmailGetLabelsByUIDAsync(new SequenceSet(uids), cancel)
             .ConfigureAwait(false);
 
-        return new GmailLabels(data).Parse();
+        return new GmailLabels(data).GetLabels();
     }
 
     /// <summary>
@@ -244,25 +211,17 @@ public partial class Imap
         ImapResponse data = await Internal_GmailGetLabelsByNumberAsync(new SequenceSet(messageNumbers), cancel)
             .ConfigureAwait(false);
 
-        return new GmailLabels(data).Parse();
+        return new GmailLabels(data).GetLabels();
     }
 
     async Task<ImapResponse> Internal_GmailGetLabelsByUIDAsync(SequenceSet sequence, CancellationToken cancel = default)
     {
-        return await SendUIDCommandAsync(new CommandBuilder()
-            .FETCH(sequence.ToString(),
-                Gmail.Attributes.XGMLABELS,
-                Fetch.Attributes.UID
-            ), cancel).ConfigureAwait(false);
+        return await GetLabelsUidAsync(sequence, cancel).ConfigureAwait(false);
     }
 
     async Task<ImapResponse> Internal_GmailGetLabelsByNumberAsync(SequenceSet sequences, CancellationToken cancel = default)
     {
-        return await SendCommandAsync(new CommandBuilder()
-            .FETCH(sequences.ToString(),
-                Gmail.Attributes.XGMLABELS,
-                Fetch.Attributes.UID
-            ), cancel).ConfigureAwait(false);
+        return await GetLabelsAsync(sequences, cancel).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -378,17 +337,8 @@ public partial class Imap
     {
         EnsureFolderSelected();
 
-        try
-        {
-            CurrentFolder.BeginBatch();
-
-            await FlagMessageByUIDAsync(uids, Flag.Deleted, cancel).ConfigureAwait(false);
-            await Expunge(cancel).ConfigureAwait(false);
-        }
-        finally
-        {
-            CurrentFolder.EndBatch();
-        }
+        await FlagMessageByUIDAsync(uids, Flag.Deleted, cancel).ConfigureAwait(false);
+        await Expunge(cancel).ConfigureAwait(false);
     }
 
     /// <summary>Removes the messages from current folder.</summary>
@@ -396,17 +346,8 @@ public partial class Imap
     {
         EnsureFolderSelected();
 
-        try
-        {
-            CurrentFolder.BeginBatch();
-
-            await FlagMessageByNumberAsync(messageNumbers, Flag.Deleted, cancel).ConfigureAwait(false);
-            await Expunge(cancel).ConfigureAwait(false);
-        }
-        finally
-        {
-            CurrentFolder.EndBatch();
-        }
+        await FlagMessageByNumberAsync(messageNumbers, Flag.Deleted, cancel).ConfigureAwait(false);
+        await Expunge(cancel).ConfigureAwait(false);
     }
 
     Task Expunge(CancellationToken cancel = default)
@@ -422,7 +363,7 @@ public partial class Imap
     /// </returns>
     public Task<long?> CopyByUIDAsync(long uid, string destinationFolder, CancellationToken cancel = default)
     {
-        return CopyByUIDAsync(uid, GetFolderInfo(destinationFolder), cancel);
+        return CopyByUIDAsync(uid, ToFolder(destinationFolder), cancel);
     }
 
     /// <summary>
@@ -433,7 +374,7 @@ public partial class Imap
     /// </returns>
     public Task<long?> CopyByNumberAsync(long messageNumber, string destinationFolder, CancellationToken cancel = default)
     {
-        return CopyByNumberAsync(messageNumber, GetFolderInfo(destinationFolder), cancel);
+        return CopyByNumberAsync(messageNumber, ToFolder(destinationFolder), cancel);
     }
 
     /// <summary>
@@ -476,7 +417,7 @@ public partial class Imap
     /// </returns>
     public Task<List<long>> CopyByUIDAsync(List<long> uids, FolderInfo destinationFolder, CancellationToken cancel = default)
     {
-        return new CopyMessages(this).CopyByUIDAsync(uids, destinationFolder, cancel);
+        return new MoveCommand(this).MoveAsync(uids, destinationFolder, cancel);
     }
 
     /// <summary>
@@ -487,7 +428,7 @@ public partial class Imap
     /// </returns>
     public Task<List<long>> CopyByNumberAsync(List<long> messageNumbers, FolderInfo destinationFolder, CancellationToken cancel = default)
     {
-        return new CopyMessages(this).CopyByNumberAsync(messageNumbers, destinationFolder, cancel);
+        return new MoveCommand(this).MoveByMessageNumbersAsync(messageNumbers, destinationFolder, cancel);
     }
 
     /// <summary>
@@ -498,7 +439,7 @@ public partial class Imap
     /// </returns>
     public Task<List<long>> CopyByUIDAsync(List<long> uids, string destinationFolder, CancellationToken cancel = default)
     {
-        return CopyByUIDAsync(uids, GetFolderInfo(destinationFolder), cancel);
+        return CopyByUIDAsync(uids, ToFolder(destinationFolder), cancel);
     }
 
     /// <summary>
@@ -509,7 +450,7 @@ public partial class Imap
     /// </returns>
     public Task<List<long>> CopyByNumberAsync(List<long> messageNumbers, string destinationFolder, CancellationToken cancel = default)
     {
-        return CopyByNumberAsync(messageNumbers, GetFolderInfo(destinationFolder), cancel);
+        return CopyByNumberAsync(messageNumbers, ToFolder(destinationFolder), cancel);
     }
 
     /// <summary>Moves messages with UIDs to the destination folder.</summary>
@@ -546,7 +487,7 @@ public partial class Imap
     /// </returns>
     public Task<long?> MoveByUIDAsync(long uid, string destinationFolder, CancellationToken cancel = default)
     {
-        return MoveByUIDAsync(uid, GetFolderInfo(destinationFolder), cancel);
+        return MoveByUIDAsync(uid, ToFolder(destinationFolder), cancel);
     }
 
     /// <summary>Moves messages with UIDs to the destination folder.</summary>
@@ -555,7 +496,7 @@ public partial class Imap
     /// </returns>
     public Task<long?> MoveByNumberAsync(long messageNumber, string destinationFolder, CancellationToken cancel = default)
     {
-        return MoveByNumberAsync(messageNumber, GetFolderInfo(destinationFolder), cancel);
+        return MoveByNumberAsync(messageNumber, ToFolder(destinationFolder), cancel);
     }
 
     /// <summary>
@@ -566,7 +507,7 @@ public partial class Imap
     /// </returns>
     public Task<List<long>> MoveByUIDAsync(List<long> uids, string destinationFolder, CancellationToken cancel = default)
     {
-        return MoveByUIDAsync(uids, GetFolderInfo(destinationFolder), cancel);
+        return MoveByUIDAsync(uids, ToFolder(destinationFolder), cancel);
     }
 
     /// <summary>
@@ -577,7 +518,7 @@ public partial class Imap
     /// </returns>
     public Task<List<long>> MoveByNumberAsync(List<long> messageNumbers, string destinationFolder, CancellationToken cancel = default)
     {
-        return MoveByNumberAsync(messageNumbers, GetFolderInfo(destinationFolder), cancel);
+        return MoveByNumberAsync(messageNumbers, ToFolder(destinationFolder), cancel);
     }
 
     /// <summary>
@@ -594,31 +535,22 @@ public partial class Imap
 
         if (____0__0.SupportsMove())
         {
-            ImapCommand command = NewCommand("UID MOVE");
-            command.AppendSpace();
-            command.Append(new SequenceSet(uids).ToSequenceString());
-            command.AppendSpace();
-            command.AppendFolder(destinationFolder);
+            ImapCommand command = Command("UID MOVE");
+            command.AddSpace();
+            command.Add(new SequenceSet(uids).ToImapString());
+            command.AddSpace();
+            command.AddFolder(destinationFolder);
 
-            var data = await ExecuteAsync(command, cancel).ConfigureAwait(false);
+            var data = await ExecuteOkAsync(command, cancel).ConfigureAwait(false);
 
-            return new MoveMessages(data).Result.NewUID;
+            return new CopyUidParser(data).DestinationUids;
         }
 
         // Non rfc3501 move, same as copy & delete
-        try
-        {
-            CurrentFolder.BeginBatch();
+        List<long> newMessageUids = await CopyByUIDAsync(uids, destinationFolder, cancel).ConfigureAwait(false);
+        await DeleteMessageByUIDAsync(uids, cancel).ConfigureAwait(false);
 
-            List<long> newMessageUids = await CopyByUIDAsync(uids, destinationFolder, cancel).ConfigureAwait(false);
-            await DeleteMessageByUIDAsync(uids, cancel).ConfigureAwait(false);
-
-            return newMessageUids;
-        }
-        finally
-        {
-            CurrentFolder.EndBatch();
-        }
+        return newMessageUids;
     }
 
     /// <summary>
@@ -635,31 +567,22 @@ public partial class Imap
 
         if (____0__0.SupportsMove())
         {
-            ImapCommand command = NewCommand("MOVE");
-            command.AppendSpace();
-            command.Append(new SequenceSet(messageNumbers).ToSequenceString());
-            command.AppendSpace();
-            command.AppendFolder(destinationFolder);
+            ImapCommand command = Command("MOVE");
+            command.AddSpace();
+            command.Add(new SequenceSet(messageNumbers).ToImapString());
+            command.AddSpace();
+            command.AddFolder(destinationFolder);
 
-            var data = await ExecuteAsync(command, cancel).ConfigureAwait(false);
+            var data = await ExecuteOkAsync(command, cancel).ConfigureAwait(false);
 
-            return new MoveMessages(data).Result.NewUID;
+            return new CopyUidParser(data).DestinationUids;
         }
 
         // Non rfc3501 move, same as copy & delete
-        try
-        {
-            CurrentFolder.BeginBatch();
+        List<long> newMessageUids = await CopyByNumberAsync(messageNumbers, destinationFolder, cancel).ConfigureAwait(false);
+        await DeleteMessageByNumberAsync(messageNumbers, cancel).ConfigureAwait(false);
 
-            List<long> newMessageUids = await CopyByNumberAsync(messageNumbers, destinationFolder, cancel).ConfigureAwait(false);
-            await DeleteMessageByNumberAsync(messageNumbers, cancel).ConfigureAwait(false);
-
-            return newMessageUids;
-        }
-        finally
-        {
-            CurrentFolder.EndBatch();
-        }
+        return newMessageUids;
     }
 
     /// <summary>Returns namespaces supported by the server.</summary>
@@ -667,7 +590,7 @@ public partial class Imap
     {
         var data = await SendCommandAsync("NAMESPACE", cancel).ConfigureAwait(false);
 
-        return new GetNamespacesParser(data).Parse();
+        return new NamespaceResponse(data).GetNamespaces();
     }
 
     /// <summary>
@@ -675,7 +598,7 @@ public partial class Imap
     /// </summary>
     public Task SubscribeFolderAsync(FolderInfo folder, CancellationToken cancel = default)
     {
-        return Do_SubscribeFolderAsync("SUBSCRIBE", folder, cancel);
+        return ExecuteFolderCommandAsync("SUBSCRIBE", folder, cancel);
     }
 
     /// <summary>
@@ -683,7 +606,7 @@ public partial class Imap
     /// </summary>
     public Task SubscribeFolderAsync(string folder, CancellationToken cancel = default)
     {
-        return SubscribeFolderAsync(GetFolderInfo(folder), cancel);
+        return SubscribeFolderAsync(ToFolder(folder), cancel);
     }
 
     /// <summary>
@@ -691,7 +614,7 @@ public partial class Imap
     /// </summary>
     public Task UnsubscribeFolderAsync(FolderInfo folder, CancellationToken cancel = default)
     {
-        return Do_SubscribeFolderAsync("UNSUBSCRIBE", folder, cancel);
+        return ExecuteFolderCommandAsync("UNSUBSCRIBE", folder, cancel);
     }
 
     /// <summary>
@@ -699,13 +622,13 @@ public partial class Imap
     /// </summary>
     public Task UnsubscribeFolderAsync(string folder, CancellationToken cancel = default)
     {
-        return UnsubscribeFolderAsync(GetFolderInfo(folder), cancel);
+        return UnsubscribeFolderAsync(ToFolder(folder), cancel);
     }
 
     /// <summary>Retrieves a list of subscribed folders.</summary>
     public Task<List<FolderInfo>> GetSubscribedFoldersAsync(CancellationToken cancel = default)
     {
-        var query = FolderQuery.Create(SubFolders.All);
+        var query = FolderCommand.SubFoldersOf(SubFolders.All);
 
         return GetFolders(query, cancel);
     }
@@ -713,25 +636,24 @@ public partial class Imap
     /// <summary>Retrieves a list of subscribed folders.</summary>
     public Task<List<FolderInfo>> GetSubscribedFoldersAsync(string folder, CancellationToken cancel = default)
     {
-        return GetSubscribedFoldersAsync(GetFolderInfo(folder), cancel);
+        return GetSubscribedFoldersAsync(ToFolder(folder), cancel);
     }
 
     /// <summary>Retrieves a list of subscribed folders.</summary>
     public Task<List<FolderInfo>> GetSubscribedFoldersAsync(FolderInfo folder, CancellationToken cancel = default)
     {
-        var query = FolderQuery.Create(folder, SubFolders.All);
+        var query = FolderCommand.SubFoldersOf(folder, SubFolders.All);
 
         return GetFolders(query, cancel);
     }
 
-    private async Task<List<FolderInfo>> GetFolders(FolderQuery query, CancellationToken cancel = default)
+    private async Task<List<FolderInfo>> GetFolders(FolderCommand query, CancellationToken cancel = default)
     {
-        var command = new CommandBuilder()
-                .LSUB(query.Reference, query.MailboxName);
+        var command = Command("LSUB", query);
 
-        var data = await SendCommandAsync(command, cancel).ConfigureAwait(false);
+        var data = await ExecuteOkAsync(command, cancel).ConfigureAwait(false);
 
-        return new ListFoldersParser(data).Parse();
+        return new ListResponseWithLSUB(data).GetFolders();
     }
 
     /// <summary>Returns a list of all existing folders.</summary>
@@ -743,14 +665,14 @@ public partial class Imap
     /// <summary>Returns a list of all existing folders.</summary>
     public Task<List<FolderInfo>> GetFoldersAsync(SubFolders subFolders, CancellationToken cancel = default)
     {
-        var query = FolderQuery.Create(subFolders);
-        return GetFoldersAsync(query, cancel);
+        var query = FolderCommand.SubFoldersOf(subFolders);
+        return ListFoldersAsync(query, cancel);
     }
 
     /// <summary>Returns all subfolders of the specified parent folder</summary>
     public Task<List<FolderInfo>> GetFoldersAsync(string parent, CancellationToken cancel = default)
     {
-        return GetFoldersAsync(GetFolderInfo(parent), cancel);
+        return GetFoldersAsync(ToFolder(parent), cancel);
     }
 
     /// <summary>Returns all subfolders of the specified parent folder</summary>
@@ -762,42 +684,42 @@ public partial class Imap
     /// <summary>Returns all subfolders of the specified parent folder</summary>
     public Task<List<FolderInfo>> GetFoldersAsync(string parent, SubFolders subFolders, CancellationToken cancel = default)
     {
-        return GetFoldersAsync(GetFolderInfo(parent), subFolders, cancel);
+        return GetFoldersAsync(ToFolder(parent), subFolders, cancel);
     }
 
     /// <summary>Returns all subfolders of the specified parent folder</summary>
     public Task<List<FolderInfo>> GetFoldersAsync(FolderInfo parent, SubFolders subFolders, CancellationToken cancel = default)
     {
-        var query = FolderQuery.Create(parent, subFolders);
-        return GetFoldersAsync(query, cancel);
+        var query = FolderCommand.SubFoldersOf(parent, subFolders);
+        return ListFoldersAsync(query, cancel);
     }
 
-    internal async Task<List<FolderInfo>> GetFoldersAsync(FolderQuery query, CancellationToken cancel = default)
+    internal async Task<List<FolderInfo>> GetFoldersAsync(FolderCommand query, CancellationToken cancel = default)
     {
         EnsureLoggedIn();
 
-        var data = await ExecuteAsync(query.ToCommand(),
+        var data = await ExecuteOkAsync(Command("LIST", query),
             cancel).ConfigureAwait(false);
 
-        return new ListFoldersParser(data).Parse();
+        return new FolderListResponse(data).GetFolders();
     }
 
     /// <summary>Creates a folder on the server.</summary>
     public Task CreateFolderAsync(string folder, CancellationToken cancel = default)
     {
-        return Do_SubscribeFolderAsync("CREATE", GetFolderInfo(folder), cancel);
+        return ExecuteFolderCommandAsync("CREATE", ToFolder(folder), cancel);
     }
 
     /// <summary>Deletes a folder on the server.</summary>
     public Task DeleteFolderAsync(FolderInfo folder, CancellationToken cancel = default)
     {
-        return Do_SubscribeFolderAsync("DELETE", folder, cancel);
+        return ExecuteFolderCommandAsync("DELETE", folder, cancel);
     }
 
     /// <summary>Deletes a folder on the server.</summary>
     public Task DeleteFolderAsync(string folder, CancellationToken cancel = default)
     {
-        return DeleteFolderAsync(GetFolderInfo(folder), cancel);
+        return DeleteFolderAsync(ToFolder(folder), cancel);
     }
 
     /// <summary>Renames a folder on the server.</summary>
@@ -806,13 +728,13 @@ public partial class Imap
         Guard.NotNull(existingFolder, nameof(existingFolder));
         Guard.NotNull(newFolder, nameof(newFolder));
 
-        var command = NewCommand("RENAME");
-        command.AppendSpace();
-        command.AppendFolder(existingFolder);
-        command.AppendSpace();
-        command.AppendFolder(GetFolderInfo(newFolder));
+        var command = Command("RENAME");
+        command.AddSpace();
+        command.AddFolder(existingFolder);
+        command.AddSpace();
+        command.AddFolder(ToFolder(newFolder));
 
-        return ExecuteAsync(command, cancel);
+        return ExecuteOkAsync(command, cancel);
     }
 
     /// <summary>Renames a folder on the server.</summary>
@@ -820,6 +742,6 @@ public partial class Imap
     {
         Guard.NotNull(existingFolder, nameof(existingFolder));
 
-        return RenameFolderAsync(GetFolderInfo(existingFolder), newFolder, cancel);
+        return RenameFolderAsync(ToFolder(existingFolder), newFolder, cancel);
     }
 }

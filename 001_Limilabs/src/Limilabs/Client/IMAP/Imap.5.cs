@@ -444,7 +444,7 @@ namespace Limilabs.Client.IMAP
         {
             try
             {
-                if (State == ClientState.Connected)
+                if (State == ClientState.Connected || State == ClientState.LoggedIn)
                 {
                     await SendLogoutAsync(throwException, cancel);
 

@@ -36,28 +36,27 @@ public partial class Imap : ClientBase
         if (Configuration.AuthWithoutInitialResponse)
         {
             // method without base64 initialResponse
-            response = await WriteAsync(method, initialResponse, cancel).ConfigureAwait(false);
+            response = await AuthenticateWithoutInitialResponseAsync(method, initialResponse, cancel).ConfigureAwait(false);
         }
         else
         {
             // method with base64 initialResponse
-            response = await SendCommandWithInitialResponseAsync(method, initialResponse, cancel).ConfigureAwait(false);
+            response = await AuthenticateWithInitialResponseAsync(method, initialResponse, cancel).ConfigureAwait(false);
             if (response.Status == ImapResponseStatus.SendMoreData)
             {
                 response = await SendCommandAsync(initialResponse, cancel).ConfigureAwait(false);
             }
         }
 
-        if ((response.Status == ImapResponseStatus.Error ||
-             response.Status == ImapResponseStatus.Unknown) &&
+        if (response.Status == ImapResponseStatus.Error &&
             Configuration.RetryAuthWithoutInitialResponse)
         {
             // error, give it a try with another variant
-            response = await WriteAsync(method, initialResponse, cancel).ConfigureAwait(false);
+            response = await AuthenticateWithoutInitialResponseAsync(method, initialResponse, cancel).ConfigureAwait(false);
         }
 
-        ImapResponseChecker.ThrowIfError(response);
-        await StartTransferAfterSuccessfulLoginAsync(response, cancel).ConfigureAwait(false);
+        response.ThrowIfResponseIsNotPositive();
+        await ReportServerCapabilitiesAsync(response, cancel).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -67,21 +66,21 @@ public partial class Imap : ClientBase
     /// <param name="cancel"></param>
     async Task CloseTaggedAsync(bool throwException, CancellationToken cancel)
     {
-        using var guard = TakeCommandGuardToken();
+        using var guard = BeRobust();
 
-        var command = GetCommand();
+        var command = Command();
         command.Add("LOGOUT");
 
-        await WriteAsync(command, cancel).ConfigureAwait(false);
+        await WriteCommandAsync(command, cancel).ConfigureAwait(false);
 
-        var response = CreateResponse(command.Tag);
-        response.Completed = true;
+        var response = ReceiveResponseNow(command.Tag);
+        response.IsImplicitLogout = true;
 
         await ReadResponseAsync(response, cancel).ConfigureAwait(false);
 
         if (throwException)
         {
-            ImapResponseChecker.ThrowIfError(response);
+            response.ThrowIfResponseIsNotPositive();
         }
     }
 
@@ -89,40 +88,19 @@ public partial class Imap : ClientBase
 
     async Task AddResponseAsync(ImapResponse response, CancellationToken cancel)
     {
-        BeginProcessingResponse();
+        ThrowIfDisposed();
 
         try
         {
-            await response.ProcessAsync(Connection, cancel).ConfigureAwait(false);
+            response.ReadUntilFinalResponse(_writer);
         }
         catch
         {
-            State = ClientState.Faulted;
+            State = ClientState.Broken;
             throw;
         }
 
-        EnqueueResponse(response);
-    }
-
-    /// <summary>
-    /// Send command to the server. Following channels are available: telnet, ssl.
-    /// </summary>
-    /// <param name="command">Complete ImapCommand that will be sent to IMAP server.</param>
-    /// <param name="throwException">If true, an exception is thrown if the operation fails.</param>
-    /// <param name="cancel"></param>
-    async Task<ImapResponse> ExecuteCommandAsync(ImapCommand command, bool throwException, CancellationToken cancel)
-    {
-        using var guard = TakeCommandGuardToken();
-
-        await WriteAsync(command, cancel).ConfigureAwait(false);
-        var response = await ReceiveResponseAsync(command.Tag, cancel).ConfigureAwait(false);
-
-        if (throwException == true)
-        {
-            ImapResponseChecker.ThrowIfError(response);
-        }
-
-        return response;
+        ReportStatusChanges(response);
     }
 
     /// <summary>
@@ -133,18 +111,18 @@ public partial class Imap : ClientBase
     async Task<ImapResponse> ExecuteCommandInGuardAsync(ImapCommand command, CancellationToken cancel)
     {
         var response = await ExecuteCommandAsync(command, false, cancel).ConfigureAwait(false);
-        ImapResponseChecker.ThrowIfFatal(response);
+        response.ThrowIfResponseIsNegative();
         return response;
     }
 
     /// <summary>
     /// Returns folder list.
     /// </summary>
-    async Task<List<FolderInfo>> XListAsync(FolderQuery? query, CancellationToken cancel)
+    async Task<List<FolderInfo>> XListAsync(FolderCommand? query, CancellationToken cancel)
     {
-        var commandText = BuildListCommand("XLIST", query);
+        var commandText = Command("XLIST", query);
         var response = await ExecuteCommandInGuardAsync(commandText, cancel).ConfigureAwait(false);
-        var folders = new FolderListParser(response).Parse();
+        var folders = new FolderListResponse(response, "XLIST").GetFolders();
         return folders;
     }
 

@@ -51,6 +51,16 @@ namespace Limilabs.Client.IMAP
         public ImapConfiguration Configuration { get; } = new ImapConfiguration();
 
         /// <summary>
+        /// How the client names itself to the server in ID (GetAndSetServerIDAsync).
+        /// </summary>
+        public IDInformation IDInformation { get; set; } = new IDInformation();
+
+        /// <summary>
+        /// How the server named itself in its reply to ID; null before GetAndSetServerIDAsync.
+        /// </summary>
+        public IDInformation ServerIDInformation { get; private set; }
+
+        /// <summary>
         /// Status of the selected folder; null when none is selected.
         /// </summary>
         public FolderStatus? CurrentFolder => ____0_0_;
@@ -239,9 +249,18 @@ namespace Limilabs.Client.IMAP
         /// <summary>
         /// Throws unless a folder is selected.
         /// </summary>
-        void EnsureFolderSelected()
+        internal void EnsureFolderSelected()
         {
             CheckCurrentFolderIsSelected();
+        }
+
+        /// <summary>
+        /// Throws unless the client has logged in.
+        /// </summary>
+        void EnsureLoggedIn()
+        {
+            if (State != ClientState.LoggedIn)
+                throw new Exception(Messages.NotLoggedIn);
         }
 
         List<FolderInfo> ListFolders(FolderCommand subject)

@@ -7,7 +7,7 @@ namespace Limilabs.Client.IMAP;
 /// <summary>
 /// Moves messages from the current folder to a destination folder.
 /// </summary>
-internal class MoveCommand : ImapCommandBase
+internal class MoveCommand : ImapTask
 {
     public MoveCommand(Imap imap) : base(imap)
     {
@@ -29,9 +29,9 @@ internal class MoveCommand : ImapCommandBase
             return [];
 
         var copyCmd = GetCopyCommand(uids, destinationFolder);
-        var response = Run(copyCmd);
+        var response = SendCommand(copyCmd);
 
-        return new CopyResult(response).CopiedUIDs;
+        return new CopyUidParser(response).DestinationUids;
     }
 
     /// <summary>
@@ -48,9 +48,9 @@ internal class MoveCommand : ImapCommandBase
             return [];
 
         var copyCmd = GetCopyCommandForMessageNumbers(messageNumbers, destinationFolder);
-        var response = Run(copyCmd);
+        var response = SendCommand(copyCmd);
 
-        return new CopyResult(response).CopiedUIDs;
+        return new CopyUidParser(response).DestinationUids;
     }
 
     /// <summary>
@@ -71,9 +71,9 @@ internal class MoveCommand : ImapCommandBase
             return [];
 
         var copyCmd = GetCopyCommand(uids, destinationFolder);
-        var response = await RunAsync(copyCmd, cancel);
+        var response = await SendCommandAsync(copyCmd, cancel);
 
-        return new CopyResult(response).CopiedUIDs;
+        return new CopyUidParser(response).DestinationUids;
     }
 
     /// <summary>
@@ -94,9 +94,9 @@ internal class MoveCommand : ImapCommandBase
             return [];
 
         var copyCmd = GetCopyCommandForMessageNumbers(messageNumbers, destinationFolder);
-        var response = await RunAsync(copyCmd, cancel);
+        var response = await SendCommandAsync(copyCmd, cancel);
 
-        return new CopyResult(response).CopiedUIDs;
+        return new CopyUidParser(response).DestinationUids;
     }
     #endregion
 
@@ -116,12 +116,12 @@ internal class MoveCommand : ImapCommandBase
     /// </summary>
     ImapCommand GetCopyCommand(List<long> uids, FolderInfo destinationFolder)
     {
-        var cmd = CreateCommand("UID COPY");
-        cmd.AddCommandPart();
+        var cmd = Cmd("UID COPY");
+        cmd.AddSpace();
         var sequenceSet = new SequenceSet(uids);
-        cmd.AddCommandPart(sequenceSet.Build());
-        cmd.AddCommandPart();
-        cmd.AddMailbox(destinationFolder);
+        cmd.Add(sequenceSet.ToImapString());
+        cmd.AddSpace();
+        cmd.AddFolder(destinationFolder);
         return cmd;
     }
 
@@ -130,14 +130,14 @@ internal class MoveCommand : ImapCommandBase
     /// </summary>
     ImapCommand GetCopyCommandForMessageNumbers(List<long> messageNumbers, FolderInfo destinationFolder)
     {
-        var cmd = CreateCommand("COPY");
-        cmd.AddCommandPart();
+        var cmd = Cmd("COPY");
+        cmd.AddSpace();
 
         var sequenceSet = new SequenceSet(messageNumbers);
-        cmd.AddCommandPart(sequenceSet.Build());
+        cmd.Add(sequenceSet.ToImapString());
 
-        cmd.AddCommandPart();
-        cmd.AddMailbox(destinationFolder);
+        cmd.AddSpace();
+        cmd.AddFolder(destinationFolder);
         return cmd;
     }
     #endregion

@@ -2,8 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 
 namespace Limilabs.Client.IMAP {
-	[NoLogging(81)]
-	class ImapTask
+		class ImapTask
 	{
 		readonly IMAP.Imap _imap;
 
@@ -14,32 +13,32 @@ namespace Limilabs.Client.IMAP {
 
 		protected void EnsureReady()
 		{
-			_imap.EnsureReady();
+			_imap.EnsureFolderSelected();
 		}
 
 		protected ImapCommand Cmd(string command)
 		{
-			return _imap.CreateCommand(command);
+			return _imap.Command(command);
 		}
 
 		protected ImapResponse SendCommand(ImapCommand cmd)
 		{
-			return _imap.SendCommand(cmd);
+			return _imap.ExecuteCommand(cmd);
 		}
 
 		protected ImapResponse Send(ImapCommand cmd, bool flag)
 		{
-			return _imap.Send(cmd, flag);
+			return _imap.ExecuteCommand(cmd, flag);
 		}
 
 		protected Task<ImapResponse> SendCommandAsync(ImapCommand cmd, CancellationToken cancel = default)
 		{
-			return _imap.SendCommandAsync(cmd, cancel);
+			return _imap.ExecuteOkAsync(cmd, cancel);
 		}
 
 		protected Task<ImapResponse> SendAsync(ImapCommand cmd, bool flag, CancellationToken cancel = default)
 		{
-			return _imap.SendAsync(cmd, flag, cancel);
+			return _imap.ExecuteCommandAsync(cmd, flag, cancel);
 		}
 	}
 }

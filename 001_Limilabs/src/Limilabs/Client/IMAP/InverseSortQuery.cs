@@ -13,8 +13,8 @@ namespace Limilabs.Client.IMAP
 
         public void Render(ImapCommand imapCommand)
         {
-            imapCommand.Append(_.__0(80));
-            imapCommand.Space();
+            imapCommand.Add(_.__0(80));
+            imapCommand.AddSpace();
             _inner.Render(imapCommand);
         }
     }

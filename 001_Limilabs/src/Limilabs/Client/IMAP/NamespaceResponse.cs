@@ -13,19 +13,19 @@ namespace Limilabs.Client.IMAP
 			ResponseLine root = this.GetLastData(ResponseKeyword.Create(Strings.Get(@"")));
 			if (root == null) return namespaces;
 
-			System.Collections.Generic.List<ParsedItem> structures = new ItemParser(root).Parse();
+			System.Collections.Generic.List<TokenPart> structures = new ItemParser(root).Parse();
 
-			foreach (ParsedItem personal in structures[0].Children)
+			foreach (TokenPart personal in structures[0].GetParts())
 			{
 				namespaces.Personal.Add(this.CreateInfo(personal));
 			}
 
-			foreach (ParsedItem others in structures[1].Children)
+			foreach (TokenPart others in structures[1].GetParts())
 			{
 				namespaces.Others.Add(this.CreateInfo(others));
 			}
 
-			foreach (ParsedItem shared in structures[2].Children)
+			foreach (TokenPart shared in structures[2].GetParts())
 			{
 				namespaces.Shared.Add(this.CreateInfo(shared));
 			}
@@ -33,15 +33,15 @@ namespace Limilabs.Client.IMAP
             return namespaces;
 		}
 
-		NamespaceInfo CreateInfo(ParsedItem ns)
+		NamespaceInfo CreateInfo(TokenPart ns)
 		{
-			string prefix = ns.Children[0].Value;
+			string prefix = ns.GetString(0);
 			if(!this.Utf8Enabled)
 			{
-				prefix = new ModifiedUtf7Decoder().Decode(prefix);
+				prefix = new StringParser().Parse(prefix);
 			}
 
-			string dt = ns.Children[1].Value;
+			string dt = ns.GetString(1);
 			char? delimiter = dt == null ? (char?)null : dt[0];
 
 			return new NamespaceInfo(prefix, delimiter);

@@ -30,9 +30,9 @@ namespace Limilabs.Client.IMAP
             switch (recursive)
             {
                 case SubFolders.All:
-                    return "RECURSIVEMATCH";
+                    return "*";
                 case SubFolders.Direct:
-                    return "NORECURSEMATCH";
+                    return "%";
                 default:
                     throw new ArgumentOutOfRangeException("recursive");
             }

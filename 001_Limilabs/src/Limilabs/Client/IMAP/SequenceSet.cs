@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace Limilabs.Client.IMAP
@@ -19,6 +21,29 @@ namespace Limilabs.Client.IMAP
         public SequenceSet(List<long> numbers)
         {
             _numbers = new List<long>(numbers);
+        }
+
+        /// <summary>
+        /// Reads a set as a server writes it (e.g. in COPYUID): each range is listed number by
+        /// number, "1:3,7" gives 1, 2, 3, 7.
+        /// </summary>
+        public static SequenceSet Parse(string text)
+        {
+            var numbers = new List<long>();
+            foreach (string item in text.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] range = item.Split(':');
+                long first = long.Parse(range[0], CultureInfo.InvariantCulture);
+                long last = range.Length > 1 ? long.Parse(range[1], CultureInfo.InvariantCulture) : first;
+                for (long number = Math.Min(first, last); number <= Math.Max(first, last); number++)
+                    numbers.Add(number);
+            }
+            return new SequenceSet(numbers);
+        }
+
+        public List<long> GetIds()
+        {
+            return new List<long>(_numbers);
         }
 
         public bool IsEmpty
