@@ -96,6 +96,23 @@ namespace Tests
         }
 
         [Fact]
+        public void RawEmlIsSentAsItCameToItsRecipients()
+        {
+            const string eml = "From: from@example.com\r\nTo: to@example.com\r\nCc: cc@example.com\r\nSubject: Raw\r\n\r\n.line starting with a dot\r\n";
+            using (var server = new SmtpServer())
+            using (Smtp smtp = CreateClient())
+            {
+                smtp.Connect("127.0.0.1", server.Port);
+                smtp.SendMessage(SmtpMail.CreateFromEml(eml));
+                smtp.Close();
+
+                Assert.Contains("MAIL FROM:<from@example.com>", server.Commands);
+                Assert.Contains("RCPT TO:<cc@example.com>", server.Commands);
+                Assert.StartsWith(eml, server.Messages[0]);
+            }
+        }
+
+        [Fact]
         public void WrongPasswordAndRejectedSenderAreServerErrors()
         {
             using (var server = new SmtpServer { Extensions = { "AUTH LOGIN" }, RejectMailFrom = "from@example.com" })

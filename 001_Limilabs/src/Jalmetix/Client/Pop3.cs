@@ -3,8 +3,11 @@ using System.Text.RegularExpressions;
 using System.Net.Sockets;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Text;
+using Limilabs.Client.Authentication;
+using Mail.Protocols.Progress;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client.POP3
 {
   /// <summary>
   /// This class implements a workaround Pop3 client according to RFC 1939.
@@ -24,8 +27,8 @@ namespace Jalmetix.Client
     public Pop3() : this(AddressFamily.InterNetwork)
     { }
 
-    private readonly AuthenticationMethodCollection _supportedAuthenticationMethods = new AuthenticationMethodCollection();
-    private readonly MessageUIDCollection _messageUIDCollection = new MessageUIDCollection();
+    private readonly Pop3Extensions _supportedAuthenticationMethods = new Pop3Extensions();
+    private readonly UidCollection _messageUIDCollection = new UidCollection();
 
     /// <summary>
     /// Initializes a new instance of the <see cref="Pop3"/> class.
@@ -54,7 +57,7 @@ namespace Jalmetix.Client
 
       if (timestampMatch.Success)
       {
-        _timestamp = timestampMatch.Groups["A"].Value;
+        _timestamp = timestampMatch.Value;
       }
     }
 
@@ -191,7 +194,7 @@ namespace Jalmetix.Client
           // STLS is attempted only on a plain connection, and only when the server offers it.
           // After the upgrade the method runs again on the refreshed capability list. Because
           // SSLStream is then set, it cannot loop back into STLS.
-          if (SSLStream == null && _supportedAuthenticationMethods.TrySSL())
+          if (SSLStream == null && _supportedAuthenticationMethods.Contain(Pop3Extension.STLS))
           {
             STLS();
             UseBestLogin(user, password);
@@ -248,9 +251,7 @@ namespace Jalmetix.Client
       // PLAIN.
       SendCommand("AUTH PLAIN");
 
-      PlainLogin plainLogin = new PlainLogin(user, adminUser, adminPassword);
-
-      string response = plainLogin.Prepare();
+      string response = new LoginAuthentication(Encoding.UTF8).GetAnswer(user, adminUser, adminPassword);
 
       SendCommand(response);
     }
@@ -266,9 +267,9 @@ namespace Jalmetix.Client
       Pop3Response response = SendCommand("AUTH CRAM-MD5");
 
       // The server's reply text carries the challenge that the CRAM response is computed from.
-      CramLogin cramLogin = new CramLogin(user, password, response.Message);
+      CramMd5Authentication cramLogin = new CramMd5Authentication(Encoding.UTF8);
 
-      SendCommand(cramLogin.Prepare());
+      SendCommand(cramLogin.GetAnswer(user, password, response.Message));
     }
 
     /// <summary>
@@ -307,9 +308,9 @@ namespace Jalmetix.Client
         throw new ServerException("This server did not issue a MD5-compatible timestamp in it's welcome message. Cannot authenticate in APOP mode.");
       }
 
-      ApopLogin apop = new ApopLogin(user, password, _timestamp);
+      CramMd5 apop = new CramMd5(Encoding.UTF8);
 
-      SendCommand(apop.GetAPOPResponse());
+      SendCommand(apop.GetAnswer(user, password, _timestamp));
     }
 
 
@@ -340,7 +341,7 @@ namespace Jalmetix.Client
 
       //garbage collect the unique id's etc.
 
-      _messageUIDCollection.RemoveAllUIDs();
+      _messageUIDCollection.Clear();
     }
     /// <summary>
     /// Retieves specified number of first lines of the email.
@@ -372,7 +373,7 @@ namespace Jalmetix.Client
       {
         // Any parsing failure of the UIDL listing is reported as a server error, with the original
         // exception kept as the inner exception.
-        _messageUIDCollection.PopulateCollection(response.MultiLineMessage);
+        _messageUIDCollection.AssignUids(response.GetLineList());
       }
       catch (Exception e)
       {
@@ -383,7 +384,7 @@ namespace Jalmetix.Client
 
     private void GetUIDsFromServerIfNecessary()
     {
-      if (!_messageUIDCollection.HasUIDs()) return;
+      if (_messageUIDCollection.HasUIDs()) return;
 
       GetUIDsFromServer();
     }
@@ -395,13 +396,13 @@ namespace Jalmetix.Client
     {
       // The listing is always refreshed from the server before the dictionary is returned.
       GetUIDsFromServer();
-      return _messageUIDCollection.GetUnderlyingDictionary();
+      return _messageUIDCollection.GetUidMessageNumberMapping();
     }
 
     public List<string> GetAll()
     {
       GetUIDsFromServer();
-      return _messageUIDCollection.GetAllUIDs();
+      return _messageUIDCollection.GetUids();
     }
 
     /// <summary>
@@ -429,7 +430,7 @@ namespace Jalmetix.Client
     {
       GetUIDsFromServerIfNecessary();
       DeleteMessage(_messageUIDCollection.GetMessageNumber(uid));
-      _messageUIDCollection.RemoveAllUIDs();
+      _messageUIDCollection.Clear();
     }
     /// <summary>
     /// Returns an email's UID.
@@ -454,7 +455,7 @@ namespace Jalmetix.Client
     public Dictionary<long, long> ListSize()
     {
       Pop3MultiLineResponse response = SendMultiLineCommand("LIST");
-      return new SizeList(response).GetSizeList();
+      return new Pop3MessageListParser(response).Parse();
     }
 
     public Dictionary<string, long> ListSizeByUID()
@@ -467,7 +468,7 @@ namespace Jalmetix.Client
       // map to the same UID.
       foreach (KeyValuePair<long, long> kvp in ListSize())
       {
-        dic.Add(_messageUIDCollection.GetUID(kvp.Key), kvp.Value);
+        dic.Add(_messageUIDCollection.GetUid(kvp.Key), kvp.Value);
       }
 
       return dic;
@@ -531,9 +532,9 @@ namespace Jalmetix.Client
       {
         // Capabilities are only updated from a positive reply. Otherwise the previously gathered
         // list is returned.
-        _supportedAuthenticationMethods.PopulateCapabilities(response.GetLineList());
+        _supportedAuthenticationMethods.Fill(response.GetLineList());
       }
-      return _supportedAuthenticationMethods.GetCapabilities();
+      return _supportedAuthenticationMethods.ToList();
     }
 
     /// <summary>
@@ -546,12 +547,12 @@ namespace Jalmetix.Client
 
     public List<Pop3Extension> SupportedExtensions()
     {
-      return _supportedAuthenticationMethods.GetSupportedExtensions();
+      return _supportedAuthenticationMethods.ToParsedList();
     }
 
     public List<Pop3AuthenticationMethod> SupportedAuthenticationMethods()
     {
-      List<Pop3AuthenticationMethod> list = _supportedAuthenticationMethods.GetSupportedAuthenticationMethods();
+      List<Pop3AuthenticationMethod> list = _supportedAuthenticationMethods.GetAuthenticationMethods();
 
       // APOP is not reported as a capability so we need to check if it is supported
       if (HasTimeStamp)

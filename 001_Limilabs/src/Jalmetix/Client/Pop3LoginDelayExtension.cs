@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client.POP3
 {
   /// <summary>
   /// LOGIN-DELAY extension.
@@ -29,11 +29,11 @@ namespace Jalmetix.Client
       _value = value;
     }
 
-    internal override void Initialize(string value)
+    internal override void Parse(string value)
     {
-      // The argument is a whole number of seconds. For example, "900" gives 15 minutes. A
-      // non-numeric value throws a FormatException.
-      SetValue(TimeSpan.FromSeconds(int.Parse(value)));
+      // The argument starts with a whole number of seconds. For example, "900" or "900 USER"
+      // gives 15 minutes. A non-numeric value throws a FormatException.
+      SetValue(TimeSpan.FromSeconds(int.Parse(value.Split(' ')[0])));
     }
   }
 }

@@ -3,7 +3,7 @@ using System.IO;
 using System;
 using System.Collections.Generic;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client.POP3
 {
 	/// <summary>
 	/// A POP3 reply made of a status line followed by a dot-terminated body.
@@ -88,13 +88,11 @@ namespace Jalmetix.Client
       // If servers sends a message that it is ok, we need to get the multiline message in return.
       if (_response.Status == Pop3ResponseStatus.Positive)
       {
-        SetConvertCRLF(GetMultiLineMessage(new CrLfConvertReader(reader)));
+        SetConvertCRLF(GetMultiLineMessage(new PesimisticTextReader(reader)));
       }
-      // The tracker is completed for negative replies as well.
-      ResponseTracker.Complete();
 		}
 
-    private static string GetMultiLineMessage(CrLfConvertReader reader)
+    private static string GetMultiLineMessage(PesimisticTextReader reader)
     {
       StringBuilder sb = new StringBuilder(2048);
 

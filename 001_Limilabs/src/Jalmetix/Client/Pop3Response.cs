@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client.POP3
 {
   /// <summary>
   /// Represents POP3 server response.
@@ -41,7 +41,7 @@ namespace Jalmetix.Client
 
     internal void GetResponse(System.IO.TextReader reader)
     {
-      string line = new CrLfConvertReader(reader).ReadLine();
+      string line = new PesimisticTextReader(reader).ReadLine();
 
       // The full status keywords are tested before the short ones. If a short prefix matched
       // first, the rest of the keyword would be left in the message.

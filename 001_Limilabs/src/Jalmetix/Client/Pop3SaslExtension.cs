@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Jalmetix.Mail;
+using Limilabs.Mail;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client.POP3
 {
   /// <summary>
   /// SASL extension.
@@ -35,7 +35,7 @@ namespace Jalmetix.Client
     /// The argument is a space-separated list of mechanism names. Each name becomes a new method
     /// instance, so names keep the server's casing.
     /// </summary>
-    internal override void Initialize(string value)
+    internal override void Parse(string value)
     {
       foreach (string methodName in value.Split(' '))
       {

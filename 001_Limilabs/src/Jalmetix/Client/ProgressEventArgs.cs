@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client
 {
     /// <summary>
     /// Progress data for a transfer, passed to ProgressHandler.

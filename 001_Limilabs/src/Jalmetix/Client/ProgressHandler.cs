@@ -1,4 +1,4 @@
-namespace Jalmetix.Client
+namespace Limilabs.Client
 {
     /// <summary>
     /// Handler for transfers.

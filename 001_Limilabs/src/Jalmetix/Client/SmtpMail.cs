@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
-using Jalmetix.Mail;
+using Limilabs.Mail;
 
-namespace Jalmetix.Client
+namespace Limilabs.Client.SMTP
 {
     /// <summary>
     /// Basic implementation of <see cref="ISmtpMail"/>
@@ -75,7 +75,7 @@ namespace Jalmetix.Client
         public static SmtpMail CreateFromEml(string eml)
         {
             var mail = new MailBuilder().CreateFromEml(eml);
-            var data = new EmlSmtpDataParser(mail);
+            var data = new LocalSmtpMail(mail);
 
             var result = new SmtpMail();
             result.From = data.From;

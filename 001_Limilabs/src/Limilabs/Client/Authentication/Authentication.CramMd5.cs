@@ -3,6 +3,10 @@ using System.Text;
 
 namespace Limilabs.Client.Authentication
 {
+    /// <summary>
+    /// The APOP answer (RFC 1939): the user and the hex MD5 of the greeting's timestamp followed by
+    /// the password.
+    /// </summary>
     internal class CramMd5
     {
         private readonly Encoding _encoding;
@@ -15,7 +19,7 @@ namespace Limilabs.Client.Authentication
 
         public string GetAnswer(string user, string password, string serverChallenge)
         {
-            var builder = new StringBuilder("CRAM-MD5");
+            var builder = new StringBuilder("APOP");
             builder.Append(' ');
             builder.Append(user);
             builder.Append(' ');

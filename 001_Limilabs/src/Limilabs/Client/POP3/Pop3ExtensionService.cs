@@ -7,13 +7,13 @@ namespace Limilabs.Client.POP3
     {
         private Pop3Extension Map(string extension)
         {
-            if ( ASCIIOperation.AreEqual( extension, "" ) )
+            if ( StringUtils.EqualsIgnoreCase( extension, Pop3Extension.LoginDelay.Name ) )
                 return new Pop3LoginDelayExtension();
 
-            if ( ASCIIOperation.AreEqual( extension, "" ) )
+            if ( StringUtils.EqualsIgnoreCase( extension, Pop3Extension.Sasl.Name ) )
                 return new Pop3SaslExtension();
 
-            if ( ASCIIOperation.AreEqual( extension, "" ) )
+            if ( StringUtils.EqualsIgnoreCase( extension, Pop3Extension.UTF8.Name ) )
                 return new Pop3UTF8Extension();
 
             return new Pop3Extension(extension);

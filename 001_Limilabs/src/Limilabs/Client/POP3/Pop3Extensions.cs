@@ -128,5 +128,26 @@ namespace Limilabs.Client.POP3
 
             return AuthenticationMethod.Auto;
         }
+
+        /// <summary>
+        /// The login Pop3.UseBestLogin takes: the prepared SASL method or APOP, else USER/PASS,
+        /// after an upgrade with STLS where the server offers it.
+        /// </summary>
+        public BestAuthenticationMethod GetBest()
+        {
+            switch (PrepareAuthentication())
+            {
+                case AuthenticationMethod.Plain:
+                    return BestAuthenticationMethod.Plain;
+                case AuthenticationMethod.DigestMD5:
+                    return BestAuthenticationMethod.DigestMD5;
+                case AuthenticationMethod.CramMD5:
+                    return BestAuthenticationMethod.CramMD5;
+                case AuthenticationMethod.APOP:
+                    return BestAuthenticationMethod.Apop;
+                default:
+                    return BestAuthenticationMethod.TrySSL;
+            }
+        }
     }
 }

@@ -6,9 +6,9 @@ namespace Limilabs.Client.POP3
 {
     internal class Pop3MessageListParser
     {
-        private readonly Pop3Response _response;
+        private readonly Pop3MultiLineResponse _response;
 
-        public Pop3MessageListParser( Pop3Response response )
+        public Pop3MessageListParser( Pop3MultiLineResponse response )
         {
             _response = response;
         }
@@ -25,7 +25,7 @@ namespace Limilabs.Client.POP3
 
             var result = true;
             var list = new Dictionary<long, long>();
-            foreach ( var line in _response.Lines )
+            foreach ( var line in _response.GetLineList() )
             {
                 var parts = line.Split( new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries );
 

@@ -1,3 +1,5 @@
+using System;
+
 namespace Limilabs.Client.SMTP;
 
 class SmtpConnectionHashKey : IEquatable<SmtpConnectionHashKey>

@@ -22,7 +22,7 @@ namespace Limilabs.Client.SMTP
 	    internal SmtpResponseException(SmtpResponse response) : this(response, null)
 		{}
 
-	    internal SmtpResponseException(SmtpResponse response, Exception exception) : base(response.FirstLine, exception)
+	    internal SmtpResponseException(SmtpResponse response, Exception exception) : base(response.Message, exception)
 	    {
 	        Response = response;
 	    }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using UidEntry = Limilabs.Client.POP3.Pop3MessageUid;
 
 namespace Mail.Protocols.Progress
 {
@@ -155,6 +156,25 @@ namespace Mail.Protocols.Progress
 				mapping.Add(entry.Number, entry.Uid);
 
 			return mapping;
+		}
+
+		/// <summary>
+		/// Indicates whether the collection holds any UIDs.
+		/// </summary>
+		public bool HasUIDs()
+		{
+			return _entries.Count > 0;
+		}
+
+		/// <summary>
+		/// Empties the collection, so that it can be filled again.
+		/// </summary>
+		public void Clear()
+		{
+			_byUid.Clear();
+			_byNumber.Clear();
+			_entries.Clear();
+			CanAdd=true;
 		}
 
 		/// <summary>

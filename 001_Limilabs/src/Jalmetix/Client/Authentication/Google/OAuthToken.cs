@@ -1,6 +1,6 @@
 using System;
 
-namespace Jalmetix.Client.Authentication.Google
+namespace Limilabs.Client.Authentication.Google
 {
     [Serializable]
     public class OAuthToken

@@ -6,8 +6,8 @@ namespace Limilabs.Client.Authentication.Google
     {
         internal static void AddBearer(this HttpWebRequest request, string bearer)
         {
-            Guard.AssertNotNull(request, "request");
-            Guard.AssertNotEmpty(bearer, "Base64 encoded token");
+            Guard.NotNull(request, "request");
+            Guard.NotEmpty(bearer, "Base64 encoded token");
 
             request.Headers[HttpRequestHeader.Authorization] = "Bearer " + bearer;
         }
