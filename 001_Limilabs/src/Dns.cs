@@ -12,7 +12,7 @@ internal static class DnsHeaderMasks
     public const ushort ResponseCode = 15;
 }
 
-internal enum DnsClass : byte
+internal enum DnsClassType : byte
 {
     Reserved = 0,
     Internet = 1,
@@ -33,7 +33,7 @@ internal enum DnsHeaderFlags : ushort
     CheckingDisabled = 16,
 }
 
-internal enum DnsRecordType : uint
+internal enum QueryType : uint
 {
     None = 0,
     A = 1,

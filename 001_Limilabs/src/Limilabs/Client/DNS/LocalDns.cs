@@ -25,7 +25,7 @@ namespace Limilabs.Client.DNS
             foreach (string line in File.ReadAllLines("/etc/resolv.conf"))
             {
                 string trimmed = line.TrimStart();
-                Log.WriteLine("/etc/resolv.conf " + line);
+                Log.Write("/etc/resolv.conf " + line);
                 if (line.StartsWith("nameserver ") && line.Length > 11)
                 {
                     trimmed = trimmed.Substring(10).Trim();
@@ -48,7 +48,7 @@ namespace Limilabs.Client.DNS
                 {
                     foreach (IPAddress ipAddress in nic.GetIPProperties().DnsAddresses)
                     {
-                        Log.WriteLine("DNS server:" + (ipAddress == null ? null : ipAddress.ToString()));
+                        Log.Write("DNS server:" + (ipAddress == null ? null : ipAddress.ToString()));
                         if (ipAddress.AddressFamily == AddressFamily.InterNetwork)
                             return ipAddress.ToString();
                     }
@@ -62,11 +62,11 @@ namespace Limilabs.Client.DNS
         {
             if (IsRunningOnMono())
             {
-                Log.WriteLine("Mono detection");
+                Log.Write("Mono detection");
                 return GetDNSServerMono();
             }
 
-            Log.WriteLine("Windows detection");
+            Log.Write("Windows detection");
             return GetDNSServerWindows();
         }
     }

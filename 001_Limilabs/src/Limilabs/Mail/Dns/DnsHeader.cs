@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace Limilabs.Mail.Dns;
@@ -23,7 +24,7 @@ internal class DnsHeader : DnsPacket
 
     private byte[] MakePayload()
     {
-        string name = QType == QueryType.PTR ? GetReverseName() : IdnHelper.ToAscii(Domain);
+        string name = QType == QueryType.PTR ? GetReverseName() : new IdnMapping().GetAscii(Domain);
 
         MemoryStream stream = new MemoryStream();
         foreach (string v in name.Split('.'))
@@ -45,7 +46,7 @@ internal class DnsHeader : DnsPacket
         return string.Format(resultFormat, members[3], members[2], members[1], members[0]);
     }
 
-    public byte[] ToArray()
+    public byte[] GetBytes()
     {
         ushort flags = (ushort)((ushort)MessageType | (ushort)OpCode | (ushort)Flags);
         byte[] idBytes = BitConverter.GetBytes((ushort)(EndianConverter.HostToNetworkOrder(TransactionId) >> 16));

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using Mail.IO;
 
 namespace Limilabs.Mail.Dns
 {
@@ -16,7 +17,7 @@ namespace Limilabs.Mail.Dns
             StringBuilder sb = new StringBuilder();
 
             long start = stream.Position;
-            ProtocolReader reader = new ProtocolReader(stream);
+            BigEndianReader reader = new BigEndianReader(stream);
             byte num = reader.ReadByte();
             while (num > 0)
             {
@@ -62,7 +63,7 @@ namespace Limilabs.Mail.Dns
             return 192u & value;
         }
 
-        private static int ReadPointer(ProtocolReader reader, uint first)
+        private static int ReadPointer(BigEndianReader reader, uint first)
         {
             int offset = PointerHighBits(first);
             return reader.ReadByte() + offset;

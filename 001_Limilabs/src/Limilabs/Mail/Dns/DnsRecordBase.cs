@@ -1,4 +1,5 @@
 using System.IO;
+using Mail.IO;
 
 namespace Limilabs.Mail.Dns;
 
@@ -14,7 +15,7 @@ internal class DnsRecordBase
     {
         Name = new DnsNameParser().Parse(stream);
 
-        var reader = new ProtocolReader(stream);
+        var reader = new BigEndianReader(stream);
         Type = (QueryType)reader.ReadInt16();
         Class = (DnsClassType)reader.ReadInt16();
         TimeToLive = reader.ReadInt32();

@@ -1,4 +1,5 @@
 using System.IO;
+using Mail.IO;
 
 namespace Limilabs.Mail.Dns;
 
@@ -24,7 +25,7 @@ internal class DnsRecordMX : DnsRecord
 
     public override void Parse(Stream stream)
     {
-        Preference = new ProtocolReader(stream).ReadUInt16();
+        Preference = new BigEndianReader(stream).ReadUInt16();
         Exchange = new DnsNameParser().Parse(stream);
     }
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using Mail.IO;
 
 namespace Limilabs.Mail.Dns;
 
@@ -62,7 +63,7 @@ internal class DnsRecordSOA : DnsRecord
         NS = new DnsNameParser().Parse(stream);
         Admin = new DnsNameParser().Parse(stream);
 
-        var reader = new ProtocolReader(stream);
+        var reader = new BigEndianReader(stream);
         Version = reader.ReadUInt32();
         Refresh = reader.ReadUInt32();
         RetRy = reader.ReadUInt32();

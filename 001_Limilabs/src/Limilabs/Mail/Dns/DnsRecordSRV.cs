@@ -1,4 +1,5 @@
 using System.IO;
+using Mail.IO;
 
 namespace Limilabs.Mail.Dns;
 
@@ -38,7 +39,7 @@ internal class DnsRecordSRV : DnsRecord
 
     public override void Parse(Stream stream)
     {
-        var reader = new ProtocolReader(stream);
+        var reader = new BigEndianReader(stream);
 
         Priority = reader.ReadUInt16();
         Weight = reader.ReadUInt16();

@@ -1,4 +1,5 @@
 using System.IO;
+using Mail.IO;
 
 namespace Limilabs.Mail.Dns;
 
@@ -10,7 +11,7 @@ internal class DnsRecordUnknown : DnsRecord
     public override void Parse(Stream stream)
     {
         int length = RecordBase.Length;
-        var reader = new ProtocolReader(stream);
+        var reader = new BigEndianReader(stream);
         reader.ReadBytes(length);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using Mail.IO;
 
 namespace Limilabs.Mail.Dns;
 
@@ -19,7 +20,7 @@ internal class DnsRecordWKS : DnsRecord
     public override void Parse(Stream stream)
     {
         int length = RecordBase.Length - 4 - 1;
-        ProtocolReader reader = new ProtocolReader(stream);
+        BigEndianReader reader = new BigEndianReader(stream);
 
         Host = IPV4Address(reader);
         Protocol = (ProtocolType)reader.ReadByte();
@@ -55,12 +56,12 @@ internal class DnsRecordWKS : DnsRecord
         return result;
     }
 
-    private static IPAddress IPV4Address(ProtocolReader reader)
+    private static IPAddress IPV4Address(BigEndianReader reader)
     {
         return new IPAddress(reader.ReadBytes(4));
     }
 
-    private static IPAddress IPV6Address(ProtocolReader reader)
+    private static IPAddress IPV6Address(BigEndianReader reader)
     {
         return new IPAddress(reader.ReadBytes(16));
     }

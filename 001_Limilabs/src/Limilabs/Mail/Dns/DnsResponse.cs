@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using Mail.IO;
 
 namespace Limilabs.Mail.Dns;
 
@@ -41,7 +42,7 @@ internal class DnsResponse : DnsPacket
 
     internal void Parse(Stream stream)
     {
-        var protocolReader = new ProtocolReader(stream);
+        var protocolReader = new BigEndianReader(stream);
 
         TransactionId = protocolReader.ReadUInt16();
         SetFlags(protocolReader.ReadUInt16());

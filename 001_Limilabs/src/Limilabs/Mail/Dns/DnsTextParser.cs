@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text;
+using Mail.IO;
 
 namespace Limilabs.Mail.Dns;
 
@@ -7,7 +8,7 @@ internal class DnsTextParser
 {
     public string Parse(Stream stream, int length)
     {
-        ProtocolReader reader = new ProtocolReader(stream);
+        BigEndianReader reader = new BigEndianReader(stream);
         StringBuilder sb = new StringBuilder();
         do
         {
@@ -20,7 +21,7 @@ internal class DnsTextParser
 
     public string Parse(Stream stream)
     {
-        ProtocolReader reader = new ProtocolReader(stream);
+        BigEndianReader reader = new BigEndianReader(stream);
         int count = reader.ReadByte();
         return reader.ReadString(count, Encodings.Default);
     }

@@ -7,9 +7,9 @@ internal abstract class DnsTransport : IDisposable
     private readonly TimeSpan _send;
     private readonly TimeSpan _receive;
 
-    public TimeSpan Send => _send;
+    public TimeSpan SendTimeout => _send;
 
-    public TimeSpan Receive => _receive;
+    public TimeSpan ReceiveTimeout => _receive;
 
     protected DnsTransport()
     {
@@ -24,7 +24,7 @@ internal abstract class DnsTransport : IDisposable
 
     public abstract void Connect(string server, int? port = null);
 
-    protected DnsResponse Parse(byte[] data)
+    protected DnsResponse GetResponse(byte[] data)
     {
         if (data == null)
             throw new Exception("Empty data");

@@ -1,12 +1,12 @@
 using System;
 using System.Net.Sockets;
-using Limilabs.Client.Common.Dns.Base;
+using Limilabs.Mail.Dns;
 
 namespace Limilabs.Client.Dns.Transports
 {
     internal static class DnsTransportFactory
     {
-        public static BaseDnsTransport Create(ProtocolType protocol)
+        public static DnsTransport Create(ProtocolType protocol)
         {
             switch (protocol)
             {
@@ -19,17 +19,17 @@ namespace Limilabs.Client.Dns.Transports
             }
         }
 
-        public static BaseDnsTransport CreateUdp()
+        public static DnsTransport CreateUdp()
         {
             return new Udp();
         }
 
-        public static BaseDnsTransport CreateTcp()
+        public static DnsTransport CreateTcp()
         {
             return new Tcp();
         }
 
-        public static BaseDnsTransport CreateHttps()
+        public static DnsTransport CreateHttps()
         {
             return new Https();
         }

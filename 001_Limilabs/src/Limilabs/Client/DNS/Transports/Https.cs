@@ -2,15 +2,15 @@ using System;
 using System.IO;
 using System.Net;
 
-using Limilabs.Client.Common.Dns.Base;
+using Limilabs.Mail.Dns;
 
 namespace Limilabs.Client.Dns.Transports
 {
-    internal class Https : BaseDnsTransport
+    internal class Https : DnsTransport
     {
         private Uri _uri;
 
-        public override DnsResponse Resolve(DnsRequest request)
+        public override DnsResponse Resolve(DnsHeader request)
         {
             var message = request.GetBytes();
 

@@ -1,16 +1,16 @@
 using System.Net;
 using System.Net.Sockets;
-using Limilabs.Client.Common.Dns.Base;
+using Limilabs.Mail.Dns;
 using Limilabs.Client.Dns.Transports.PacketTransports;
 
 namespace Limilabs.Client.Dns.Transports
 {
-    internal class Tcp : BaseDnsTransport
+    internal class Tcp : DnsTransport
     {
         private TcpClient? _tcpClient;
         private NetworkStream? _networkStream;
 
-        public override DnsResponse Resolve(DnsRequest request)
+        public override DnsResponse Resolve(DnsHeader request)
         {
             var message = request.GetBytes();
 

@@ -1,14 +1,14 @@
 using System.Net;
 using System.Net.Sockets;
-using Limilabs.Client.Common.Dns.Base;
+using Limilabs.Mail.Dns;
 
 namespace Limilabs.Client.Dns.Transports
 {
-    internal class Udp : BaseDnsTransport
+    internal class Udp : DnsTransport
     {
         private UdpClient? _udpClient;
 
-        public override DnsResponse Resolve(DnsRequest request)
+        public override DnsResponse Resolve(DnsHeader request)
         {
             var message = request.GetBytes();
             _udpClient!.Send(message, message.Length);

@@ -1,8 +1,8 @@
 using System.IO;
 
-namespace Limilabs.Client.IMAP {
-	[NoLogging(140)]
-	class ResponseQuotaMinimal : ResponseParser
+namespace Limilabs.Mail.Dns {
+	[___0__(140)]
+	class DnsRecordA : DnsRecord
 	{
 		string _atom;
 		public string Atom {
@@ -10,7 +10,7 @@ namespace Limilabs.Client.IMAP {
 			private set { _atom = value; }
 		}
 
-		internal ResponseQuotaMinimal(ResponseSource source) : base(source) {}
+		internal DnsRecordA(DnsRecordBase source) : base(source) {}
 
 		public override void Parse(Stream stream)
 		{

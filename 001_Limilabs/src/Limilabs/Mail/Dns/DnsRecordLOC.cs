@@ -1,9 +1,10 @@
 using System.IO;
+using Mail.IO;
 using System.Text;
 
-namespace Limilabs.Client.IMAP {
-	[NoLogging(865)]
-	class StatusItem : ResponseParser
+namespace Limilabs.Mail.Dns {
+	[___0__(865)]
+	class DnsRecordLOC : DnsRecord
 	{
 		byte _minute;
 		byte _hour;
@@ -50,18 +51,18 @@ namespace Limilabs.Client.IMAP {
 		readonly char[] _northSouth = new char[] { 'N', 'S' };
 		readonly char[] _eastWest = new char[] { 'E', 'W' };
 
-		internal StatusItem(ResponseSource source) : base(source) {}
+		internal DnsRecordLOC(DnsRecordBase source) : base(source) {}
 
 		public override void Parse(Stream stream)
 		{
-			var digits = new ResponseNumberParser(stream);
+			var digits = new BigEndianReader(stream);
 			Minute = (byte)stream.ReadByte();
 			Hour = (byte)stream.ReadByte();
 			Day = (byte)stream.ReadByte();
 			Month = (byte)stream.ReadByte();
-			Year = digits.ReadUInt();
-			TimezonehalfHours = digits.ReadUInt();
-			Milliseconds = digits.ReadUInt();
+			Year = digits.ReadUInt32();
+			TimezonehalfHours = digits.ReadUInt32();
+			Milliseconds = digits.ReadUInt32();
 
 			var builder = new StringBuilder();
 			builder.Append("");

@@ -1,13 +1,13 @@
 using System.IO;
 
-namespace Limilabs.Client.IMAP {
-	[NoLogging(65)]
-	class ResponseFolderInfo : ResponseParser
+namespace Limilabs.Mail.Dns {
+	[___0__(65)]
+	class DnsRecordHInfo : DnsRecord
 	{
 		string _flags;
 		string _separator;
 
-		internal ResponseFolderInfo( ResponseSource source ) : base( source ) { }
+		internal DnsRecordHInfo( DnsRecordBase source ) : base( source ) { }
 
 		public string Flags {
 			get { return _flags; }
@@ -21,8 +21,8 @@ namespace Limilabs.Client.IMAP {
 
 		public override void Parse(Stream stream)
 		{
-			Flags = new ResponseBracketParser().Brackets( stream );
-			Separator = new ResponseBracketParser().Brackets( stream );
+			Flags = new DnsTextParser().Parse( stream );
+			Separator = new DnsTextParser().Parse( stream );
 		}
 	}
 }

@@ -1,8 +1,8 @@
 using System.IO;
 
-namespace Limilabs.Client.IMAP {
-	[NoLogging(571)]
-	class ResponseQuotaParser : ResponseParser
+namespace Limilabs.Mail.Dns {
+	[___0__(571)]
+	class DnsRecordAAAA : DnsRecord
 	{
 		string _quotaRoot;
 		public string QuotaRoot {
@@ -10,7 +10,7 @@ namespace Limilabs.Client.IMAP {
 			private set { _quotaRoot = value; }
 		}
 
-		internal ResponseQuotaParser(ResponseSource source) : base(source) {}
+		internal DnsRecordAAAA(DnsRecordBase source) : base(source) {}
 
 		public override void Parse(Stream stream)
 		{

@@ -1,8 +1,9 @@
 using System.IO;
+using Mail.IO;
 
-namespace Limilabs.Client.IMAP {
-	[NoLogging(94)]
-	class ResponseQuota : ResponseParser
+namespace Limilabs.Mail.Dns {
+	[___0__(94)]
+	class DnsRecordAFSDB : DnsRecord
 	{
 		ushort _num;
 		string _atom;
@@ -20,15 +21,15 @@ namespace Limilabs.Client.IMAP {
 			private set { _code = value; }
 		}
 
-		internal ResponseQuota(ResponseSource source) : base(source) {}
+		internal DnsRecordAFSDB(DnsRecordBase source) : base(source) {}
 
 		public override void Parse(Stream stream)
 		{
-			var digits = new ResponseNumberParser(stream);
-			Code = digits.ReadShort();
-			Num = digits.ReadUShort();
+			var digits = new BigEndianReader(stream);
+			Code = digits.ReadInt16();
+			Num = digits.ReadUInt16();
 
-			Atom = new ResponseQuotedParser().Quoted(stream);
+			Atom = new DnsNameParser().Parse(stream);
 		}
 	}
 }
