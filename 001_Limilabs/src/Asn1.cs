@@ -1,5 +1,6 @@
-internal enum Asn1Tag : byte
+internal enum BerTag : byte
 {
+    EndOfContent = 0,
     Boolean = 1,
     Integer = 2,
     BitString = 3,
@@ -11,14 +12,14 @@ internal enum Asn1Tag : byte
     Real = 9,
     Enumerated = 10,
     Utf8String = 12,
-    RelativeObjectIdentifier = 13,
+    RelativeOid = 13,
     Sequence = 16,
     Set = 17,
     NumericString = 18,
     PrintableString = 19,
     T61String = 20,
     VideotexString = 21,
-    IA5String = 22,
+    Ia5String = 22,
     UtcTime = 23,
     GeneralizedTime = 24,
     GraphicString = 25,
@@ -26,12 +27,16 @@ internal enum Asn1Tag : byte
     GeneralString = 27,
     UniversalString = 28,
     BmpString = 30,
+    /// <summary>
+    /// The SET identifier octet, constructed bit included: BerTaggedSet writes as a SET.
+    /// </summary>
+    TaggedSet = 49,
 }
 
 /// <summary>
 /// Already at bits 7-6, so octet &amp; ClassMask compares without a shift.
 /// </summary>
-internal enum Asn1Class : byte
+internal enum BerTagClass : byte
 {
     Universal = 0,
     Application = 64,

@@ -1,4 +1,5 @@
 using System.IO;
+using Mail;
 
 [___0__(93)]
 class IssuerAndSerialNumber
@@ -17,19 +18,19 @@ class IssuerAndSerialNumber
 
     public byte[] Encode()
     {
-        ____00_000 reader = new ____00_000(new MemoryStream(_issuer));
-        ____00__00 name = reader._0();
+        BerDecoder reader = new BerDecoder(new MemoryStream(_issuer));
+        BerBase name = reader.ReadObject();
 
-        ____0_00_0 serial = new ____0_00_0();
-        serial.___0 = _serial;
+        BerInteger serial = new BerInteger();
+        serial.RawData = _serial;
 
-        ____0_0___ issuer = new ____0_0___();
-        issuer.__00.Add(name);
-        issuer.__00.Add(serial);
+        BerSequence issuer = new BerSequence();
+        issuer.Children.Add(name);
+        issuer.Children.Add(serial);
 
         MemoryStream stream = new MemoryStream();
-        ____00___0 writer = new ____00___0(stream);
-        writer._0(issuer);
+        BerWriter writer = new BerWriter(stream);
+        writer.WriteObject(issuer);
 
         return stream.ToArray();
     }

@@ -1,9 +1,10 @@
 using System;
 using System.IO;
+using Mail.IO;
 
 namespace Mail
 {
-[CodeSize(350)]
+[___0__(350)]
 internal class BerBase {
 	#region 변수 
 	private readonly BerTag tag;
@@ -52,7 +53,7 @@ internal class BerBase {
 		return RawData;
 	}
 
-	public virtual void Read(BerStreamReader reader) {
+	public virtual void Read(BigEndianReader reader) {
 		var length = BerBase.ReadLength(reader);
 		ParseRawData(reader.ReadBytes(length));
 	}
@@ -63,12 +64,12 @@ internal class BerBase {
 		writer.WriteBytes(data);
 	}
 
-	protected static int ReadLength(BerStreamReader reader) {
+	protected static int ReadLength(BigEndianReader reader) {
 		return DecodeLength(reader.BaseStream);
 	}
 
 	public static int DecodeLength(Stream stream) {
-		var reader = new BerStreamReader(stream);
+		var reader = new BigEndianReader(stream);
 		var first = reader.ReadByte();
 
 		switch (first) {
@@ -95,7 +96,7 @@ internal class BerBase {
 		case 0x81:
 			return reader.ReadByte();
 		case 0x82:
-			return (ushort)reader.ReadShort();
+			return (ushort)reader.ReadInt16();
 		default:
 			return first;
 		}

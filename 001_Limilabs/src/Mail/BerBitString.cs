@@ -1,6 +1,7 @@
+using Mail.IO;
 namespace Mail
 {
-[CodeSize(93)]
+[___0__(93)]
 internal class BerBitString : BerStructured {
 		#region 변수 
 		private byte unusedBits;
@@ -21,7 +22,7 @@ internal class BerBitString : BerStructured {
 
 		#endregion
 		#region 함수 
-		public override void Read(BerStreamReader reader) {
+		public override void Read(BigEndianReader reader) {
 			var length = BerBase.ReadLength(reader);
 			if (length < 1) {
 				throw new BerException(StringTable.Get(""));

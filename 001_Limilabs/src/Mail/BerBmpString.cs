@@ -1,6 +1,7 @@
+using Limilabs.Mail;
 namespace Mail
 {
-[CodeSize(67)]
+[___0__(67)]
 internal class BerBmpString : BerBase {
 		#region 변수 
 
@@ -25,11 +26,11 @@ internal class BerBmpString : BerBase {
 		protected override void ParseRawData(byte[] data) {
 			base.ParseRawData(data);
 
-			Text = Encodings.Unicode.GetString(ByteUtil.SwapBytes(data));
+			Text = Encodings.Unicode.GetString(ByteUtils.SwapPairs(data));
 		}
 
 		protected override byte[] RenderRawData() {
-			return ByteUtil.SwapBytes(Encodings.Unicode.GetBytes(Text));
+			return ByteUtils.SwapPairs(Encodings.Unicode.GetBytes(Text));
 		}
 		#endregion
 }

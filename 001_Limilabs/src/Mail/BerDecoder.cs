@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
+using Mail.IO;
 
 namespace Mail
 {
-[CodeSize(96)]
+[___0__(96)]
 internal class BerDecoder {
 	#region 변수 
 	private readonly Stream stream;
@@ -16,7 +17,7 @@ internal class BerDecoder {
 	}
 
 	public BerBase ReadObject() {
-		var reader = new BerStreamReader(stream);
+		var reader = new BigEndianReader(stream);
 		byte b;
 
 		do {

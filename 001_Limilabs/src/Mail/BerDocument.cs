@@ -2,7 +2,7 @@ using System;
 using System.IO;
 namespace Mail
 {
-[CodeSize(228)]
+[___0__(228)]
 internal class BerDocument {
 
 	#region 함수 

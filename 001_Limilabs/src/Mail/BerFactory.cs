@@ -2,7 +2,7 @@ using System;
 
 namespace Mail
 {
-[CodeSize(339)]
+[___0__(339)]
 internal class BerFactory {
 	#region 함수 
 

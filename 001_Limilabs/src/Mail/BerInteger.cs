@@ -2,7 +2,7 @@ using System;
 
 namespace Mail
 {
-[CodeSize(89)]
+[___0__(89)]
 internal class BerInteger : BerBase {
 		#region 변수 
 		public BerInteger() : base(BerTag.Integer) {

@@ -1,6 +1,7 @@
+using Limilabs.Mail;
 namespace Mail
 {
-[CodeSize(57)]
+[___0__(57)]
 internal class BerNumericString : BerBase {
 		#region 변수 
 

@@ -1,6 +1,6 @@
 namespace Mail
 {
-[CodeSize(47)]
+[___0__(47)]
 internal class BerObjectIdentifier : BerBase {
 		#region 변수 
 		private ObjectIdentifier identifier;

@@ -1,6 +1,6 @@
 namespace Mail
 {
-[CodeSize(0)]
+[___0__(0)]
 internal class BerOctetString : BerBase {
 		#region 변수 
 		public BerOctetString() : base(BerTag.OctetString) {

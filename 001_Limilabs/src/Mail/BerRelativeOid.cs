@@ -1,6 +1,6 @@
 namespace Mail
 {
-[CodeSize(0)]
+[___0__(0)]
 internal class BerRelativeOid : BerBase {
 		#region 변수 
 		public BerRelativeOid() : base(BerTag.RelativeOid) {

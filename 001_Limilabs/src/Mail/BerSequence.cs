@@ -1,12 +1,13 @@
 namespace Mail
 {
-[CodeSize(0)]
+[___0__(0)]
 internal class BerSequence : BerStructured {
 		#region 변수 
 
 		#endregion
 		#region 변수 
 		public BerSequence() : base(BerTag.Sequence, false) {
+			Constructed = true;
 		}
 
 		#endregion

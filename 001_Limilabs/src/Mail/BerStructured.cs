@@ -3,7 +3,7 @@ using System.IO;
 
 namespace Mail
 {
-[CodeSize(201)]
+[___0__(201)]
 internal abstract class BerStructured : BerBase {
 	#region 변수 
 

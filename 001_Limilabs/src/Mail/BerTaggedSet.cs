@@ -1,6 +1,6 @@
 namespace Mail
 {
-[CodeSize(14)]
+[___0__(14)]
 internal class BerTaggedSet : BerStructured {
 
 	#region 함수 

@@ -1,6 +1,6 @@
 namespace Mail
 {
-[CodeSize(0)]
+[___0__(0)]
 internal class BerVisibleString : BerBase {
 
 		#region 변수 

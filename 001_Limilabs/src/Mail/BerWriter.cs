@@ -2,7 +2,7 @@ using System.IO;
 
 namespace Mail
 {
-[CodeSize(54)]
+[___0__(54)]
 internal class BerWriter {
 	#region 변수 
 	private readonly BerStreamWriter writer;

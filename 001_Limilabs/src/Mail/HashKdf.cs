@@ -1,10 +1,11 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using Limilabs.Mail;
 
 namespace Mail
 {
-[CodeSize(539)]
+[___0__(539)]
 internal class HashKdf {
 
 	#region 함수 
@@ -65,7 +66,7 @@ internal class HashKdf {
 				outerHash.TransformBlock(k2, 0, blockLength, k2, 0);
 				outerHash.TransformFinalBlock(innerHash.Hash, 0, innerHash.Hash.Length);
 				array = outerHash.Hash;
-				ByteUtil.Xor(array, 0, hashLength, buffer, offset);
+				ByteUtils.XorInto(array, 0, hashLength, buffer, offset);
 			}
 			offset += hashLength;
 		}

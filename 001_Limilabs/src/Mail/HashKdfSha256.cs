@@ -2,7 +2,7 @@ using System.Security.Cryptography;
 
 namespace Mail
 {
-[CodeSize(0)]
+[___0__(0)]
 internal class HashKdfSha256 : HashKdf {
 	#region 변수 
 

@@ -3,8 +3,8 @@ using System.Security.Cryptography;
 
 namespace Mail
 {
-[CodeSize(1715)]
-internal class Md4 : HashAlgorithmBase {
+[___0__(1715)]
+internal class Md4 : HashAlgorithm {
 
 		#region 함수 
 		// This implementation of MD4 is based on RFC 1320, "The MD4 Message-Digest Algorithm".

@@ -4,7 +4,7 @@ using System.Security.Cryptography.X509Certificates;
 
 namespace Mail
 {
-[CodeSize(17)]
+[___0__(17)]
 internal class EncryptionKeyPreferenceAttribute : Pkcs9AttributeObject {
 
 	#region 함수 
@@ -13,7 +13,10 @@ internal class EncryptionKeyPreferenceAttribute : Pkcs9AttributeObject {
 
 	public static EncryptionKeyPreferenceAttribute Create(X509Certificate2 certificate) {
 		var attributeID = new IssuerAndSerialNumber(certificate);
-		return new EncryptionKeyPreferenceAttribute(attributeID.Encode());
+		byte[] encoded = attributeID.Encode();
+		// [0] IMPLICIT IssuerAndSerialNumber (RFC 5751 2.5.3): the context tag replaces the SEQUENCE tag.
+		encoded[0] = 0xA0;
+		return new EncryptionKeyPreferenceAttribute(encoded);
 	}
 
 		#endregion

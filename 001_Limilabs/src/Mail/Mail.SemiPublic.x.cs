@@ -4,7 +4,7 @@ using System.Security.Cryptography.X509Certificates;
 
 namespace Mail
 {
-[CodeSize(17)]
+[___0__(17)]
 internal class MicrosoftEncryptionKeyPreferenceAttribute : Pkcs9AttributeObject {
 	#region 함수 
 

@@ -2,7 +2,7 @@ using System;
 namespace Mail
 {
 [System.Serializable]
-[CodeSize(0)]
+[___0__(0)]
 internal class OutOfBandException : BerException {
 
 	#region 함수 

@@ -2,7 +2,7 @@ using System;
 namespace Mail
 {
 [System.Serializable]
-[CodeSize(0)]
+[___0__(0)]
 internal class ParseException : BerException {
 
 		#region 헤더파일

@@ -6,6 +6,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Pkcs;
 using Limilabs.Mail.Headers;
 using Limilabs.Mail;
+using Mail;
 
 namespace Limilabs.Mail.MIME {
 	/// <summary>
@@ -128,11 +129,12 @@ namespace Limilabs.Mail.MIME {
 			}
 
 			// A detached signature over cmsEncodedContent. It includes the whole certificate
-			// chain, the S/MIME capability attribute and the local signing time.
+			// chain, the encryption key preference attributes and the local signing time.
 			cms = new SignedCms(new ContentInfo(cmsEncodedContent), true);
 			CmsSigner cmsSigner = new CmsSigner(certificate);
 			cmsSigner.IncludeOption = X509IncludeOption.WholeChain;
-			cmsSigner.SignedAttributes.Add(SmimeAttributeBuilder.Build(certificate));
+			cmsSigner.SignedAttributes.Add(EncryptionKeyPreferenceAttribute.Create(certificate));
+			cmsSigner.SignedAttributes.Add(MicrosoftEncryptionKeyPreferenceAttribute.Create(certificate));
 			cmsSigner.SignedAttributes.Add(new Pkcs9SigningTime(System.DateTime.Now));
 			cms.ComputeSignature(cmsSigner);
 			signMethod(cmsSigner.DigestAlgorithm.FriendlyName);

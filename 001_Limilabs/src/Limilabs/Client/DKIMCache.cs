@@ -1,11 +1,14 @@
+using System.Collections.Generic;
+using Limilabs.Mail.DKIM;
+
 namespace Limilabs.Client;
 
 class DKIMCache {
     static readonly object Locker = new();
 
-    static readonly Dictionary<string, Timed<string>> Cache = new();
+    static readonly Dictionary<string, CachedTtl<string>> Cache = new();
 
-    public Timed<string>? Get(string domain) {
+    public CachedTtl<string>? Get(string domain) {
         lock (Locker) {
             ClearExpired();
             if (Cache.ContainsKey(domain)) {
@@ -18,7 +21,7 @@ class DKIMCache {
     void ClearExpired() {
         List<string> toRemove = new();
 
-        foreach (KeyValuePair<string, Timed<string>> pair in Cache) {
+        foreach (KeyValuePair<string, CachedTtl<string>> pair in Cache) {
             if (pair.Value.HasExpired()) {
                 toRemove.Add(pair.Key);
             }
@@ -34,7 +37,7 @@ class DKIMCache {
     public void Add(DKIMLookup lookup, string? publicKey) {
         lock (Locker) {
             if (!Cache.ContainsKey(lookup.Key)) {
-                Cache.Add(lookup.Key, new Timed<string>(publicKey));
+                Cache.Add(lookup.Key, new CachedTtl<string>(publicKey));
             }
         }
     }

@@ -17,5 +17,23 @@ namespace Limilabs.Mail
         {
             get { return Encoding.GetEncoding("iso-8859-1"); }
         }
+
+        public static Encoding Ascii
+        {
+            get { return Encoding.ASCII; }
+        }
+
+        public static Encoding Utf8
+        {
+            get { return Encoding.UTF8; }
+        }
+
+        /// <summary>
+        /// UTF-16, little-endian.
+        /// </summary>
+        public static Encoding Unicode
+        {
+            get { return Encoding.Unicode; }
+        }
     }
 }

@@ -15,8 +15,8 @@ namespace Limilabs.Mail.DKIM
 
         public DKIMCacheKey Lookup(DKIMSignatureInfo info)
         {
-            CanonicalizationType canonicalization = info.GetHeaderCanonicalization();
-            DKIMHashAlgorithm algorithm = info.GetHashAlgorithm();
+            CanonicalizationType canonicalization = info.HeaderCanonicalization;
+            DKIMHashAlgorithm algorithm = info.HashAlgorithm;
 
             return cache.Find(
                 delegate(DKIMCacheKey x) { return x.Canonicalization == canonicalization && x.Algorithm == algorithm; });

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using Limilabs.Mail.Headers;
+using Mail;
 
 namespace Limilabs.Mail.MIME
 {
@@ -84,16 +86,58 @@ namespace Limilabs.Mail.MIME
         }
 
         /// <summary>
-        /// Encrypts the part's data for every certificate's owner.
+        /// Encrypts the part's data for every certificate's owner: an EnvelopedData (RFC 5652 6)
+        /// of the data encrypted with a new Triple-DES key, that key encrypted with each
+        /// certificate's RSA key. It is written here, not by EnvelopedCms, which under Mono wraps
+        /// the data in an OCTET STRING before encrypting it, so that others read stray bytes.
         /// </summary>
         internal void Encrypt(List<X509Certificate2> certificates)
         {
-            CmsRecipientCollection recipients = new CmsRecipientCollection();
-            foreach (X509Certificate2 certificate in certificates)
-                recipients.Add(new CmsRecipient(SubjectIdentifierType.IssuerAndSerialNumber, certificate));
-            EnvelopedCms cms = new EnvelopedCms(new ContentInfo(Data));
-            cms.Encrypt(recipients);
-            Data = cms.Encode();
+            using (TripleDES cipher = TripleDES.Create())
+            {
+                var recipients = new List<byte[]>();
+                foreach (X509Certificate2 certificate in certificates)
+                {
+                    byte[] key = ((RSA)certificate.PublicKey.Key).Encrypt(cipher.Key, RSAEncryptionPadding.Pkcs1);
+                    recipients.Add(Der(0x30, Der(0x02, new byte[1]), new IssuerAndSerialNumber(certificate).Encode(),
+                        Der(0x30, Oid("1.2.840.113549.1.1.1"), Der(0x05)), Der(0x04, key)));
+                }
+                byte[] content;
+                using (ICryptoTransform encryptor = cipher.CreateEncryptor())
+                    content = encryptor.TransformFinalBlock(Data, 0, Data.Length);
+                byte[] encryptedContentInfo = Der(0x30, Oid("1.2.840.113549.1.7.1"),
+                    Der(0x30, Oid("1.2.840.113549.3.7"), Der(0x04, cipher.IV)), Der(0x80, content));
+                byte[] envelopedData = Der(0x30, Der(0x02, new byte[1]), Der(0x31, recipients.ToArray()), encryptedContentInfo);
+                Data = Der(0x30, Oid("1.2.840.113549.1.7.3"), Der(0xA0, envelopedData));
+            }
+        }
+
+        private static byte[] Oid(string value)
+        {
+            return Der(0x06, new ObjectIdentifier(value).RawData);
+        }
+
+        /// <summary>
+        /// A DER element: the tag, the length of the parts together, the parts.
+        /// </summary>
+        private static byte[] Der(byte tag, params byte[][] parts)
+        {
+            var content = new List<byte>();
+            foreach (byte[] part in parts)
+                content.AddRange(part);
+            var element = new List<byte> { tag };
+            if (content.Count < 0x80)
+                element.Add((byte)content.Count);
+            else
+            {
+                var length = new List<byte>();
+                for (int rest = content.Count; rest > 0; rest >>= 8)
+                    length.Insert(0, (byte)rest);
+                element.Add((byte)(0x80 | length.Count));
+                element.AddRange(length);
+            }
+            element.AddRange(content);
+            return element.ToArray();
         }
 
         /// <summary>

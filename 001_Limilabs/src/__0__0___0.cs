@@ -1,0 +1,18 @@
+using System;
+
+/// <summary>
+/// Hexadecimal text to bytes.
+/// </summary>
+internal static class __0__0___0
+{
+    /// <summary>
+    /// The bytes of a hexadecimal string (two digits a byte, the first byte first).
+    /// </summary>
+    public static byte[] ___(string hex)
+    {
+        var bytes = new byte[hex.Length / 2];
+        for (int i = 0; i < bytes.Length; i++)
+            bytes[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
+        return bytes;
+    }
+}
