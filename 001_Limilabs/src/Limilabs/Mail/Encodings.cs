@@ -16,5 +16,7 @@ namespace Limilabs.Mail
         {
             return new UTF8Encoding(false);
         }
+
+        public static readonly Encoding Utf8 = Encoding.UTF8;
     }
 }
