@@ -7,7 +7,7 @@ namespace Limilabs.Client
     {
         public static string Generate(int length)
         {
-            Guard.Assert(length > 0, "length should be greater than 0");
+            Guard.IsTrue(length > 0, "length should be greater than 0");
 
             var data = new byte[length];
             

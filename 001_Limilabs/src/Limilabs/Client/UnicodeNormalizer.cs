@@ -7,7 +7,7 @@ namespace Limilabs.Client
     {
         public static string Normalize(string s)
         {
-            Guard.AssertNotNull(s, "string");
+            Guard.NotNull(s, "string");
             StringBuilder normalized = new StringBuilder(s.Length);
             for (int i = 0; i < s.Length; i++)
             {
