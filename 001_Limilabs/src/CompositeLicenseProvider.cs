@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using __0_00___0 = ILicenseLoader;
 
 [___0__(122)]
 internal class CompositeLicenseProvider : __0_00___0
@@ -16,7 +17,7 @@ internal class CompositeLicenseProvider : __0_00___0
 
   	public CompositeLicenseProvider(params __0_00___0[] providers)
 	{
-        __0__00_00.__0(providers.Length > 0, "providers");
+        Guard.IsTrue(providers.Length > 0, "providers");
 		this._providers = new List<__0_00___0>(providers);
 	}
 

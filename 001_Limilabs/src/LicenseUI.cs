@@ -5,10 +5,10 @@ using System.Security;
 
 internal class LicenseUI
 {
-	private readonly ILicenseView view;
-	private readonly ILicenseLoader loader;
+	private readonly IStatusDisplay view;
+	private readonly ILicenseReader loader;
 
-	public LicenseUI(ILicenseView view, ILicenseLoader loader)
+	public LicenseUI(IStatusDisplay view, ILicenseReader loader)
 	{
 		this.view = view;
 		this.loader = loader;
@@ -39,7 +39,7 @@ internal class LicenseUI
 
             LicenseStatus status = loader.Load();
             string message = "License file installed at : " + licenseFileName + " status : " + (Limilabs.Mail.Licensing.LicenseStatus)status;
-            if (status == LicenseStatus.Ok) {
+            if (status == LicenseStatus.Valid) {
                 view.ShowInfo(message);
                 view.Close();
             }
