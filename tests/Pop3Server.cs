@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Security;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 
 namespace Tests
 {
@@ -16,10 +13,8 @@ namespace Tests
     /// "uid-1"...), deletions kept until QUIT; its capabilities, greeting timestamp and TLS are set
     /// by the test, and it records the client's commands and logins.
     /// </summary>
-    public sealed class Pop3Server : IDisposable
+    public sealed class Pop3Server : LoopbackServer
     {
-        private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
-
         public List<string> Capabilities = new List<string> { "USER", "UIDL", "TOP", "SASL PLAIN CRAM-MD5 DIGEST-MD5" };
         public string Timestamp = "<1896.697170952@localhost>";
         public bool ImplicitTls;
@@ -32,42 +27,9 @@ namespace Tests
         public Pop3Server(params string[] messages)
         {
             Messages.AddRange(messages);
-            _listener.Start();
-            new Thread(Run) { IsBackground = true }.Start();
         }
 
-        public int Port
-        {
-            get { return ((IPEndPoint)_listener.LocalEndpoint).Port; }
-        }
-
-        private void Run()
-        {
-            try
-            {
-                while (true)
-                {
-                    using (TcpClient client = _listener.AcceptTcpClient())
-                    {
-                        try
-                        {
-                            Serve(client.GetStream());
-                        }
-                        catch (IOException)
-                        {
-                        }
-                    }
-                }
-            }
-            catch (SocketException)
-            {
-            }
-            catch (ObjectDisposedException)
-            {
-            }
-        }
-
-        private void Serve(Stream stream)
+        protected override void Serve(Stream stream)
         {
             if (ImplicitTls)
                 stream = StartTls(stream);
@@ -257,23 +219,6 @@ namespace Tests
         private static string Encode(string text)
         {
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
-        }
-
-        private static string Decode(string base64)
-        {
-            return Encoding.UTF8.GetString(Convert.FromBase64String(base64));
-        }
-
-        private static Stream StartTls(Stream stream)
-        {
-            var ssl = new SslStream(stream, false);
-            ssl.AuthenticateAsServer(SmtpServer.Certificate, false, System.Security.Authentication.SslProtocols.Tls12, false);
-            return ssl;
-        }
-
-        public void Dispose()
-        {
-            _listener.Stop();
         }
     }
 }

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Security;
-using System.Net.Sockets;
 using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 
@@ -15,14 +11,8 @@ namespace Tests
     /// A scripted SMTP server on 127.0.0.1 for the tests: it records the client's commands and the
     /// messages it receives; its extensions, TLS and replies are set by the test.
     /// </summary>
-    public sealed class SmtpServer : IDisposable
+    public sealed class SmtpServer : LoopbackServer
     {
-        public static readonly X509Certificate2 Certificate = new X509Certificate2(
-            Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "server.pfx"), "test");
-
-        private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
-        private readonly Thread _thread;
-
         public List<string> Extensions = new List<string> { "8BITMIME" };
         public bool ImplicitTls;
         public string User = "user";
@@ -33,45 +23,7 @@ namespace Tests
         public readonly List<string> Logins = new List<string>();
         public readonly ManualResetEventSlim Received = new ManualResetEventSlim();
 
-        public SmtpServer()
-        {
-            _listener.Start();
-            _thread = new Thread(Run) { IsBackground = true };
-            _thread.Start();
-        }
-
-        public int Port
-        {
-            get { return ((IPEndPoint)_listener.LocalEndpoint).Port; }
-        }
-
-        private void Run()
-        {
-            try
-            {
-                while (true)
-                {
-                    using (TcpClient client = _listener.AcceptTcpClient())
-                    {
-                        try
-                        {
-                            Serve(client.GetStream());
-                        }
-                        catch (IOException)
-                        {
-                        }
-                    }
-                }
-            }
-            catch (SocketException)
-            {
-            }
-            catch (ObjectDisposedException)
-            {
-            }
-        }
-
-        private void Serve(Stream stream)
+        protected override void Serve(Stream stream)
         {
             bool tls = false;
             if (ImplicitTls)
@@ -176,23 +128,6 @@ namespace Tests
             lock (Logins)
                 Logins.Add(mechanism);
             writer.WriteLine(ok ? "235 authenticated" : "535 authentication failed");
-        }
-
-        private static string Decode(string base64)
-        {
-            return Encoding.UTF8.GetString(Convert.FromBase64String(base64));
-        }
-
-        private static Stream StartTls(Stream stream)
-        {
-            var ssl = new SslStream(stream, false);
-            ssl.AuthenticateAsServer(Certificate, false, System.Security.Authentication.SslProtocols.Tls12, false);
-            return ssl;
-        }
-
-        public void Dispose()
-        {
-            _listener.Stop();
         }
     }
 }
