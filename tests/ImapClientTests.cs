@@ -115,6 +115,87 @@ namespace Tests
             }
         }
 
+        private const string Envelope = "ENVELOPE (NIL \"Parts\" NIL NIL NIL NIL NIL NIL NIL NIL)";
+
+        [Fact]
+        public void MessagePartsComeFromBodyStructureAndAreFetchedByPartNumber()
+        {
+            byte[] file = Enumerable.Range(0, 100).Select(i => (byte)(i * 7)).ToArray();
+            string sent = Convert.ToBase64String(file, Base64FormattingOptions.InsertLineBreaks).Substring(0, 86);
+            using (var server = new ImapServer { Subjects = { "NIL" } })
+            using (Imap imap = Login(server))
+            {
+                server.Data["UID FETCH"] = "* 1 FETCH (UID 7 " + Envelope + " BODYSTRUCTURE ((((\"text\" \"plain\" (\"charset\" \"ISO-8859-1\") NIL NIL \"quoted-printable\" 28 1 NIL NIL NIL NIL)"
+                    + "(\"text\" \"html\" (\"charset\" \"utf-8\") NIL NIL \"quoted-printable\" 51 1 NIL NIL NIL NIL) \"alternative\" (\"boundary\" \"alt\") NIL NIL NIL)"
+                    + "(\"image\" \"png\" (\"name\" \"logo.png\") \"<logo@example>\" NIL \"base64\" 686 NIL (\"inline\" NIL) NIL NIL) \"related\" (\"boundary\" \"rel\") NIL NIL NIL)"
+                    + "(\"application\" \"octet-stream\" (\"name\" \"x.bin\") NIL NIL \"base64\" 4106 NIL (\"attachment\" (\"filename\" \"report.bin\")) NIL NIL) \"mixed\" (\"boundary\" \"mix\") NIL NIL NIL))";
+                imap.SelectInbox();
+
+                BodyStructure structure = R(imap.GetMessageInfoByUIDAsync(7)).BodyStructure;
+                List<MimeStructure> leaves = structure.Leaves;
+                server.Data["UID FETCH"] = "* 1 FETCH (UID 7 BODY[1.1.1] " + ImapServer.Literal("Caf=E9 au lait.=\r\n") + ")";
+                string text = R(imap.GetTextByUIDAsync((MimeTextStructure)leaves[0]));
+                server.Data["UID FETCH"] = "* 1 FETCH (UID 7 BODY[2]<0> " + ImapServer.Literal(sent) + ")";
+                byte[] first = R(imap.PeekDataByUIDAsync(leaves[3], 60));
+                server.Data["FETCH"] = "* 1 FETCH (UID 7 BODY[1.2.MIME] " + ImapServer.Literal("Content-Type: image/png\r\n\r\n") + ")";
+                byte[] headers = R(imap.GetHeadersByNumberAsync(leaves[2]));
+
+                Assert.Equal(ContentType.MultipartMixed, structure.Root.ContentType);
+                Assert.Equal(new[] { "1.1.1", "1.1.2", "1.2", "2" }, leaves.ConvertAll(x => x.ID));
+                Assert.Equal(new[] { "text/plain", "text/html", "image/png", "application/octet-stream" }, leaves.ConvertAll(x => x.ContentType.ToString()));
+                Assert.Equal(new[] { "iso-8859-1", "utf-8" }, leaves.Take(2).Select(x => x.Encoding.WebName));
+                Assert.Equal(new[] { MimeEncoding.QuotedPrintable, MimeEncoding.QuotedPrintable, MimeEncoding.Base64, MimeEncoding.Base64 }, leaves.ConvertAll(x => x.ContentTransferEncoding));
+                Assert.Equal(new long[] { 28, 51, 686, 4106 }, leaves.ConvertAll(x => x.Size));
+                Assert.Equal(new[] { null, null, "logo.png", "report.bin" }, leaves.ConvertAll(x => x.FileName));
+                Assert.All(leaves, x => Assert.Equal(new long?[] { 7, 1 }, new long?[] { x.UID, x.MessageNumber }));
+                Assert.Equal("Caf\u00e9 au lait.", text);
+                Assert.Equal(file.Take(60), first);
+                Assert.Equal("Content-Type: image/png\r\n\r\n", Encoding.ASCII.GetString(headers));
+                Assert.Equal(new[] { "UID FETCH 7 (UID BODY[1.1.1])", "UID FETCH 7 (UID BODY.PEEK[2]<0.86>)", "FETCH 1 (UID BODY[1.2.MIME])" }, Sent(server).Skip(2));
+            }
+        }
+
+        [Fact]
+        public void LeafFieldsAreReadByTheirKindAndASinglePartIsPartOne()
+        {
+            using (var server = new ImapServer { Subjects = { "NIL", "NIL", "NIL" } })
+            using (Imap imap = Login(server))
+            {
+                server.Data["UID FETCH"] = "* 2 FETCH (UID 2 " + Envelope + " BODYSTRUCTURE (\"text\" \"plain\" (\"charset\" \"utf-8\") NIL NIL \"8bit\" 10 1 NIL NIL NIL NIL))\r\n"
+                    + "* 3 FETCH (UID 3 " + Envelope + " BODYSTRUCTURE ((\"text\" \"csv\" (\"charset\" \"utf-8\") NIL NIL \"7bit\" 5 0 NIL (\"attachment\" (\"filename\" \"figures.csv\")) NIL NIL)"
+                    + "(\"message\" \"rfc822\" NIL NIL NIL \"7bit\" 141 (NIL \"Old\" NIL NIL NIL NIL NIL NIL NIL NIL) ((\"text\" \"plain\" NIL NIL NIL \"7bit\" 3 0 NIL NIL NIL NIL) \"alternative\" NIL NIL NIL NIL) 9 NIL (\"attachment\" (\"filename\" \"old.eml\")) NIL NIL)"
+                    + "(\"application\" \"pdf\" (\"name\" \"plan.pdf\") NIL NIL \"base64\" 8 NIL NIL NIL NIL) \"mixed\"))";
+                imap.SelectInbox();
+
+                List<MessageInfo> infos = R(imap.GetMessageInfoByUIDAsync(new List<long> { 2, 3 }));
+
+                MimeStructure single = Assert.Single(infos[0].BodyStructure.Leaves);
+                Assert.Same(single, infos[0].BodyStructure.Root);
+                Assert.Equal("1", single.ID);
+                Assert.IsType<MimeTextStructure>(single);
+                List<MimeStructure> leaves = infos[1].BodyStructure.Leaves;
+                Assert.Equal(new[] { "1", "2", "3" }, leaves.ConvertAll(x => x.ID));
+                Assert.Equal(new[] { "text/csv", "message/rfc822", "application/pdf" }, leaves.ConvertAll(x => x.ContentType.ToString()));
+                Assert.Equal(new[] { "figures.csv", "old.eml", "plan.pdf" }, leaves.ConvertAll(x => x.FileName));
+                Assert.Equal(new long[] { 5, 141, 8 }, leaves.ConvertAll(x => x.Size));
+            }
+        }
+
+        [Fact]
+        public void PartOfAMessageNoLongerThereIsThrownAsTheServersReply()
+        {
+            using (var server = new ImapServer { Subjects = { "NIL" } })
+            using (Imap imap = Login(server))
+            {
+                server.Data["UID FETCH"] = "* 1 FETCH (UID 1 " + Envelope + " BODYSTRUCTURE (\"text\" \"plain\" NIL NIL NIL \"7bit\" 3 1 NIL NIL NIL NIL))";
+                imap.SelectInbox();
+                var part = (MimeTextStructure)R(imap.GetMessageInfoByUIDAsync(1)).BodyStructure.Leaves[0];
+                server.Data["UID FETCH"] = "* 1 FETCH (UID 1 BODY[1] NIL)\r\n* 1 EXPUNGE";
+
+                Assert.Throws<ImapResponseException>(() => R(imap.PeekTextByUIDAsync(part)));
+            }
+        }
+
         [Fact]
         public void UploadedMessageIsSentWholeAsAppendLiteral()
         {

@@ -288,6 +288,27 @@ namespace Limilabs.Mail.Headers {
 		public static bool IsRtf(ContentType contentType) {
 			return contentType == TextRtf || contentType == ApplicationRtf;
 		}
+
+		/// <summary>
+		/// Whether the type is text/calendar.
+		/// </summary>
+		public static bool IsCalendar(ContentType contentType) {
+			return contentType == TextCalendar;
+		}
+
+		/// <summary>
+		/// Whether the type is a business card (text/vcard or text/x-vcard).
+		/// </summary>
+		public static bool IsVCard(ContentType contentType) {
+			return contentType == TextVCard || contentType == TextXVCard;
+		}
+
+		/// <summary>
+		/// Whether the type is text/*.
+		/// </summary>
+		public static bool IsText(ContentType contentType) {
+			return contentType != null && contentType.MimeType == MimeType.Text;
+		}
 		#endregion
 	}
 }

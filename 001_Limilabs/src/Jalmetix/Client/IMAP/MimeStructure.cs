@@ -9,7 +9,7 @@ namespace Limilabs.Client.IMAP
     /// <summary>
     /// Holds the high-level information about individual leaf
     /// </summary>
-    public class MimeStructure
+    public class MimeStructure : MimeBaseStructure
     {
         private string id;
         private string fileName;
@@ -85,10 +85,10 @@ namespace Limilabs.Client.IMAP
 		/// <summary>
 		/// Gets the Content-Type meta information about the leaf (batch) element
 		/// </summary>
-		public ContentType ContentType
+		public override ContentType ContentType
 		{
             get { return contentType; }
-            private set { contentType = value; }
+            internal set { contentType = value; }
 		}
 
 		internal bool IsMessage

@@ -14,9 +14,9 @@ namespace Limilabs.Client.IMAP
         private static MimeBaseStructure Create_(ContentType contentType)
         {
             if ( ContentType.IsCalendar(contentType) )
-                return new MimeCalendarStructure();
+                return new MimeTextStructure();
             if ( ContentType.IsVCard(contentType) )
-                return new MimeVCardStructure();
+                return new MimeTextStructure();
             if ( ContentType.IsText(contentType) )
                 return new MimeTextStructure();
 
@@ -31,25 +31,25 @@ namespace Limilabs.Client.IMAP
                 if ( contentType.MimeSubtype == MimeSubtype.Related ||
                      contentType.MimeSubtype == MimeSubtype.Rfc822 )
                 {
-                    return new MimeMultipartRelatedStructure();
+                    return new RelatedStructure();
                 }
                 if ( contentType.MimeSubtype == MimeSubtype.Alternative )
                 {
-                    return new MimeMultipartAlternativeStructure();
+                    return new AlternativePart();
                 }
                 if ( contentType.MimeSubtype == MimeSubtype.Mixed )
                 {
-                    return new MimeMultipartMixedStructure();
+                    return new MultipartStructure();
                 }
                 if ( contentType.MimeSubtype == MimeSubtype.Report )
                 {
-                    return new MimeMultipartReportStructure();
+                    return new MultipartStructure();
                 }
                 if ( contentType.MimeSubtype == MimeSubtype.Signed )
                 {
-                    return new MimeMultipartSignedStructure();
+                    return new SignedStructure();
                 }
-                return new MimeMultipartStructure();
+                return new MultipartStructure();
             }
             return new MimeStructure();
         }

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Limilabs.Mail.Encoding2;
@@ -37,15 +39,20 @@ namespace Limilabs.Client.IMAP
 
         public async Task<byte[]> GetDataAsync(MimeStructure structure, CancellationToken cancel)
         {
-            return Decode(structure, await FetchAsync(structure, structure.ID, null, cancel));
+            return Decode(structure, await FetchAsync(structure, structure.ID, null, cancel), false);
         }
 
         /// <summary>
-        /// The part's first <paramref name="count"/> bytes as sent (before decoding).
+        /// The part's first <paramref name="count"/> bytes, decoded: it asks for as many bytes as
+        /// the transfer encoding needs to carry them, and three more for base64's last group of four.
         /// </summary>
-        public Task<byte[]> GetDataPartAsync(MimeStructure structure, long count, CancellationToken cancel)
+        public async Task<byte[]> GetDataPartAsync(MimeStructure structure, long count, CancellationToken cancel)
         {
-            return FetchAsync(structure, structure.ID, count, cancel);
+            long sent = (long)Math.Ceiling(count * MimeEncoding.Overhead(structure.ContentTransferEncoding)) + 3;
+            byte[] data = Decode(structure, await FetchAsync(structure, structure.ID, sent, cancel), true);
+            if (data.Length > count)
+                Array.Resize(ref data, (int)count);
+            return data;
         }
 
         /// <summary>
@@ -59,14 +66,12 @@ namespace Limilabs.Client.IMAP
 
         public async Task<string> GetTextAsync(MimeTextStructure structure, CancellationToken cancel)
         {
-            byte[] data = await GetDataAsync(structure, cancel);
-            return data == null ? null : structure.Encoding.GetString(data);
+            return structure.Encoding.GetString(await GetDataAsync(structure, cancel));
         }
 
         public async Task<string> GetTextPartAsync(MimeTextStructure structure, long count, CancellationToken cancel)
         {
-            byte[] data = await GetDataPartAsync(structure, count, cancel);
-            return data == null ? null : structure.Encoding.GetString(data);
+            return structure.Encoding.GetString(await GetDataPartAsync(structure, count, cancel));
         }
 
         private async Task<byte[]> FetchAsync(MimeStructure structure, string section, long? count, CancellationToken cancel)
@@ -75,14 +80,17 @@ namespace Limilabs.Client.IMAP
             string id = IdType == FetchIdType.Uid ? "UID FETCH " + structure.UID : "FETCH " + structure.MessageNumber;
             string item = (Peek ? "BODY.PEEK[" : "BODY[") + section + "]" + (count == null ? "" : "<0." + count + ">");
             ImapResponse response = await _imap.ExecuteCommandAsync(_imap.Command(id + " (UID " + item + ")"), true, cancel);
-            return new FetchResponseParser(response).GetEml();
+            return new FetchResponseParser(response).GetEml() ?? throw response.Fail();
         }
 
-        private static byte[] Decode(MimeStructure structure, byte[] data)
+        private static byte[] Decode(MimeStructure structure, byte[] data, bool partial)
         {
-            if (data == null)
-                return null;
             string text = Encoding.ASCII.GetString(data);
+            if (structure.ContentTransferEncoding == MimeEncoding.Base64 && partial)
+            {
+                text = Regex.Replace(text, "[^A-Za-z0-9+/=]", "");
+                text = text.Substring(0, text.Length - text.Length % 4);
+            }
             if (structure.ContentTransferEncoding == MimeEncoding.Base64)
                 return new Base64().DecodeFromString(text);
             if (structure.ContentTransferEncoding == MimeEncoding.QuotedPrintable)
