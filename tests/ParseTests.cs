@@ -211,5 +211,24 @@ namespace Tests
             Assert.Equal("r.txt", file.FileName);
             Assert.Equal("hello fork", System.Text.Encoding.ASCII.GetString(file.Data));
         }
+
+        [Fact]
+        public void AnApplicationRtfBodyIsTheMailsRtf()
+        {
+            IMail mail = Eml("Content-Type: application/rtf\r\n\r\n{\\rtf1\\ansi Hello\\par World}");
+            Assert.True(mail.IsRtf);
+            Assert.Equal("Hello\r\nWorld", mail.GetBodyAsText(false));
+        }
+
+        [Fact]
+        public void AnEmailAlarmsAttendeeIsNoAttendeeOfTheEvent()
+        {
+            IMail mail = Eml("Content-Type: text/calendar; method=REQUEST\r\n\r\nBEGIN:VCALENDAR\r\nMETHOD:REQUEST\r\nBEGIN:VEVENT\r\n" +
+                "ORGANIZER:mailto:ann@example.com\r\nATTENDEE;ROLE=REQ-PARTICIPANT;PARTSTAT=NEEDS-ACTION:mailto:bob@example.com\r\n" +
+                "ATTENDEE;ROLE=CHAIR;PARTSTAT=ACCEPTED:mailto:ann@example.com\r\nBEGIN:VALARM\r\nACTION:EMAIL\r\n" +
+                "ATTENDEE:mailto:bob@example.com\r\nTRIGGER:-P0DT0H30M0S\r\nEND:VALARM\r\nEND:VEVENT\r\nEND:VCALENDAR\r\n");
+            var attendees = mail.Appointments.Single().Events.Single().Participants;
+            Assert.Equal("bob@example.com,ann@example.com", string.Join(",", attendees.Select(a => a.Email)));
+        }
     }
 }

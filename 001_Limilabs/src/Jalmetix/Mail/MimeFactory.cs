@@ -132,7 +132,7 @@ namespace Limilabs.Mail.MIME {
 		private static MimeBase parseProperMime(Limilabs.Mail.Headers.ContentType contentType, HeaderCollection headerCollection) {
 			// Exact content types are tested before the top-level type checks. That keeps
 			// message/delivery-status out of the Message branch and application/pkcs7-mime out of
-			// MimeData. A missing content type yields MimeText. An unknown multipart subtype
+			// MimeData. A missing content type or RTF yields MimeText. An unknown multipart subtype
 			// yields MimeMultipart, and any other top-level type yields MimeData.
 			if(contentType == Limilabs.Mail.Headers.ContentType.MessageDeliveryStatus
 				|| contentType == Limilabs.Mail.Headers.ContentType.MessageXDeliveryStatus) {
@@ -170,7 +170,8 @@ namespace Limilabs.Mail.MIME {
 				return new MimeMessagePartial(headerCollection);
 			} else if(contentType == null
 				|| contentType.MimeType == MimeType.Message
-				|| contentType.MimeType == MimeType.Text) {
+				|| contentType.MimeType == MimeType.Text
+				|| Limilabs.Mail.Headers.ContentType.IsRtf(contentType)) {
 				// Text
 				return new MimeText(headerCollection);
 			} else if(contentType.MimeType == MimeType.Multipart) {

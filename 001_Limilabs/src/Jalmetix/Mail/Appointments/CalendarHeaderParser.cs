@@ -19,10 +19,11 @@ namespace Limilabs.Mail.Appointments
         }
 
         /// <summary>
-        /// The first top-level header with this key, or null.
+        /// The component's own headers, without the lines of its nested blocks.
         /// </summary>
-        CalendarHeader Find(string key)
+        public List<CalendarHeader> Own()
         {
+            List<CalendarHeader> own = new List<CalendarHeader>();
             int depth = 0;
             foreach (CalendarHeader header in headers)
             {
@@ -37,10 +38,18 @@ namespace Limilabs.Mail.Appointments
                         depth--;
                     continue;
                 }
-                if (depth == 0 && header.Key == key)
-                    return header;
+                if (depth == 0)
+                    own.Add(header);
             }
-            return null;
+            return own;
+        }
+
+        /// <summary>
+        /// The first top-level header with this key, or null.
+        /// </summary>
+        CalendarHeader Find(string key)
+        {
+            return Own().Find(header => header.Key == key);
         }
 
         /// <summary>

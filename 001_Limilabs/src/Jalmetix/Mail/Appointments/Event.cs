@@ -520,11 +520,12 @@ namespace Limilabs.Mail.Appointments
         internal override void Parse(List<CalendarHeader> headers)
         {
             CalendarHeaderParser cp = new CalendarHeaderParser(headers);
+            List<CalendarHeader> own = cp.Own();
 
             UID = cp.GetValue(Constants.UID);
 
-            ParseClass(headers);
-            ParseStatus(headers);
+            ParseClass(own);
+            ParseStatus(own);
 
             // The time zone is taken only when a date is present. Otherwise the old zone stays.
             ICalendarDate dateTime = cp.GetDate(Constants.DTSTART);
@@ -549,10 +550,10 @@ namespace Limilabs.Mail.Appointments
 
             // Each of these clears its list or value first, so parsing the same event twice does
             // not duplicate attendees, alarms or rules.
-            ParseOrganizer(headers);
-            ParseParticipants(headers);
+            ParseOrganizer(own);
+            ParseParticipants(own);
             ParseAlarms(headers);
-            ParseRecurringRules(headers);
+            ParseRecurringRules(own);
         }
 
         void ParseClass(List<CalendarHeader> headers)
