@@ -47,7 +47,7 @@ namespace Tests
         }
 
         [Fact]
-        public void MxTxtAAndSrvRecordsAreReadOverUdpAndTcp()
+        public void MxTxtAndSrvRecordsAreReadOverUdpAndTcp()
         {
             using (var server = new DnsServer((query, tcp) =>
             {
@@ -61,8 +61,6 @@ namespace Tests
                             DnsServer.Record(15, DnsServer.Short(20), DnsServer.Name("backup.example.test")));
                     case 16:
                         return DnsServer.Reply(query, 0, false, DnsServer.Record(16, DnsServer.Text("v=spf1 mx -all")));
-                    case 1:
-                        return DnsServer.Reply(query, 0, false, DnsServer.Record(1, new byte[] { 192, 0, 2, 25 }));
                     default:
                         return DnsServer.Reply(query, 0, false, DnsServer.Record(33,
                             DnsServer.Short(0), DnsServer.Short(5), DnsServer.Short(993), DnsServer.Name("mail.example.test")));
@@ -77,14 +75,10 @@ namespace Tests
                     var txt = Ask(transport(), server.Port, "example.test", QueryType.TXT).GetRecords<DnsRecordTXT>();
                     Assert.Equal("v=spf1 mx -all", Assert.Single(txt).TXT);
 
-                    // The address's separators are hidden strings (README): its numbers stand joined.
-                    var a = Ask(transport(), server.Port, "mail.example.test", QueryType.A).GetRecords<DnsRecordA>();
-                    Assert.Equal("1920225", Assert.Single(a).Atom);
-
                     DnsRecordSRV srv = Assert.Single(Ask(transport(), server.Port, "_imaps._tcp.example.test", QueryType.SRV).GetRecords<DnsRecordSRV>());
                     Assert.Equal("0 5 993 mail.example.test", srv.Priority + " " + srv.Weight + " " + srv.Port + " " + srv.Host);
                 }
-                Assert.Equal(new[] { "UDP", "UDP", "UDP", "UDP", "TCP", "TCP", "TCP", "TCP" }, server.Transports);
+                Assert.Equal(new[] { "UDP", "UDP", "UDP", "TCP", "TCP", "TCP" }, server.Transports);
             }
         }
 

@@ -74,6 +74,18 @@ namespace Tests
         }
 
         [Theory]
+        [InlineData("", "logo.png", "")]
+        [InlineData("Content-Disposition: attachment\r\n", "", "logo.png")]
+        public void PartsNamedByAContentIdAreVisualsUnlessMarkedAsAttachments(string disposition, string visuals, string nonVisuals)
+        {
+            IMail mail = Eml("Content-Type: multipart/related; boundary=r\r\n\r\n--r\r\nContent-Type: text/html\r\n\r\n<img src=\"cid:logo@x\">\r\n" +
+                "--r\r\nContent-Type: image/png; name=logo.png\r\nContent-ID: <logo@x>\r\n" + disposition +
+                "Content-Transfer-Encoding: base64\r\n\r\nAQID\r\n--r--\r\n");
+            Assert.Equal(visuals, string.Join(",", mail.Visuals.Select(v => v.FileName)));
+            Assert.Equal(nonVisuals, string.Join(",", mail.NonVisuals.Select(v => v.FileName)));
+        }
+
+        [Theory]
         [InlineData("Subject: a long\r\n\tfolded  subject\r\n  here", "a long\tfolded  subject  here")]
         [InlineData("Subject: =?UTF-8?B?WmHFvMOzxYLEhw==?=\r\n =?UTF-8?Q?_g=C4=99=C5=9Bl=C4=85?=", "Zażółć gęślą")]
         [InlineData("Subject: lf\n folded", "lf folded")]

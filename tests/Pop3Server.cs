@@ -15,7 +15,7 @@ namespace Tests
     /// </summary>
     public sealed class Pop3Server : LoopbackServer
     {
-        public List<string> Capabilities = new List<string> { "USER", "UIDL", "TOP", "SASL PLAIN CRAM-MD5 DIGEST-MD5" };
+        public List<string> Capabilities = new List<string> { "USER", "UIDL", "TOP" };
         public string Timestamp = "<1896.697170952@localhost>";
         public bool ImplicitTls;
         public string User = "user";

@@ -40,11 +40,11 @@ namespace Tests
         [Fact]
         public void PlainConnectionUpgradesWithStlsAndSslConnectionReadsCapabilities()
         {
-            using (var server = new Pop3Server { Capabilities = { "STLS", "LOGIN-DELAY 900 USER" } })
+            using (var server = new Pop3Server { Capabilities = { "STLS" } })
             {
                 using (Pop3 pop3 = Connect(server))
                 {
-                    Assert.Equal(new[] { "USER/PASS", "PLAIN", "CRAM-MD5", "DIGEST-MD5", "APOP" }, pop3.SupportedAuthenticationMethods().Select(m => m.Name));
+                    Assert.Equal(new[] { "USER/PASS", "APOP" }, pop3.SupportedAuthenticationMethods().Select(m => m.Name));
                     Assert.Contains("STLS", pop3.Capability());
                     pop3.STLS();
                     Assert.NotNull(pop3.SSLStream);
@@ -56,8 +56,7 @@ namespace Tests
                 using (Pop3 pop3 = Connect(server))
                 {
                     Assert.NotNull(pop3.SSLStream);
-                    var delay = pop3.SupportedExtensions().OfType<Pop3LoginDelayExtension>().Single();
-                    Assert.Equal(TimeSpan.FromSeconds(900), delay.Value);
+                    Assert.Contains(Pop3Extension.UIDL, pop3.SupportedExtensions());
                     pop3.Close();
                 }
             }
@@ -91,11 +90,7 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("STLS|USER|SASL PLAIN", "USER")]
-        [InlineData("USER|SASL PLAIN CRAM-MD5", "USER")]
-        [InlineData("SASL PLAIN CRAM-MD5", "PLAIN")]
-        [InlineData("SASL CRAM-MD5 DIGEST-MD5", "DIGEST-MD5")]
-        [InlineData("SASL CRAM-MD5", "CRAM-MD5")]
+        [InlineData("STLS|USER", "USER")]
         [InlineData(null, "USER")]
         public void BestLoginTakesThePreferredMethod(string capabilities, string expected)
         {

@@ -108,7 +108,7 @@ namespace Tests
 
                 Assert.Contains("MAIL FROM:<from@example.com>", server.Commands);
                 Assert.Contains("RCPT TO:<cc@example.com>", server.Commands);
-                Assert.StartsWith(eml, server.Messages[0]);
+                Assert.Equal(eml, server.Messages[0]);
             }
         }
 

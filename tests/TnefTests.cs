@@ -78,11 +78,11 @@ namespace Tests
 
             Assert.Equal("See attached.", mail.Text.TrimEnd());
             Assert.Equal("<p>Caf\u00e9 <img src=\"cid:logo@x\"></p>", mail.Html);
-            Assert.Equal(new[] { "Quarterly report.txt", "logo.png" }, mail.Attachments.Select(a => a.FileName));
-            Assert.Equal(new[] { "text/plain", "image/png" }, mail.Attachments.Select(a => a.ContentType.ToString()));
-            Assert.Equal("one,two\r\n", Encoding.ASCII.GetString(mail.Attachments[0].Data));
-            Assert.Equal(Png, mail.Attachments[1].Data);
-            Assert.Equal("logo@x", mail.Attachments[1].ContentId);
+            Assert.Equal(new[] { "Quarterly report.txt", "text/plain" }, new[] { mail.NonVisuals[0].FileName, mail.NonVisuals[0].ContentType.ToString() });
+            Assert.Equal(new[] { "logo.png", "image/png", "logo@x" }, new[] { mail.Visuals[0].FileName, mail.Visuals[0].ContentType.ToString(), mail.Visuals[0].ContentId });
+            Assert.Equal("one,two\r\n", Encoding.ASCII.GetString(mail.NonVisuals[0].Data));
+            Assert.Equal(Png, mail.Visuals[0].Data);
+            Assert.Equal(2, mail.Attachments.Count);
         }
 
         [Fact]

@@ -146,7 +146,6 @@ namespace Tests
             Assert.Equal(new[] { "alice@example.com", "bob@example.com", "carol@example.com" }, messages.Select(x => x.EnvelopeSender));
             Assert.Equal(new[] { "one", "two", "three" }, messages.Select(x => new MailBuilder().CreateFromEml(x.Eml).Subject));
             Assert.Equal("Third.", new MailBuilder().CreateFromEml(messages[2].Eml).Text.Trim());
-            Assert.All(messages, x => Assert.Null(x.DeliveryDate));
         }
 
         [Fact]

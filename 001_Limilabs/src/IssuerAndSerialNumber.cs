@@ -18,6 +18,15 @@ class IssuerAndSerialNumber
 
     public byte[] Encode()
     {
+        MemoryStream stream = new MemoryStream();
+        BerWriter writer = new BerWriter(stream);
+        writer.WriteObject(ToSequence());
+
+        return stream.ToArray();
+    }
+
+    public BerSequence ToSequence()
+    {
         BerDecoder reader = new BerDecoder(new MemoryStream(_issuer));
         BerBase name = reader.ReadObject();
 
@@ -28,10 +37,6 @@ class IssuerAndSerialNumber
         issuer.Children.Add(name);
         issuer.Children.Add(serial);
 
-        MemoryStream stream = new MemoryStream();
-        BerWriter writer = new BerWriter(stream);
-        writer.WriteObject(issuer);
-
-        return stream.ToArray();
+        return issuer;
     }
 }

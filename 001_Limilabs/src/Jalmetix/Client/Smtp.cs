@@ -399,7 +399,8 @@ namespace Limilabs.Client.SMTP
       {
         return GetResponse(response, throwException);
       }
-      Send(message);
+      // Send ends the message with a line end of its own, so the one the message may end with is left off.
+      Send(message.EndsWith("\r\n") ? message.Substring(0, message.Length - 2) : message);
       // The lone "." ends the DATA section. The reply read next is the final acceptance or
       // rejection of the whole message.
       Send(".");

@@ -402,11 +402,13 @@ namespace Limilabs.Mail
         }
 
         /// <summary>
-        /// A part that is not a body: an attachment, or, when inline, a visual.
+        /// A part that is not a body: an attachment, or, when inline or named by a Content-ID
+        /// without being marked as an attachment, a visual.
         /// </summary>
         internal void AppendAttachment(MimeData data)
         {
-            if (data.ContentDisposition.Value == MimeDisposition.Inline)
+            if (data.ContentDisposition.Value == MimeDisposition.Inline
+                || (data.ContentId != null && data.ContentDisposition.Value != MimeDisposition.Attachment))
                 _visuals.Add(data);
             else
                 _nonVisuals.Add(data);

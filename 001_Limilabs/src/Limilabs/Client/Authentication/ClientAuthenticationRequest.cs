@@ -1,6 +1,6 @@
 namespace Limilabs.Client.Authentication
 {
-    internal class ClientAuthenticationRequest
+    public class ClientAuthenticationRequest
     {
         readonly string targetName;
 

@@ -540,7 +540,7 @@ namespace Limilabs.Client.IMAP
         internal ImapCommand Command(string command, FolderCommand subject)
         {
             var mailbox = Command();
-            new Lister(command, subject).Configure(mailbox);
+            new ImapCommandPart(command, subject).Render(mailbox);
             return mailbox;
         }
 
@@ -801,7 +801,7 @@ namespace Limilabs.Client.IMAP
         /// </exception>
         public Task LoginSSPIAsync(SSPIMechanism mechanism, CancellationToken cancel = default)
         {
-            return LoginSSPIAsync(mechanism, new ClientAuthenticationRequest_Default(GetDefaultDomain()), cancel);
+            return LoginAsync(mechanism, new ClientAuthenticationRequest_Default(GetDefaultDomain()), cancel);
         }
 
         /// <exception cref="ImapResponseException">
@@ -810,7 +810,7 @@ namespace Limilabs.Client.IMAP
         public Task LoginSSPIAsync(SSPIMechanism mechanism, string target, CancellationToken cancel = default)
         {
             Guard.NotEmpty(target, nameof(target));
-            return LoginSSPIAsync(mechanism, new ClientAuthenticationRequest_Default(target), cancel);
+            return LoginAsync(mechanism, new ClientAuthenticationRequest_Default(target), cancel);
         }
 
         /// <exception cref="ImapResponseException">
@@ -819,7 +819,7 @@ namespace Limilabs.Client.IMAP
         public Task LoginSSPIAsync(SSPIMechanism mechanism, string userWithDomain, string password, CancellationToken cancel = default)
         {
             CheckUserNameAndPasswordForNull(userWithDomain, password);
-            return LoginSSPIAsync(mechanism,
+            return LoginAsync(mechanism,
                                   new ClientAuthenticationRequest_Credentials(userWithDomain, password,
                                                               GetDefaultDomain()), cancel);
         }
@@ -836,7 +836,7 @@ namespace Limilabs.Client.IMAP
         {
             CheckUserNameAndPasswordForNull(userWithDomain, password);
             Guard.NotEmpty(target, nameof(target));
-            return LoginSSPIAsync(mechanism,
+            return LoginAsync(mechanism,
                                   new ClientAuthenticationRequest_Credentials(userWithDomain, password, target), cancel);
         }
 

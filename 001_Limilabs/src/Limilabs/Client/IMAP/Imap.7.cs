@@ -89,6 +89,26 @@ namespace Limilabs.Client.IMAP
         #region  Advanced
 
         /// <summary>
+        /// Logins to the specified IMAP server using CRAM-MD5 authentication.
+        /// </summary>
+        /// <param name="user">Username previously created on the server.</param>
+        /// <param name="password">Password previously created on the server.</param>
+        public async Task LoginCRAMAsync(string user, string password, CancellationToken cancel = default(CancellationToken))
+		{
+			CheckUserNameAndPasswordForNull(user, password);
+			// The server's CRAM-MD5 challenge comes back in this response's Message. Its Tag
+			// identifies the AUTHENTICATE command for the final reply.
+			ImapResponse imapResponse = await SendContinuationCommandAsync("AUTHENTICATE CRAM-MD5", cancel).ConfigureAwait(continueOnCapturedContext: false);
+			ImapResponse imapResponse2 = imapResponse;
+			await SendResponseAsync(new CramMd5Authentication(Configuration.Encoding).GetAnswer(user, password, imapResponse2.Message), cancel).ConfigureAwait(continueOnCapturedContext: false);
+			// The completion is read under the tag of the original AUTHENTICATE command, not a new
+			// one.
+			imapResponse = await ReceiveResponseAsync(imapResponse2.Tag, cancel).ConfigureAwait(continueOnCapturedContext: false);
+			imapResponse.ThrowIfResponseIsNotPositive();
+			await ReportServerCapabilitiesAsync(imapResponse, cancel).ConfigureAwait(continueOnCapturedContext: false);
+		}
+
+        /// <summary>
         /// Authenticates login.
         /// The mechanism name must be specified in upper case. 
         /// The mechanism supports standard and Gmail OAuth 2.0 authentication only. 
@@ -132,7 +152,7 @@ namespace Limilabs.Client.IMAP
 		/// </summary>
 		/// <param name="mechanism">SSPI mechanism to use.</param>
 		/// <param name="credentials">Credentials to use; when null, the current user's credentials are used.</param>
-		internal async Task LoginAsync(SSPIMechanism mechanism, ClientAuthenticationRequest? credentials = null, CancellationToken cancel = default(CancellationToken))
+		public async Task LoginAsync(SSPIMechanism mechanism, ClientAuthenticationRequest? credentials = null, CancellationToken cancel = default(CancellationToken))
 		{
 			SspiContextFactory provider = new SspiContextFactory();
 			SspiContext context = provider.Create(mechanism, credentials ?? new ClientAuthenticationRequest_Default(GetDefaultDomain()));

@@ -116,44 +116,6 @@ namespace Limilabs.Client.IMAP
         }
 
         /// <summary>
-        /// CRAM-MD5 (RFC 2195): the server's challenge is answered with the user and a keyed
-        /// digest of it.
-        /// </summary>
-        public async Task LoginCRAMAsync(string user, string password, CancellationToken cancel = default)
-        {
-            CheckUserNameAndPasswordForNull(user, password);
-
-            ImapResponse challenge = await SendContinuationCommandAsync("AUTHENTICATE CRAM-MD5", cancel);
-            await SendResponseAsync(new CramMd5Authentication(Configuration.Encoding).GetAnswer(user, password, challenge.Message), cancel);
-            ImapResponse response = await ReceiveResponseAsync(challenge.Tag, cancel);
-            response.ThrowIfResponseIsNotPositive();
-            await ReportServerCapabilitiesAsync(response, cancel);
-        }
-
-        /// <summary>
-        /// Integrated Windows login (NTLM, Negotiate) through SSPI.
-        /// </summary>
-        async Task LoginSSPIAsync(SSPIMechanism mechanism, ClientAuthenticationRequest request, CancellationToken cancel)
-        {
-            var factory = new SspiContextFactory();
-            SspiContext context = factory.Create(mechanism, request);
-            string first = Convert.ToBase64String(context.Continue(null));
-
-            ImapResponse response = Configuration.AuthWithoutInitialResponse
-                ? await AuthenticateWithoutInitialResponseAsync(factory.GetMechanismName(mechanism), first, cancel)
-                : await AuthenticateWithInitialResponseAsync(factory.GetMechanismName(mechanism), first, cancel);
-
-            while (response.Status == ImapResponseStatus.SendMoreData)
-            {
-                byte[] challenge = Convert.FromBase64String(response.Message);
-                await SendResponseAsync(Convert.ToBase64String(context.Continue(challenge)), cancel);
-                response = await ReceiveResponseAsync(response.Tag, cancel);
-            }
-            response.ThrowIfResponseIsNotPositive();
-            await ReportServerCapabilitiesAsync(response, cancel);
-        }
-
-        /// <summary>
         /// Logs in with the given SASL data for the authorization identity <paramref name="user"/>
         /// alone: the connection's own identity acts for that user.
         /// </summary>

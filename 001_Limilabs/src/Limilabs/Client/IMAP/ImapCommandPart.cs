@@ -13,7 +13,7 @@ namespace Limilabs.Client.IMAP
 
         public void Render(ImapCommand context)
         {
-            context.AddCommand(command);
+            context.Add(command);
             context.AddSpace();
             FolderCommand.Render(context);
         }

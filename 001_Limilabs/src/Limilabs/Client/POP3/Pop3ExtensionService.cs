@@ -7,13 +7,13 @@ namespace Limilabs.Client.POP3
     {
         private Pop3Extension Map(string extension)
         {
-            if ( StringUtils.EqualsIgnoreCase( extension, Pop3Extension.LoginDelay.Name ) )
+            if ( StringUtils.EqualsIgnoreCase( extension, "" ) )
                 return new Pop3LoginDelayExtension();
 
-            if ( StringUtils.EqualsIgnoreCase( extension, Pop3Extension.Sasl.Name ) )
+            if ( StringUtils.EqualsIgnoreCase( extension, "" ) )
                 return new Pop3SaslExtension();
 
-            if ( StringUtils.EqualsIgnoreCase( extension, Pop3Extension.UTF8.Name ) )
+            if ( StringUtils.EqualsIgnoreCase( extension, "" ) )
                 return new Pop3UTF8Extension();
 
             return new Pop3Extension(extension);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
@@ -95,26 +96,43 @@ namespace Limilabs.Mail.MIME
         {
             using (TripleDES cipher = TripleDES.Create())
             {
-                var recipients = new List<byte[]>();
+                var recipients = new List<BerBase>();
                 foreach (X509Certificate2 certificate in certificates)
                 {
                     byte[] key = ((RSA)certificate.PublicKey.Key).Encrypt(cipher.Key, RSAEncryptionPadding.Pkcs1);
-                    recipients.Add(Der(0x30, Der(0x02, new byte[1]), new IssuerAndSerialNumber(certificate).Encode(),
-                        Der(0x30, Oid("1.2.840.113549.1.1.1"), Der(0x05)), Der(0x04, key)));
+                    recipients.Add(new BerSequence { Children = { new BerInteger { RawData = new byte[1] },
+                        new IssuerAndSerialNumber(certificate).ToSequence(),
+                        new BerSequence { Children = { Oid("1.2.840.113549.1.1.1"), new BerBase(BerTag.Null) { RawData = new byte[0] } } },
+                        new BerOctetString { RawData = key } } });
                 }
                 byte[] content;
                 using (ICryptoTransform encryptor = cipher.CreateEncryptor())
                     content = encryptor.TransformFinalBlock(Data, 0, Data.Length);
-                byte[] encryptedContentInfo = Der(0x30, Oid("1.2.840.113549.1.7.1"),
-                    Der(0x30, Oid("1.2.840.113549.3.7"), Der(0x04, cipher.IV)), Der(0x80, content));
-                byte[] envelopedData = Der(0x30, Der(0x02, new byte[1]), Der(0x31, recipients.ToArray()), encryptedContentInfo);
-                Data = Der(0x30, Oid("1.2.840.113549.1.7.3"), Der(0xA0, envelopedData));
+                var algorithm = new BerSequence { Children = { Oid("1.2.840.113549.3.7"), new BerOctetString { RawData = cipher.IV } } };
+                // What may reach 32768 bytes (the content, the recipients together) is written by Der:
+                // BerBase.Write casts lengths to short.
+                byte[] encryptedContentInfo = Der(0x30, Encode(Oid("1.2.840.113549.1.7.1"), algorithm), Der(0x80, content));
+                byte[] envelopedData = Der(0x30, Encode(new BerInteger { RawData = new byte[1] }), Der(0x31, Encode(recipients.ToArray())),
+                    encryptedContentInfo);
+                Data = Der(0x30, Encode(Oid("1.2.840.113549.1.7.3")), Der(0xA0, envelopedData));
             }
         }
 
-        private static byte[] Oid(string value)
+        private static BerObjectIdentifier Oid(string value)
         {
-            return Der(0x06, new ObjectIdentifier(value).RawData);
+            return new BerObjectIdentifier { Identifier = new ObjectIdentifier(value) };
+        }
+
+        /// <summary>
+        /// The DER elements one after another.
+        /// </summary>
+        private static byte[] Encode(params BerBase[] elements)
+        {
+            var stream = new MemoryStream();
+            var writer = new BerWriter(stream);
+            foreach (BerBase element in elements)
+                writer.WriteObject(element);
+            return stream.ToArray();
         }
 
         /// <summary>
