@@ -263,18 +263,24 @@ namespace Tests
         }
 
         [Fact]
-        public void SearchSendsPlainCriteriaAndReadsUids()
+        public void SearchAndSortSendPlainCriteriaAndReadUids()
         {
             using (var server = new ImapServer { Subjects = { "NIL" } })
             using (Imap imap = Login(server))
             {
                 server.Data["UID SEARCH"] = "* SEARCH 2 5";
+                server.Data["UID SORT"] = "* ESEARCH (TAG \"x\") UID ALL 5,2";
                 imap.SelectInbox();
 
                 List<long> uids = R(imap.SearchAsync(Expression.And(Expression.From("ann"), Expression.Subject("q3 report"), Expression.Larger(100))));
 
                 Assert.Equal(new List<long> { 2, 5 }, uids);
                 Assert.Equal("UID SEARCH FROM ann SUBJECT \"q3 report\" LARGER 100 ", Sent(server).Last());
+
+                List<long> sorted = imap.SearchAsync().Where(Expression.From("ann")).Sort(SortBy.Multiple(SortBy.Size(), SortBy.Arrival())).GetList();
+
+                Assert.Equal(new List<long> { 5, 2 }, sorted);
+                Assert.Equal("UID SORT RETURN (ALL) (SIZE ARRIVAL) US-ASCII FROM ann ", Sent(server).Last());
             }
         }
 

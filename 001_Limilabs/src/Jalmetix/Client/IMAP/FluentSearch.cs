@@ -130,12 +130,14 @@ namespace Limilabs.Client.IMAP
 
             if (HasSorter)
             {
+                commands.Add(new ImapCommand("SORT"));
+                commands.Add(new ImapCommand(' '));
                 commands.Add(new ImapCommand("RETURN"));
                 commands.Add(new ImapCommand(' '));
                 commands.Add(new ImapCommand("(ALL)"));
+                commands.Add(new ImapCommand(" ("));
                 this.AddSorter(commands);
-                commands.Add(new ImapCommand("CHARSET"));
-                commands.Add(new ImapCommand(' '));
+                commands.Add(new ImapCommand(") "));
                 // The sort path always names a charset and falls back to US-ASCII. The plain path
                 // names one only when an encoding was chosen.
                 if (classEncoding == null)
