@@ -18,6 +18,7 @@ namespace Tests
         public string User = "user";
         public string Password = "secret";
         public string RejectMailFrom;
+        public string RejectRcptTo;
         public readonly List<string> Commands = new List<string>();
         public readonly List<string> Messages = new List<string>();
         public readonly List<string> Logins = new List<string>();
@@ -35,6 +36,7 @@ namespace Tests
             var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
             writer.WriteLine("220 localhost ready");
             string line;
+            bool transaction = false;
             while ((line = reader.ReadLine()) != null)
             {
                 lock (Commands)
@@ -66,9 +68,15 @@ namespace Tests
                         Authenticate(line, reader, writer);
                         break;
                     case "MAIL":
-                        writer.WriteLine(RejectMailFrom != null && line.Contains(RejectMailFrom) ? "550 sender rejected" : "250 OK");
+                        string reply = transaction ? "503 nested MAIL command" : RejectMailFrom != null && line.Contains(RejectMailFrom) ? "550 sender rejected" : "250 OK";
+                        transaction |= reply.StartsWith("250");
+                        writer.WriteLine(reply);
                         break;
                     case "RCPT":
+                        writer.WriteLine(RejectRcptTo != null && line.Contains(RejectRcptTo) ? "550 recipient rejected" : "250 OK");
+                        break;
+                    case "RSET":
+                        transaction = false;
                         writer.WriteLine("250 OK");
                         break;
                     case "DATA":
@@ -78,6 +86,7 @@ namespace Tests
                             data.Append(line.StartsWith(".") ? line.Substring(1) : line).Append("\r\n");
                         lock (Messages)
                             Messages.Add(data.ToString());
+                        transaction = false;
                         writer.WriteLine("250 queued");
                         Received.Set();
                         break;

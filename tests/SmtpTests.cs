@@ -113,6 +113,23 @@ namespace Tests
         }
 
         [Fact]
+        public void RejectedRecipientResetsTheTransactionForTheNextMessage()
+        {
+            using (var server = new SmtpServer { RejectRcptTo = "hidden@example.com" })
+            using (Smtp smtp = CreateClient())
+            {
+                smtp.Connect("127.0.0.1", server.Port);
+                Assert.Equal(550, smtp.SendMessage(CreateMail(), false).Code);
+                server.RejectRcptTo = null;
+                smtp.SendMessage(CreateMail());
+                smtp.Close();
+
+                Assert.Contains("RSET", server.Commands);
+                Assert.Single(server.Messages);
+            }
+        }
+
+        [Fact]
         public void WrongPasswordAndRejectedSenderAreServerErrors()
         {
             using (var server = new SmtpServer { Extensions = { "AUTH LOGIN" }, RejectMailFrom = "from@example.com" })

@@ -380,7 +380,7 @@ namespace Limilabs.Client.SMTP
       string message = mail.RenderEml().Replace("\r\n.", "\r\n..");
       SmtpResponse response = MailFrom(mail.From, throwException);
       // With throwException false, the first rejected step is returned and the remaining steps are
-      // not sent.
+      // not sent. An open mail transaction is reset first.
       if (!response.IsPositive)
       {
         return GetResponse(response, throwException);
@@ -391,12 +391,14 @@ namespace Limilabs.Client.SMTP
         response = RcptToWithDeliveryNotification(to, throwException);
         if (!response.IsPositive)
         {
+          SendCommand("RSET", false);
           return GetResponse(response, throwException);
         }
       }
       response = Data(throwException);
       if (!response.IsPositive)
       {
+        SendCommand("RSET", false);
         return GetResponse(response, throwException);
       }
       // Send ends the message with a line end of its own, so the one the message may end with is left off.
