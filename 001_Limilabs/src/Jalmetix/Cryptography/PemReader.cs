@@ -127,7 +127,7 @@ namespace Jalmetix.Cryptography
 
         /// <summary>
         /// An "RSA PRIVATE KEY" section is decrypted here with the password; other input is decoded
-        /// from the "Proc-Type: 4,ENCRYPTED" section and handed to the converter with the password.
+        /// from the "ENCRYPTED PRIVATE KEY" section and handed to the converter with the password.
         /// </summary>
         public RSACryptoServiceProvider ReadEncryptedPrivateKey(string pem, string password)
         {
@@ -136,7 +136,7 @@ namespace Jalmetix.Cryptography
                 return ReadEncryptedPrivateKeyPKC8(pem, password);
             }
 
-            var privateKeyTemplate = DecodePemSection(pem, "Proc-Type: 4,ENCRYPTED");
+            var privateKeyTemplate = DecodePemSection(pem, "ENCRYPTED PRIVATE KEY");
 
             var privateKeyConverter = new PrivateKeyConverter();
             return privateKeyConverter.CreateFromDERFile(new MemoryStream(privateKeyTemplate), password);
