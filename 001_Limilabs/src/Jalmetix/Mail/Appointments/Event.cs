@@ -12,8 +12,7 @@ namespace Limilabs.Mail.Appointments
     public class Event : BaseCalendarEntity
     {
         /// <summary>
-        /// Set only by AllDay(). Nothing resets it, and the copy constructor does not carry it
-        /// over, so copies render with times.
+        /// Set by AllDay() and carried over by the copy constructor. Nothing resets it.
         /// </summary>
         bool aDayEvent = false;
         string uid;
@@ -23,8 +22,7 @@ namespace Limilabs.Mail.Appointments
         DateTime? start;
         DateTime? end;
         /// <summary>
-        /// Null until Parse or InTimeZone sets it, and the copy constructor does not copy either
-        /// time zone id.
+        /// Null until Parse, InTimeZone or the copy constructor sets it.
         /// </summary>
         string startTimeZoneId = null;
         string endTimeZoneId = null;
@@ -71,6 +69,9 @@ namespace Limilabs.Mail.Appointments
             Priority = e.Priority;
             Start = e.Start;
             End = e.End;
+            startTimeZoneId = e.startTimeZoneId;
+            endTimeZoneId = e.endTimeZoneId;
+            aDayEvent = e.aDayEvent;
             Stamp = e.Stamp;
             Summary = e.Summary;
             Description = e.Description;
