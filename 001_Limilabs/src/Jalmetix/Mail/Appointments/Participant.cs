@@ -85,7 +85,7 @@ namespace Limilabs.Mail.Appointments
         }
 
         /// <summary>
-        /// A missing ROLE or PARTSTAT leaves null, and a missing RSVP means false. An RSVP value
+        /// A missing ROLE means Required, a missing PARTSTAT means NeedsAction, and a missing RSVP means false. An RSVP value
         /// other than true or false in any case makes bool.Parse throw.
         /// </summary>
         public override void Parse(CalendarHeader header)
@@ -94,9 +94,9 @@ namespace Limilabs.Mail.Appointments
             Status = null;
             ResponseRequired = false;
             string str = header.GetParameter(Constants.ROLE);
-            Role = str == null ? null : new ParticipationRole(str);
+            Role = str == null ? ParticipationRole.Required : new ParticipationRole(str);
             string str2 = header.GetParameter(Constants.PARTSTAT);
-            Status = str2 == null ? null : new ParticipationStatus(str2);
+            Status = str2 == null ? ParticipationStatus.NeedsAction : new ParticipationStatus(str2);
             string str3 = header.GetParameter(Constants.RSVP);
             ResponseRequired = str3 == null ? false : bool.Parse(str3);
             // The base call comes last. It sets only the name and email.
