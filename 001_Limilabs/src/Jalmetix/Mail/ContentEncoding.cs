@@ -75,7 +75,10 @@ namespace Jalmetix.Mail {
 				case MimeEncoding.Base64:
 					str.Append("base64");
 					break;
-				// Everything but quoted-printable and base64, including Bit8, is written as
+				case MimeEncoding.Bit8:
+					str.Append("8bit");
+					break;
+				// Everything but quoted-printable, base64 and Bit8 is written as
 				// "7bit".
 				default:
 					str.Append("7bit");
