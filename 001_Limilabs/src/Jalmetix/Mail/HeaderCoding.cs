@@ -202,7 +202,7 @@ namespace Jalmetix.Mail {
 			}
 			System.Text.StringBuilder str = new System.Text.StringBuilder(data.Length);
 			// These characters would end or break the encoded-word, so they are hex-escaped.
-			char[] badchars = new char[]{'?', '='};
+			char[] badchars = new char[]{'?', '=', '_'};
 			for (int i = 0; i < data.Length; i++) {
 				// In Q encoding an underscore stands for a space.
 				if (data[i] == ' ') {
