@@ -29,7 +29,7 @@ namespace Limilabs.Mail.Headers
         /// that consecutive words join without a gap.
         /// </summary>
         private static readonly Regex _stripWhitespaceRegex =
-            new Regex(@"=\?\S+?\?[qQbB]\?[^\?]+\?=\s{1,}=\?\S+?\?[qQbB]\?", RegexOptions.Compiled | RegexOptions.ExplicitCapture);
+            new Regex(@"\G(?<==\?\S+?\?[qQbB]\?[^\?]+\?=)\s{1,}=\?\S+?\?[qQbB]\?", RegexOptions.Compiled | RegexOptions.ExplicitCapture);
 
         /// <summary>
         /// fabryka dekoderów
@@ -51,7 +51,7 @@ namespace Limilabs.Mail.Headers
             StringBuilder localBuilder = new StringBuilder();
 
             // jeżeli whitespace nie jest pasuje do sekwencji koduje whitespace a następnie go dołącza
-            if (!_stripWhitespaceRegex.IsMatch(whiteSpace))
+            if (!_stripWhitespaceRegex.IsMatch(match.Result("$_"), match.Index))
                 localBuilder.Append(whiteSpace);
 
             ICoder decoder = _decoderFactory.Create(type);
