@@ -226,7 +226,8 @@ namespace Jalmetix.Mail
             if (Visuals.Count != 0)
             {
                 MimeRelated related = new MimeRelated();
-                related.Parts.Add(mime);
+                if (mime != null)
+                    related.Parts.Add(mime);
                 related.Parts.AddRange(Visuals);
                 mime = related;
             }
@@ -234,7 +235,8 @@ namespace Jalmetix.Mail
             if (Attachments.Count != 0)
             {
                 MimeMixed mixed = new MimeMixed();
-                mixed.Parts.Add(mime);
+                if (mime != null)
+                    mixed.Parts.Add(mime);
                 mixed.Parts.AddRange(Attachments);
                 mime = mixed;
             }
