@@ -284,6 +284,7 @@ namespace Jalmetix.Mail
             mail.Subject = Subject;
             mail.Sender = Sender;
             mail.From.AddRange(From);
+            mail.ReplyTo.AddRange(ReplyTo);
             mail.To.AddRange(To);
             mail.Cc.AddRange(Cc);
             mail.Bcc.AddRange(Bcc);
