@@ -119,7 +119,7 @@ namespace WinService
 
             RegistryKey regKey = Registry.LocalMachine.OpenSubKey(RegLevel,true);
 
-            if (regKey.GetValue(Key) != null)
+            if (regKey != null && regKey.GetValue(Key) != null)
             {
                 return true;
             }
