@@ -199,7 +199,7 @@ namespace Tests
         }
 
         [Fact]
-        public void NoMailGoesBeforeTheNextRunDate()
+        public void NoMailGoesBeforeTheNextRunDateOrWithoutADateToSchedule()
         {
             string tomorrow = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
             Seed("NextRunDateLicense", tomorrow);
@@ -208,6 +208,11 @@ namespace Tests
             Assert.Empty(_server.Messages);
             Assert.Equal(tomorrow, NextRunDate());
             Assert.Equal(2, File.ReadAllLines(LicFile).Length);
+
+            Seed("LUsendWeekMail", "Unchecked", "PercentFullCount", "99");
+            _service.Start();
+            Assert.Empty(_server.Messages);
+            Assert.Equal("", NextRunDate());
         }
     }
 }

@@ -211,7 +211,7 @@ namespace WinService
             
 
             MyFunctions.logToEvent("Send mail = " + GlobalVar.SendMail + " And Today = " + d.ToString() + " NextRunDateLicense = " + NextRundate.ToString());
-            if (d >= NextRundate)
+            if (d >= NextRundate && newdate != string.Empty)
             {
                 MyFunctions.logToEvent("SendMail = 1 & today is >= " + NextRundate.ToString());
                 GlobalVar.SendMail = "0";
