@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Limilabs.Mail;
+using Limilabs.Mail.Appointments;
 using Limilabs.Mail.Headers;
 using Xunit;
 
@@ -241,6 +242,23 @@ namespace Tests
                 "ATTENDEE:mailto:bob@example.com\r\nTRIGGER:-P0DT0H30M0S\r\nEND:VALARM\r\nEND:VEVENT\r\nEND:VCALENDAR\r\n");
             var attendees = mail.Appointments.Single().Events.Single().Participants;
             Assert.Equal("bob@example.com,ann@example.com", string.Join(",", attendees.Select(a => a.Email)));
+        }
+
+        [Fact]
+        public void AnAcceptedUpdateKeepsTheTimeZoneAndTheDefaultRoleAndStatus()
+        {
+            IMail mail = Eml("Content-Type: text/calendar; method=REQUEST\r\n\r\nBEGIN:VCALENDAR\r\nMETHOD:REQUEST\r\nBEGIN:VEVENT\r\n" +
+                "DTSTART;TZID=Europe/Warsaw:20261215T100000\r\nATTENDEE:mailto:bob@example.com\r\nEND:VEVENT\r\nEND:VCALENDAR\r\n");
+            Event update = mail.Appointments.Single().Events.Single().Update();
+            update.Accept("bob@example.com");
+            var appointment = new Appointment();
+            appointment.Events.Add(update);
+            var builder = new MailBuilder();
+            builder.AddAppointment(appointment);
+
+            string eml = builder.Create().RenderEml();
+            Assert.Contains("\r\nDTSTART;TZID=Europe/Warsaw:20261215T100000\r\n", eml);
+            Assert.Contains("ROLE=REQ-PARTICIPANT;PARTSTAT=ACCEPTED", eml);
         }
     }
 }
