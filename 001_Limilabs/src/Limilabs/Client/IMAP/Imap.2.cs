@@ -215,9 +215,9 @@ namespace Limilabs.Client.IMAP
         FolderInfo ToFolder(string ambiguousFolder)
         {
             Guard.NotNull(ambiguousFolder, "ambiguousFolder");
-            if (____00__ == null && State == ClientState.LoggedIn)
-                ____00__ = GetFolderSeparatorCharacter(default).GetAwaiter().GetResult();
-            return new FolderInfo(ambiguousFolder, ____00__);
+            if (_folderSeparator == null && State == ClientState.LoggedIn)
+                _folderSeparator = GetFolderSeparatorCharacter(default).GetAwaiter().GetResult();
+            return new FolderInfo(ambiguousFolder, _folderSeparator);
         }
 
         ImapResponse SendCommandWithFolder(string command, FolderInfo folder)
@@ -419,8 +419,8 @@ namespace Limilabs.Client.IMAP
         public FolderStatus Idle(TimeSpan timeout)
         {
             CheckCurrentFolderIsSelected();
-            ____0_00.Idle(timeout);
-            return ____0_0_!;
+            _idle.Idle(timeout);
+            return _currentFolder!;
         }
 
         /// <summary>
@@ -428,7 +428,7 @@ namespace Limilabs.Client.IMAP
         /// </summary>
         public void StopIdle()
         {
-            ____0_00.Stop();
+            _idle.Stop();
         }
 
         internal ImapResponse SendFormattedCommand(string format, params object[] args)
@@ -468,10 +468,10 @@ namespace Limilabs.Client.IMAP
 
         internal string GetTag()
         {
-            if (_____000 == ushort.MaxValue)
-                _____000 = 0;
+            if (_tagNumber == ushort.MaxValue)
+                _tagNumber = 0;
 
-            return $"{InstanceId}{_____000++:0000}";
+            return $"{InstanceId}{_tagNumber++:0000}";
         }
 
         /// <exception cref="ImapResponseException"/>
@@ -510,14 +510,14 @@ namespace Limilabs.Client.IMAP
 
         void ReportStatusChanges(ImapResponse response)
         {
-            if (____0_0_ != null)
+            if (_currentFolder != null)
             {
                 var untaggedHandler = new OnUntaggedHandler(response);
 
-                ____0_0_.Merge(untaggedHandler.Handle());
+                _currentFolder.Merge(untaggedHandler.Handle());
             }
 
-            new CapabilityResponseHandler(response).Apply(____0__0);
+            new CapabilityResponseHandler(response).Apply(_capabilities);
         }
 
         internal ImapCommand Command()
@@ -621,7 +621,7 @@ namespace Limilabs.Client.IMAP
 
         internal void CheckCurrentFolderIsSelected()
         {
-            if (____0_0_ == null)
+            if (_currentFolder == null)
                 throw new Exception(Messages.NoCurrentFolder);
         }
 
@@ -657,7 +657,7 @@ namespace Limilabs.Client.IMAP
         public async Task<List<string>> CapabilityAsync(CancellationToken cancel = default)
         {
             await SendCapabilityAsync(true, cancel);
-            return ____0__0.GetRawCapabilities();
+            return _capabilities.GetRawCapabilities();
         }
 
         Task SendCapabilityAsync(bool throwException, CancellationToken cancel = default)
@@ -673,7 +673,7 @@ namespace Limilabs.Client.IMAP
             await DoSslHandshakeAsync(cancel);
             ResetStreams();
 
-            if (!____0__0.WasReportedIn(response.Tag))
+            if (!_capabilities.WasReportedIn(response.Tag))
                 await SendCapabilityAsync(false, cancel);
         }
 
@@ -686,10 +686,10 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when packet exchange between proxy and mail server fails.</exception>
         public async Task UseBestLoginAsync(string user, string password, CancellationToken cancel = default)
         {
-            if (!IsEncrypted && ____0__0.SupportsStartTls())
+            if (!IsEncrypted && _capabilities.SupportsStartTls())
                 await StartTLSAsync(cancel);
 
-            switch (____0__0.GetPreferredAuthType())
+            switch (_capabilities.GetPreferredAuthType())
             {
                 case ImapSslAuthType.None:
                 case ImapSslAuthType.Login:
@@ -725,7 +725,7 @@ namespace Limilabs.Client.IMAP
         /// <exception cref="ProxyException">Thrown when there are proxy server connection problems.</exception>
         public Task LoginAsync(string user, string password, CancellationToken cancel = default)
         {
-            if (____0__0.IsLoginDisabled())
+            if (_capabilities.IsLoginDisabled())
                 return UseBestLoginAsync(user, password, cancel);
 
             return ClearTextLoginAsync(user, password, cancel);
@@ -959,17 +959,17 @@ namespace Limilabs.Client.IMAP
         public async Task<FolderStatus> SelectAsync(FolderInfo folder, CancellationToken cancel = default)
         {
             Guard.NotNull(folder, nameof(folder));
-            var previous = ____0_0_;
+            var previous = _currentFolder;
             try
             {
-                ____0_0_ = new FolderStatus(folder);
+                _currentFolder = new FolderStatus(folder);
                 await ExecuteFolderCommandAsync("SELECT", folder, cancel);
-                return ____0_0_;
+                return _currentFolder;
             }
             catch
             {
                 // SELECT command failed, change to previous folder
-                ____0_0_ = previous;
+                _currentFolder = previous;
                 throw;
             }
         }
@@ -993,17 +993,17 @@ namespace Limilabs.Client.IMAP
         public async Task<FolderStatus> ExamineAsync(FolderInfo folder, CancellationToken cancel = default)
         {
             Guard.NotNull(folder, nameof(folder));
-            var previous = ____0_0_;
+            var previous = _currentFolder;
             try
             {
-                ____0_0_ = new FolderStatus(folder);
+                _currentFolder = new FolderStatus(folder);
                 await ExecuteFolderCommandAsync("EXAMINE", folder, cancel);
-                return ____0_0_;
+                return _currentFolder;
             }
             catch
             {
                 // EXAMINE command failed, change to previous folder
-                ____0_0_ = previous;
+                _currentFolder = previous;
                 throw;
             }
         }
@@ -1032,7 +1032,7 @@ namespace Limilabs.Client.IMAP
         public async Task CloseCurrentFolderAsync(CancellationToken cancel = default)
         {
             await SendCommandAsync("CLOSE", cancel);
-            ____0_0_ = null;
+            _currentFolder = null;
         }
 
         #endregion

@@ -23,7 +23,7 @@ namespace Limilabs.Client.IMAP
         /// </summary>
         public Task<List<long>> GetAllAsync (CancellationToken cancel = default)
         {
-            if (____0___ == ImapIdentity.UidSearchFirst)
+            if (_identity == ImapIdentity.UidSearchFirst)
                 return new ImapResponseStrategy (this).TryAsync<List<long>>
                 (
                     new Func<Imap, Task<List<long>>> [3]
@@ -57,8 +57,8 @@ namespace Limilabs.Client.IMAP
             EnsureFolderSelected();
             return new FluentSearch(this)
             {
-                SearchSettings = ____0__0.ImapCapabilitiesObject,
-                UseESearch = ____0__0.Supports (ImapExtension.ESearch)
+                SearchSettings = _capabilities.ImapCapabilitiesObject,
+                UseESearch = _capabilities.Supports (ImapExtension.ESearch)
             };
         }
 
@@ -93,7 +93,7 @@ namespace Limilabs.Client.IMAP
         {
             EnsureFolderSelected();
             var thread = new FluentThread (this);
-            thread.SupportedMethods.AddRange (____0__0.GetThreadMethods ());
+            thread.SupportedMethods.AddRange (_capabilities.GetThreadMethods ());
             thread.SetThreadMethod (method);
             return thread;
         }
@@ -692,7 +692,7 @@ namespace Limilabs.Client.IMAP
 
             return new BodyStructureParser (
                 response,
-                ____0___).Find(MessageKey.ForUid(uid));
+                _identity).Find(MessageKey.ForUid(uid));
         }
 
         /// <summary>
@@ -706,7 +706,7 @@ namespace Limilabs.Client.IMAP
 
             return new BodyStructureParser (
                 response,
-                ____0___).Find(MessageKey.ForNumber(messageNumber));
+                _identity).Find(MessageKey.ForNumber(messageNumber));
         }
 
         /// <summary>
@@ -731,7 +731,7 @@ namespace Limilabs.Client.IMAP
 
             return new BodyStructureParser (
                 response,
-                ____0___).Parse ();
+                _identity).Parse ();
         }
 
         /// <summary>
@@ -756,7 +756,7 @@ namespace Limilabs.Client.IMAP
 
             return new BodyStructureParser (
                 response,
-                ____0___).Parse ();
+                _identity).Parse ();
         }
 
         private Task<ImapResponse> FetchBodyStructureByUidAsync (

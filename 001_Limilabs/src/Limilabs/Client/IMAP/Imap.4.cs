@@ -533,7 +533,7 @@ public partial class Imap
         if (uids.Count == 0)
             return [];
 
-        if (____0__0.SupportsMove())
+        if (_capabilities.SupportsMove())
         {
             ImapCommand command = Command("UID MOVE");
             command.AddSpace();
@@ -565,7 +565,7 @@ public partial class Imap
         if (messageNumbers.Count == 0)
             return [];
 
-        if (____0__0.SupportsMove())
+        if (_capabilities.SupportsMove())
         {
             ImapCommand command = Command("MOVE");
             command.AddSpace();

@@ -307,8 +307,8 @@ namespace Limilabs.Client.IMAP
         {
             CheckCurrentFolderIsSelected();
 
-            await ____0_00.IdleAsync(timeout);
-            return ____0_0_;
+            await _idle.IdleAsync(timeout);
+            return _currentFolder;
         }
 
         internal Task<ImapResponse> AssureOkAsync(string format, object param0, CancellationToken cancel = default)

@@ -22,13 +22,13 @@ namespace Limilabs.Client.IMAP
              List<FolderInfo> list;
             // XLIST is preferred over SPECIAL-USE when the server advertises both; the plain
             // listing is used only when neither is available.
-            if (this.____0__0.Supports(ImapExtension.XList))
+            if (this._capabilities.Supports(ImapExtension.XList))
             {
                 list = await XListAsync(query, cancel).ConfigureAwait(continueOnCapturedContext: false);
             }
             else
             {
-                if (this.____0__0.Supports(ImapExtension.SpecialUse))
+                if (this._capabilities.Supports(ImapExtension.SpecialUse))
                 {
                     list = await ListXListFoldersAsync(query, cancel).ConfigureAwait(continueOnCapturedContext: false);
                 }

@@ -29,23 +29,23 @@ namespace Limilabs.Client.IMAP
         internal const string EndFlagsDelimiter = ")";
 
         /// <summary>Capabilities the server reported last.</summary>
-        readonly CapabilityList ____0__0 = new CapabilityList();
+        readonly CapabilityList _capabilities = new CapabilityList();
         /// <summary>Status of the selected folder; null when none is selected.</summary>
-        FolderStatus? ____0_0_;
+        FolderStatus? _currentFolder;
         /// <summary>How the server wants to be talked to (which search the message list starts with).</summary>
-        ImapIdentity ____0___ = ImapIdentity.Default;
+        ImapIdentity _identity = ImapIdentity.Default;
         /// <summary>Runs IDLE.</summary>
-        readonly IdleCommand ____0_00;
+        readonly IdleCommand _idle;
         /// <summary>Number of the next command tag.</summary>
-        ushort _____000;
+        ushort _tagNumber;
         /// <summary>Folder separator that ToFolder gives new folder names.</summary>
-        char? ____00__;
+        char? _folderSeparator;
         TextReader _reader;
         TextWriter _writer;
 
         public Imap()
         {
-            ____0_00 = new IdleCommand(this);
+            _idle = new IdleCommand(this);
         }
 
         public ImapConfiguration Configuration { get; } = new ImapConfiguration();
@@ -63,7 +63,7 @@ namespace Limilabs.Client.IMAP
         /// <summary>
         /// Status of the selected folder; null when none is selected.
         /// </summary>
-        public FolderStatus? CurrentFolder => ____0_0_;
+        public FolderStatus? CurrentFolder => _currentFolder;
 
         /// <summary>
         /// Reads the greeting as soon as the connection stands, and the capabilities when the
@@ -75,7 +75,7 @@ namespace Limilabs.Client.IMAP
             ImapResponse greeting = ReceiveResponse("*");
             greeting.ThrowIfResponseIsNotPositive();
             State = ClientState.Connected;
-            if (!____0__0.WasReportedIn(greeting.Tag))
+            if (!_capabilities.WasReportedIn(greeting.Tag))
                 SendCommand("CAPABILITY", false);
         }
 
@@ -200,7 +200,7 @@ namespace Limilabs.Client.IMAP
         async Task ReportServerCapabilitiesAsync(ImapResponse response, CancellationToken cancel)
         {
             State = ClientState.LoggedIn;
-            if (!____0__0.WasReportedIn(response.Tag))
+            if (!_capabilities.WasReportedIn(response.Tag))
                 await SendCapabilityAsync(false, cancel);
         }
 
@@ -245,13 +245,13 @@ namespace Limilabs.Client.IMAP
         /// </summary>
         string GetExtraFetchItems()
         {
-            return ____0__0.Supports(ImapExtension.XGMailExtensions1) ? " X-GM-THRID X-GM-MSGID" : string.Empty;
+            return _capabilities.Supports(ImapExtension.XGMailExtensions1) ? " X-GM-THRID X-GM-MSGID" : string.Empty;
         }
 
         string GetMessageInfoFetchItems()
         {
             string items = "UID FLAGS ENVELOPE BODYSTRUCTURE INTERNALDATE RFC822.SIZE" + GetExtraFetchItems();
-            return ____0__0.Supports(ImapExtension.XGMailExtensions1) ? items + " X-GM-LABELS" : items;
+            return _capabilities.Supports(ImapExtension.XGMailExtensions1) ? items + " X-GM-LABELS" : items;
         }
 
         async Task<MessageInfoResponse> FetchMessageInfoByUidAsync(SequenceSet sequence, CancellationToken cancel)

@@ -20,7 +20,7 @@ public partial class Imap : ClientBase
             ImapCommands.CapabilityMetadata.BodyStructure
         };
 
-        if (____0__0.Has(ImapExtension.XGMailExtensions1))
+        if (_capabilities.Has(ImapExtension.XGMailExtensions1))
         {
             metadata.AddRange(new List<string>
             {
@@ -122,7 +122,7 @@ public partial class Imap : ClientBase
             ImapCommands.EnvelopeMetadata.Size
         };
 
-        if (____0__0.Has(ImapExtension.XGMailExtensions1))
+        if (_capabilities.Has(ImapExtension.XGMailExtensions1))
         {
             metadata.Add(ImapCommands.EnvelopeMetadata.ThreadID);
             metadata.Add(ImapCommands.EnvelopeMetadata.MessageID);
@@ -139,7 +139,7 @@ public partial class Imap : ClientBase
         EnsureStateAndLogged();
 
         ImapResponse response = GetBodyStructureByUidResponse(new SequenceSet(uid));
-        var reader = new BodyStructureResponseReader(response, ____0___);
+        var reader = new BodyStructureResponseReader(response, _identity);
         return reader.Read(MessageKey.Uid(uid));
     }
 
@@ -151,7 +151,7 @@ public partial class Imap : ClientBase
         EnsureStateAndLogged();
 
         ImapResponse response = GetBodyStructureByNumberResponse(new SequenceSet(messageNumber));
-        var reader = new BodyStructureResponseReader(response, ____0___);
+        var reader = new BodyStructureResponseReader(response, _identity);
         return reader.Read(MessageKey.Number(messageNumber));
     }
 
@@ -174,7 +174,7 @@ public partial class Imap : ClientBase
             return [];
 
         var response = GetBodyStructureByUidResponse(sequence);
-        var reader = new BodyStructureResponseReader(response, ____0___);
+        var reader = new BodyStructureResponseReader(response, _identity);
         return reader.ReadAll();
     }
 
@@ -197,7 +197,7 @@ public partial class Imap : ClientBase
             return [];
 
         var response = GetBodyStructureByNumberResponse(sequence);
-        var reader = new BodyStructureResponseReader(response, ____0___);
+        var reader = new BodyStructureResponseReader(response, _identity);
         return reader.ReadAll();
     }
 
@@ -1235,7 +1235,7 @@ public partial class Imap : ClientBase
         if (uids.Count == 0)
             return [];
 
-        if (____0__0.SupportsMove())
+        if (_capabilities.SupportsMove())
         {
             var command = CreateCommand(ImapCommands.UID.Move);
             command.Space();
@@ -1278,7 +1278,7 @@ public partial class Imap : ClientBase
         if (messageNumbers.Count == 0)
             return [];
 
-        if (____0__0.SupportsMove())
+        if (_capabilities.SupportsMove())
         {
             var command = CreateCommand(ImapCommands.Number.Move);
             command.Space();
@@ -1463,9 +1463,9 @@ public partial class Imap : ClientBase
         var query = listCommand;
 
         List<FolderInfo> folders;
-        if (____0__0.Has(ImapExtension.XList))
+        if (_capabilities.Has(ImapExtension.XList))
             folders = XList(query);
-        else if (____0__0.Has(ImapExtension.SpecialUse))
+        else if (_capabilities.Has(ImapExtension.SpecialUse))
             folders = ListExtended(query);
         else
             folders = List(query);
