@@ -69,7 +69,7 @@ class ByteSegment {
     }
 
     public int IndexOf(byte[] pattern, int start) {
-        int index = __0___000_.__0(Data, pattern, Offset + start, Count - start);
+        int index = BytePattern.__0(Data, pattern, Offset + start, Count - start);
         if (index == -1)
             return -1;
         return index - Offset;
@@ -86,7 +86,7 @@ class ByteSegment {
         if (value.Length > Count)
             return false;
 
-        return __0___000_.__0(Data, value, Offset, value.Length) >= 0;
+        return BytePattern.__0(Data, value, Offset, value.Length) >= 0;
     }
 
     public bool EndsWith(byte value) {
@@ -100,7 +100,7 @@ class ByteSegment {
         if (value.Length > Count)
             return false;
 
-        return __0___000_.__0(Data, value, Offset + Count - value.Length, value.Length) >= 0;
+        return BytePattern.__0(Data, value, Offset + Count - value.Length, value.Length) >= 0;
     }
 
     public bool IsEqualTo(__0_______ pattern) {

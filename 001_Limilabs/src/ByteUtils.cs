@@ -130,7 +130,7 @@ internal class ByteUtils
     /// </summary>
     public static byte[] Replace(byte[] array, byte[] oldValue, byte[] newValue)
     {
-        List<int> instances = __0___000_.__00(array, oldValue);
+        List<int> instances = BytePattern.FindAll(array, oldValue);
 
         var target = new byte[array.Length + instances.Count * (newValue.Length - oldValue.Length)];
 

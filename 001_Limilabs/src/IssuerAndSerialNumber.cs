@@ -13,7 +13,7 @@ class IssuerAndSerialNumber
     public IssuerAndSerialNumber(byte[] issuer, string serial)
     {
         _issuer = issuer;
-        _serial = __0__0___0.___(serial);
+        _serial = HexString.ToBytes(serial);
     }
 
     public byte[] Encode()

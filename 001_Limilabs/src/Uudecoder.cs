@@ -133,7 +133,7 @@ class Uudecoder
 
     public ___0_00_00 Base64Decode(__0__0_00_ base64)
     {
-        Encoding ascii = ___000000_.__00;
+        Encoding ascii = Encoding.ASCII;
 
         byte[] end = new byte[] { 101, 110, 100 };                        // 'e' , 'n' , 'd'
         byte[] begin = new byte[] { 98, 101, 103, 105, 110 };        // 'b' , 'e' , 'g' , 'i' , 'n'

@@ -74,7 +74,7 @@ class Uuencoder
             stream_write.____(___000000_.___.GetBytes(data._0));
         }
 
-        stream_write.____(__0___00__._0);
+        stream_write.____(CrLf.Bytes);
 
         MemoryStream memoryStream = new MemoryStream(data.__);
         byte[] bytes;
@@ -103,7 +103,7 @@ class Uuencoder
                 stream_write._0((byte)Escape(c3));
             }
 
-            stream_write.____(__0___00__._0);
+            stream_write.____(CrLf.Bytes);
         } while (read >= bytes.Length);
 
         stream_write.____(begin_bytes);

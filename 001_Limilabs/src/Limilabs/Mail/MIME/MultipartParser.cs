@@ -48,7 +48,7 @@ namespace Limilabs.Mail.MIME
                         rest = rest.__(2);
                         rest = this.SkipWhitespace(rest);
 
-                        if (!rest.__000(__0___00__._0))
+                        if (!rest.__000(CrLf.Bytes))
                             break;
 
                         this.Epilogue = rest.__(2);
@@ -87,7 +87,7 @@ namespace Limilabs.Mail.MIME
 
         private __0__0_00_ TrimTrailingNewLine(__0__0_00_ data)
         {
-            if (data.__0_0(__0___00__._0))
+            if (data.__0_0(CrLf.Bytes))
             {
                 data = data.__0(0, data.__00_0 - 2);
             }
@@ -103,7 +103,7 @@ namespace Limilabs.Mail.MIME
 
             part = this.SkipWhitespace(part);
 
-            if (part.__000(__0___00__._0))
+            if (part.__000(CrLf.Bytes))
             {
                 part = part.__(2);
             }
@@ -112,7 +112,7 @@ namespace Limilabs.Mail.MIME
                 part = part.__(1);
             }
 
-            if (part.__0_0(__0___00__._0))
+            if (part.__0_0(CrLf.Bytes))
             {
                 end = end - 2;
                 part = part.__0(0, part.__00_0 - 2);

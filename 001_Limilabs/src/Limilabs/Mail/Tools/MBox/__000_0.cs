@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Text;
 
 namespace Limilabs.Mail.Tools.MBox
 {
@@ -33,12 +34,12 @@ namespace Limilabs.Mail.Tools.MBox
 
     public class MBoxReader
     {
-        readonly ___00__0_0 _lineReader;
+        readonly ByteLineReader _lineReader;
         byte[] _nextFromLine;
 
         public MBoxReader(Stream stream)
         {
-            _lineReader = new ___00__0_0(stream);
+            _lineReader = new ByteLineReader(stream);
         }
 
 		public MBoxMessage ReadNext()
@@ -51,7 +52,7 @@ namespace Limilabs.Mail.Tools.MBox
 
             while (true)
             {
-                var currentLine = _lineReader.___();
+                var currentLine = _lineReader.ReadLine();
                 if (currentLine == null)
                 {
                     break;
@@ -71,7 +72,7 @@ namespace Limilabs.Mail.Tools.MBox
 
                 if (isLastEmpty)
                 {
-                    result.Write(__0___00__._0, 0, 2);
+                    result.Write(CrLf.Bytes, 0, 2);
                     isLastEmpty = false;
                 }
 
@@ -105,12 +106,12 @@ namespace Limilabs.Mail.Tools.MBox
             }
 
             stream.Write(line, startIndex, line.Length - startIndex);
-            stream.Write(__0___00__._0, 0, 2);
+            stream.Write(CrLf.Bytes, 0, 2);
         }
 
         internal static void ParseFromLine(MBoxMessage message, byte[] line)
         {
-            string[] fields = ___000000_.__00.GetString(line).Split(new[]{' '}, 3);
+            string[] fields = Encoding.ASCII.GetString(line).Split(new[]{' '}, 3);
 
             if (fields.Length > 1)
             {

@@ -3,12 +3,12 @@ using System;
 /// <summary>
 /// Hexadecimal text to bytes.
 /// </summary>
-internal static class __0__0___0
+internal static class HexString
 {
     /// <summary>
     /// The bytes of a hexadecimal string (two digits a byte, the first byte first).
     /// </summary>
-    public static byte[] ___(string hex)
+    public static byte[] ToBytes(string hex)
     {
         var bytes = new byte[hex.Length / 2];
         for (int i = 0; i < bytes.Length; i++)

@@ -1,19 +1,19 @@
 using System.IO;
 
 /// <summary>
-/// Reads a stream line by line as bytes: ___ gives the next line without its line end (CRLF or
+/// Reads a stream line by line as bytes: ReadLine gives the next line without its line end (CRLF or
 /// LF), or null once the stream is read.
 /// </summary>
-internal class ___00__0_0
+internal class ByteLineReader
 {
     readonly Stream _stream;
 
-    public ___00__0_0(Stream stream)
+    public ByteLineReader(Stream stream)
     {
         _stream = stream;
     }
 
-    public byte[] ___()
+    public byte[] ReadLine()
     {
         var line = new MemoryStream();
         int b;

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 /// <summary>
 /// Finds byte patterns in byte arrays.
 /// </summary>
-internal static class __0___000_
+internal static class BytePattern
 {
     /// <summary>
     /// The index of each occurrence of the pattern in the array, left to right; occurrences do not
     /// overlap.
     /// </summary>
-    public static List<int> __00(byte[] array, byte[] pattern)
+    public static List<int> FindAll(byte[] array, byte[] pattern)
     {
         var found = new List<int>();
         if (pattern.Length == 0)
