@@ -23,20 +23,20 @@ internal class AppleSingleParser
 		{
 			appleSingle.Entries.Add(new Entry{
 				EntryId = (EntryId)reader.ReadInt32(),
-				_0 = reader.ReadInt32(),
-				__ = reader.ReadInt32()
+				Offset = reader.ReadInt32(),
+				Length = reader.ReadInt32()
 			});
 		}
 		foreach (Entry entry in appleSingle.Entries)
 		{
-			long offset = (long)entry._0;
-			long length = (long)entry.__;
+			long offset = entry.Offset;
+			long length = entry.Length;
 			if (offset < 0L || length < 0L || offset > memoryStream.Length - length)
 			{
 				throw new InvalidDataException("Invalid AppleSingle entry.");
 			}
-			memoryStream.Seek((long)entry._0, SeekOrigin.Begin);
-			entry.Data = reader.ReadBytes(entry.__);
+			memoryStream.Seek(offset, SeekOrigin.Begin);
+			entry.Data = reader.ReadBytes(entry.Length);
 		}
 		return appleSingle;
 	}

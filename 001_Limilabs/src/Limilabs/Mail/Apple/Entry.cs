@@ -1,7 +1,7 @@
 namespace Limilabs.Mail.Apple
 {
     /// <summary>
-    /// One entry of an AppleSingle file: its id, where it starts (_0) and how long it is (__),
+    /// One entry of an AppleSingle file: its id, where it starts and how long it is,
     /// as the entry descriptor gives them, and the bytes read from there.
     /// </summary>
     internal class Entry
@@ -11,12 +11,12 @@ namespace Limilabs.Mail.Apple
         /// <summary>
         /// Offset of the entry's data from the start of the file.
         /// </summary>
-        public int _0 { get; set; }
+        public int Offset { get; set; }
 
         /// <summary>
         /// Length of the entry's data.
         /// </summary>
-        public int __ { get; set; }
+        public int Length { get; set; }
 
         public byte[] Data { get; set; }
     }
