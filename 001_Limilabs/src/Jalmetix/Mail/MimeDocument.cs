@@ -285,7 +285,7 @@ namespace Limilabs.Mail.MIME {
 		/// Unwraps the enveloped root part using <paramref name="certificates"/>.
 		/// </summary>
 		/// <param name="certificates">The certificates used to open the envelope</param>
-		internal MimeDocument Encode(List<X509Certificate2> certificates) {
+		internal MimeDocument Decrypt(List<X509Certificate2> certificates) {
 			// The result is the unwrapped content. Its enveloped holder still points at this
 			// envelope, so isEncrypted is true on the returned document.
 			if(!isOuterMimeEnvelope()) {

@@ -94,7 +94,7 @@ namespace Limilabs.Mail.MIME {
 			if(document.isSignatureContainerMime()) {
 				return document.Decode();
 			} else if(document.isOuterMimeEnvelope() && SMIMEConfiguration.DecryptAutomatically) {
-				return document.Encode(SMIMEConfiguration.Certificates);
+				return document.Decrypt(SMIMEConfiguration.Certificates);
 			} else {
 				return document;
 			}
