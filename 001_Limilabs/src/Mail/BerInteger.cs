@@ -25,8 +25,8 @@ internal class BerInteger : BerBase {
 		private byte[] GetBytes(int length) {
 			var array = new byte[length];
 
-			var num = Math.Min(array.Length, RawData.Length);
-			Array.Copy(RawData, 0, array, array.Length - num, num);
+			var count = Math.Min(array.Length, RawData.Length);
+			Array.Copy(RawData, 0, array, array.Length - count, count);
 
 			Array.Reverse(array);
 

@@ -93,12 +93,12 @@ namespace Limilabs.Mail.Appointments
             Role = null;
             Status = null;
             ResponseRequired = false;
-            string str = header.GetParameter(Constants.ROLE);
-            Role = str == null ? ParticipationRole.Required : new ParticipationRole(str);
-            string str2 = header.GetParameter(Constants.PARTSTAT);
-            Status = str2 == null ? ParticipationStatus.NeedsAction : new ParticipationStatus(str2);
-            string str3 = header.GetParameter(Constants.RSVP);
-            ResponseRequired = str3 == null ? false : bool.Parse(str3);
+            string roleName = header.GetParameter(Constants.ROLE);
+            Role = roleName == null ? ParticipationRole.Required : new ParticipationRole(roleName);
+            string statusName = header.GetParameter(Constants.PARTSTAT);
+            Status = statusName == null ? ParticipationStatus.NeedsAction : new ParticipationStatus(statusName);
+            string rsvpValue = header.GetParameter(Constants.RSVP);
+            ResponseRequired = rsvpValue == null ? false : bool.Parse(rsvpValue);
             // The base call comes last. It sets only the name and email.
             base.Parse(header);
         }

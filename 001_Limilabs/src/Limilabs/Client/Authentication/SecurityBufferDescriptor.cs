@@ -45,11 +45,11 @@ namespace Limilabs.Client.Authentication
             for (int index = 0; index < securityBufferArray.Length; ++index)
             {
                 SecurityBufferStruct securityBufferStruct = new SecurityBufferStruct ( securityBufferArray[index].token, securityBufferArray[index].BufferType );
-                int num;
-                Marshal.WriteInt32 ( this.Token, num = index * Marshal.SizeOf ( typeof ( SecurityBufferStruct ) ), securityBufferStruct.count );
+                int structOffset;
+                Marshal.WriteInt32 ( this.Token, structOffset = index * Marshal.SizeOf ( typeof ( SecurityBufferStruct ) ), securityBufferStruct.count );
                 int ofs;
-                Marshal.WriteInt32 ( this.Token, ofs = num + Marshal.SizeOf ( securityBufferStruct.count ), securityBufferStruct.type );
-                Marshal.WriteIntPtr ( this.Token, ofs = num + Marshal.SizeOf ( securityBufferStruct.count ) + Marshal.SizeOf ( securityBufferStruct.type ), securityBufferStruct.token );
+                Marshal.WriteInt32 ( this.Token, ofs = structOffset + Marshal.SizeOf ( securityBufferStruct.count ), securityBufferStruct.type );
+                Marshal.WriteIntPtr ( this.Token, ofs = structOffset + Marshal.SizeOf ( securityBufferStruct.count ) + Marshal.SizeOf ( securityBufferStruct.type ), securityBufferStruct.token );
             }
         }
 
@@ -107,23 +107,23 @@ namespace Limilabs.Client.Authentication
             }
             else
             {
-                int num1 = 0;
-                int num2;
+                int totalLength = 0;
+                int offset;
                 for (int index = 0; index < this.Size; ++index)
                 {
                     int ofs = index * Marshal.SizeOf ( typeof ( SecurityBufferStruct ) );
-                    num1 += Marshal.ReadInt32 ( this.Token, ofs );
+                    totalLength += Marshal.ReadInt32 ( this.Token, ofs );
                 }
 
-                buffer = new byte[num1];
-                num2 = 0;
+                buffer = new byte[totalLength];
+                offset = 0;
                 for (int index = 0; index < this.Size; ++index)
                 {
                     int ofs1 = index * Marshal.SizeOf ( typeof ( SecurityBufferStruct ) );
                     int count = Marshal.ReadInt32 ( this.Token, ofs1 );
                     int ofs2 = ofs1 + Marshal.SizeOf ( typeof ( int ) ) + Marshal.SizeOf ( typeof ( int ) );
-                    Marshal.Copy ( Marshal.ReadIntPtr ( this.Token, ofs2 ), buffer, num2, count );
-                    num2 += count;
+                    Marshal.Copy ( Marshal.ReadIntPtr ( this.Token, ofs2 ), buffer, offset, count );
+                    offset += count;
                 }
             }
 

@@ -156,33 +156,33 @@ namespace Limilabs.Client.IMAP
 		{
 			SspiContextFactory provider = new SspiContextFactory();
 			SspiContext context = provider.Create(mechanism, credentials ?? new ClientAuthenticationRequest_Default(GetDefaultDomain()));
-			string text = provider.GetMechanismName(mechanism);
+			string mechanismName = provider.GetMechanismName(mechanism);
 			// The first SSPI token is produced from null input and base64-encoded. It serves as
 			// the initial response, and also as the first reply if the retry path is taken.
-			string text2 = Convert.ToBase64String(context.Continue(null));
-			ImapResponse imapResponse2;
+			string initialResponse = Convert.ToBase64String(context.Continue(null));
+			ImapResponse response;
 			if (!Configuration.AuthWithoutInitialResponse)
 			{
-				imapResponse2 = await AuthenticateWithInitialResponseAsync(text, text2, cancel).ConfigureAwait(continueOnCapturedContext: false);
-				if ((imapResponse2.Status == ImapResponseStatus.Error || imapResponse2.Status == ImapResponseStatus.Negative) && Configuration.RetryAuthWithoutInitialResponse)
+				response = await AuthenticateWithInitialResponseAsync(mechanismName, initialResponse, cancel).ConfigureAwait(continueOnCapturedContext: false);
+				if ((response.Status == ImapResponseStatus.Error || response.Status == ImapResponseStatus.Negative) && Configuration.RetryAuthWithoutInitialResponse)
 				{
-					imapResponse2 = await AuthenticateWithoutInitialResponseAsync(text, text2, cancel).ConfigureAwait(continueOnCapturedContext: false);
+					response = await AuthenticateWithoutInitialResponseAsync(mechanismName, initialResponse, cancel).ConfigureAwait(continueOnCapturedContext: false);
 				}
 			}
 			else
 			{
-				imapResponse2 = await AuthenticateWithoutInitialResponseAsync(text, text2, cancel).ConfigureAwait(continueOnCapturedContext: false);
+				response = await AuthenticateWithoutInitialResponseAsync(mechanismName, initialResponse, cancel).ConfigureAwait(continueOnCapturedContext: false);
 			}
-			while (imapResponse2.Status == ImapResponseStatus.SendMoreData)
+			while (response.Status == ImapResponseStatus.SendMoreData)
 			{
 				// Server challenges arrive base64-encoded. Each one is decoded, fed into the
 				// security context, and the context's output is re-encoded for sending.
-				byte[] sspiData = Convert.FromBase64String(imapResponse2.Message);
+				byte[] sspiData = Convert.FromBase64String(response.Message);
 				await SendResponseAsync(Convert.ToBase64String(context.Continue(sspiData)), cancel).ConfigureAwait(continueOnCapturedContext: false);
-				imapResponse2 = await ReceiveResponseAsync(imapResponse2.Tag, cancel).ConfigureAwait(continueOnCapturedContext: false);
+				response = await ReceiveResponseAsync(response.Tag, cancel).ConfigureAwait(continueOnCapturedContext: false);
 			}
-			imapResponse2.ThrowIfResponseIsNotPositive();
-			await ReportServerCapabilitiesAsync(imapResponse2, cancel).ConfigureAwait(continueOnCapturedContext: false);
+			response.ThrowIfResponseIsNotPositive();
+			await ReportServerCapabilitiesAsync(response, cancel).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
         #endregion

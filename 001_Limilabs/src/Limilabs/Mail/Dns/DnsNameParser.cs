@@ -18,14 +18,14 @@ namespace Limilabs.Mail.Dns
 
             long start = stream.Position;
             BigEndianReader reader = new BigEndianReader(stream);
-            byte num = reader.ReadByte();
-            while (num > 0)
+            byte lengthByte = reader.ReadByte();
+            while (lengthByte > 0)
             {
-                switch (HighestTwoBits(num))
+                switch (HighestTwoBits(lengthByte))
                 {
                     case Pointer:
                         {
-                            int pointer = ReadPointer(reader, num);
+                            int pointer = ReadPointer(reader, lengthByte);
                             if (pointer >= start)
                                 throw new InvalidOperationException();
                             long currentPosition = stream.Position;
@@ -37,9 +37,9 @@ namespace Limilabs.Mail.Dns
 
                     case Common:
                         {
-                            int length = num;
+                            int length = lengthByte;
                             sb.Append(reader.ReadString(length, Encodings.Default));
-                            num = reader.ReadByte();
+                            lengthByte = reader.ReadByte();
                             break;
                         }
 
@@ -50,7 +50,7 @@ namespace Limilabs.Mail.Dns
                     default:
                         throw new InvalidOperationException();
                 }
-                if (num != 0)
+                if (lengthByte != 0)
                 {
                     sb.Append('.');
                 }

@@ -206,12 +206,12 @@ class ObjectPart : Part, ITextPart
 
     public override void Read(RtfReader r)
     {
-        var num = (int) r.ReadUInt32();
-        if (num < 16)
-            throw new InvalidDataException("Invalid object property length: " + num);
+        var propertyLength = (int) r.ReadUInt32();
+        if (propertyLength < 16)
+            throw new InvalidDataException("Invalid object property length: " + propertyLength);
         ClassId = new Guid(r.ReadBytes(16L));
-        Data = r.ReadBytes(num - 16);
-        BinaryPart.SkipPadding(r, num);
+        Data = r.ReadBytes(propertyLength - 16);
+        BinaryPart.SkipPadding(r, propertyLength);
     }
 
     public override string ToString()
