@@ -43,7 +43,7 @@ namespace Limilabs.Client.SMTP
 
         private int GetDefaultPort()
         {
-            return _useSSL ? 465 : 587;
+            return _useSSL ? Smtp.DefaultSSLPort : 587;
         }
 
         public ISendMessageResult SendMessage(IMail mail)
