@@ -245,10 +245,11 @@ namespace Tests
         }
 
         [Fact]
-        public void AnAcceptedUpdateKeepsTheTimeZoneAndTheDefaultRoleAndStatus()
+        public void AnAcceptedUpdateKeepsTheTimeZoneTheDefaultRoleAndStatusAndAnAlarmWithoutTrigger()
         {
             IMail mail = Eml("Content-Type: text/calendar; method=REQUEST\r\n\r\nBEGIN:VCALENDAR\r\nMETHOD:REQUEST\r\nBEGIN:VEVENT\r\n" +
-                "DTSTART;TZID=Europe/Warsaw:20261215T100000\r\nATTENDEE:mailto:bob@example.com\r\nEND:VEVENT\r\nEND:VCALENDAR\r\n");
+                "DTSTART;TZID=Europe/Warsaw:20261215T100000\r\nATTENDEE:mailto:bob@example.com\r\n" +
+                "BEGIN:VALARM\r\nACTION:DISPLAY\r\nDESCRIPTION:Soon\r\nEND:VALARM\r\nEND:VEVENT\r\nEND:VCALENDAR\r\n");
             Event update = mail.Appointments.Single().Events.Single().Update();
             update.Accept("bob@example.com");
             var appointment = new Appointment();
@@ -259,6 +260,19 @@ namespace Tests
             string eml = builder.Create().RenderEml();
             Assert.Contains("\r\nDTSTART;TZID=Europe/Warsaw:20261215T100000\r\n", eml);
             Assert.Contains("ROLE=REQ-PARTICIPANT;PARTSTAT=ACCEPTED", eml);
+            Assert.Contains("\r\nDESCRIPTION:Soon\r\nEND:VALARM", eml);
+        }
+
+        [Fact]
+        public void AReadReceiptGivesItsActionAndSendingModes()
+        {
+            IMail mail = Eml("Content-Type: multipart/report; report-type=disposition-notification; boundary=b\r\n\r\n" +
+                "--b\r\nContent-Type: text/plain\r\n\r\nDisplayed.\r\n--b\r\nContent-Type: message/disposition-notification\r\n\r\n" +
+                "Final-Recipient: rfc822; bob@example.com\r\nDisposition: automatic-action/MDN-sent-automatically; displayed\r\n--b--\r\n");
+            var receipt = mail.ReadReceipts.Single();
+
+            Assert.Equal(DispositonActionMode.AutomaticAction, receipt.ActionMode);
+            Assert.Equal(DispositonSendingMode.SentAutomatically, receipt.SendingMode);
         }
     }
 }

@@ -103,6 +103,8 @@ namespace Tests
 
             Assert.False(joiner.Add(fragments[2]));
             Assert.False(joiner.Add(fragments[0]));
+            IMail other = Parse("MIME-Version: 1.0\r\nContent-Type: message/partial; id=\"other@example.com\"; number=2; total=3\r\n\r\nx\r\n");
+            Assert.Throws<ArgumentException>(() => joiner.Add(other));
             Assert.True(joiner.Add(fragments[1]));
             IMail joined = Parse(joiner.Join().RenderEml());
 

@@ -74,7 +74,7 @@ namespace Limilabs.Mail.Appointments
             else
             {
                 trigger.Value = TimeSpanConvert.ToString(AlarmOffset);
-                trigger.Parameters[Constants.RELATED] = RelativeTo.Name;
+                trigger.Parameters[Constants.RELATED] = RelativeTo?.Name;
             }
 
             return trigger;

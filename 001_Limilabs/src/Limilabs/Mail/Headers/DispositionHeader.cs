@@ -30,7 +30,7 @@ namespace Limilabs.Mail.Headers
             get
             {
                 string modes = Modes;
-                return modes == null ? null : new DispositonSendingMode(modes);
+                return modes == null ? null : new DispositonSendingMode(modes.Substring(modes.IndexOf('/') + 1).Trim());
             }
         }
 

@@ -15,9 +15,9 @@ public class DispositonSendingMode : BasicConstant
     /// <summary>
     /// Sent manually
     /// </summary>
-    public static readonly DispositonSendingMode SentManually = new("manual-action/MDN-sent-manually");
+    public static readonly DispositonSendingMode SentManually = new("MDN-sent-manually");
     /// <summary>
     /// Sent automatically;
     /// </summary>
-    public static readonly DispositonSendingMode SentAutomatically = new("manual-action/MDN-sent-automatically");
+    public static readonly DispositonSendingMode SentAutomatically = new("MDN-sent-automatically");
 }

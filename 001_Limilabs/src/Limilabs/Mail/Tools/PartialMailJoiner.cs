@@ -54,7 +54,15 @@ namespace Limilabs.Mail.Tools
 			IMail firstEmail;
 			List<MimeMessagePartial> parts = Wrap(list, out firstEmail);
 
-			ValidateEmails(parts);
+			try
+			{
+				ValidateEmails(parts);
+			}
+			catch
+			{
+				list.Remove(email);
+				throw;
+			}
 
 			MissingPartsReport report = CountMissingParts(parts);
 
