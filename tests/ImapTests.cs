@@ -18,7 +18,7 @@ namespace Tests
         }
 
         [Fact]
-        public void GreetingCapabilitiesDecideTheLogin()
+        public void CapabilitiesDecideTheLoginAndGiveTheAppendLimit()
         {
             var cases = new[]
             {
@@ -36,6 +36,8 @@ namespace Tests
                     Assert.Equal(expected, server.Commands.ConvertAll(c => c.Substring(c.IndexOf(' ') + 1)));
                 }
             }
+            Assert.Equal(35882577, new CapabilityList(new[] { "IMAP4rev1", "APPENDLIMIT=35882577" }).ImapCapabilitiesObject.AppendLimit);
+            Assert.Null(new CapabilityList(new[] { "IMAP4rev1", "APPENDLIMIT" }).ImapCapabilitiesObject.AppendLimit);
         }
 
         [Fact]

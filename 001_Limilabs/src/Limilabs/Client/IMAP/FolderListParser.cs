@@ -10,7 +10,7 @@ internal abstract class FolderListParser : CommandParser
     protected FolderListParser(ImapResponse response, ImapResponseType[] responseTypes) : base(response)
     {
         _responseTypes = responseTypes;
-        _parser = new FolderParser(!response.Utf7ToUnicode);
+        _parser = new FolderParser(response.Utf7ToUnicode);
     }
 
     public List<FolderInfo> Parse()

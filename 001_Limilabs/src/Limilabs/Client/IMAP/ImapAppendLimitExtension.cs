@@ -8,9 +8,9 @@ namespace Limilabs.Client.IMAP
     [Serializable]
     public class ImapAppendLimitExtension : ImapExtension
     {
-        private long _value;
+        private long? _value;
 
-        public long Value
+        public long? Value
         {
             get => _value;
             set => _value = value;
@@ -24,8 +24,7 @@ namespace Limilabs.Client.IMAP
         internal override void ParseValue(string extensions)
         {
             var result = 0L;
-            _ = long.TryParse(extensions, out result);
-            Value = result;
+            Value = long.TryParse(extensions, out result) ? result : null;
         }
     }
 }

@@ -221,7 +221,8 @@ namespace Limilabs.Client.IMAP
             // Only reports that the extension was listed by the server. It does not mean the
             // session has already switched to UTF-8 handling.
             utf8 = extensions.Supports(ImapExtension.ImapUTF8);
-            // Stays null when the server sent no APPENDLIMIT entry, so callers must treat null as
+            // Stays null when the server sent no APPENDLIMIT entry, or one without a value (the
+            // limit is per mailbox, RFC 7889), so callers must treat null as
             // "no stated limit" rather than as zero. When the entry is present, its numeric value
             // is copied as is, for example APPENDLIMIT=35882577 gives 35882577.
             appendLimit = extensions.GetExtension<ImapAppendLimitExtension>()?.Value;

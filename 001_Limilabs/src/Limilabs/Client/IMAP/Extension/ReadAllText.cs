@@ -290,7 +290,7 @@ namespace Limilabs.Client.IMAP.Extension
             string id = structures[0].ID!;
 
             var uids = structures.ConvertAll(x => x.UID!.Value);
-            var response = new CompletedFetch(imap.ExecuteCommand("FETCH {0} (UID BODY{1}[{2}]{3})",
+            var response = new CompletedFetch(imap.ExecuteCommand("UID FETCH {0} (UID BODY{1}[{2}]{3})",
                 new SequenceSet(uids).ToCommandString(),
                 BodyPeek,
                 id,
