@@ -60,7 +60,7 @@ internal class BerBase {
 
 	public virtual void Write(BerStreamWriter writer) {
 		var data = RenderRawData();
-		BerBase.WriteLength(writer, (short)data.Length);
+		BerBase.WriteLength(writer, data.Length);
 		writer.WriteBytes(data);
 	}
 

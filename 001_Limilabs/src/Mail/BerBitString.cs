@@ -32,7 +32,7 @@ internal class BerBitString : BerStructured {
 		}
 
 		public override void Write(BerStreamWriter writer) {
-			BerBase.WriteLength(writer, (short)(RawData.Length + 1));
+			BerBase.WriteLength(writer, RawData.Length + 1);
 			writer.WriteByte(UnusedBits);
 			writer.WriteBytes(RawData);
 		}

@@ -45,15 +45,16 @@ class DKIMConfig {
 
     public static DKIMConfig Parse(string config) {
         Dictionary<string, string> dictionary = TAG.Parse(config);
+        string? Get(string tag) => dictionary.TryGetValue(tag, out var value) ? value : null;
         return new DKIMConfig {
-            publicKeyPem = dictionary[Tag.PublicKeyPem],
-            keyRecordType = dictionary[Tag.KeyRecordType],
-            flags = dictionary[Tag.Flags],
-            serviceType = dictionary[Tag.ServiceType],
-            testMode = dictionary[Tag.TestMode],
-            hashAlgorithm = dictionary[Tag.HashAlgorithm],
-            granularity = dictionary[Tag.Granularity],
-            notes = dictionary[Tag.Notes],
+            publicKeyPem = Get(Tag.PublicKeyPem),
+            keyRecordType = Get(Tag.KeyRecordType),
+            flags = Get(Tag.Flags),
+            serviceType = Get(Tag.ServiceType),
+            testMode = Get(Tag.TestMode),
+            hashAlgorithm = Get(Tag.HashAlgorithm),
+            granularity = Get(Tag.Granularity),
+            notes = Get(Tag.Notes),
         };
     }
 }

@@ -11,7 +11,7 @@ namespace Limilabs.Mail
     [Serializable]
     internal class AddressCollection
     {
-        static readonly Regex AddressRx = new Regex("(?:(?:(?:(?<name>(?:\".*?\")|(?:[^<\\s]+?))\\s+))|(?:<(?<email>.*?)>))+",
+        static readonly Regex AddressRx = new Regex("(?:(?<name>(?:\".*?\")|(?:[^<\\s;]+?))\\s+)?<(?<email>.*?)>",
             RegexOptions.ExplicitCapture);
 
         readonly Dictionary<string, string?> _hash = new();

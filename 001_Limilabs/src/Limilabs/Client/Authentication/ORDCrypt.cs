@@ -49,8 +49,9 @@ namespace Limilabs.Client.Authentication
             DES tdes = System.Security.Cryptography.DES.Create ();
             tdes.Mode = CipherMode.ECB;
 
-            if (string.IsNullOrEmpty ( password ) || password.Length < 8) {
+            if (string.IsNullOrEmpty ( password )) {
                 Array.Copy ( DefaultSpecialBytes, 0, key, 0, 8 );
+                Array.Copy ( DefaultSpecialBytes, 0, key, 8, 8 );
                 return key;
             } else {
                 tdes.Key = CreateDESKey ( password, 0 );
@@ -58,6 +59,10 @@ namespace Limilabs.Client.Authentication
                     cryptTransform.TransformBlock ( StandardBytes, 0, 8, key, 0 );
                 }
 
+                if (password.Length < 8) {
+                    Array.Copy ( DefaultSpecialBytes, 0, key, 8, 8 );
+                    return key;
+                }
                 tdes.Key = CreateDESKey ( password, 7 );
                 using (ICryptoTransform cryptTransform = tdes.CreateEncryptor ()) {
                     cryptTransform.TransformBlock ( StandardBytes, 0, 8, key, 8 );

@@ -159,7 +159,7 @@ namespace Limilabs.Client.SMTP
 
         public bool CanUseAUTH()
         {
-            return Supports(SmtpExtension.StartTLS);
+            return Supports(SmtpExtension.Auth);
         }
     }
 }

@@ -60,8 +60,8 @@ namespace Limilabs.Client.SMTP
 
                 _message = line.Substring(4);
 
-                Regex regex = new Regex(@"(?<codeext>[245]\.\d\.\d) ?(?<msg>.*)");
-                Match match = regex.Match(line);
+                Regex regex = new Regex(@"^(?<codeext>[245]\.\d{1,3}\.\d{1,3}) ?(?<msg>.*)");
+                Match match = regex.Match(_message);
 
                 if (match.Success)
                 {

@@ -109,8 +109,8 @@ namespace Limilabs.Mail.MIME
                 using (ICryptoTransform encryptor = cipher.CreateEncryptor())
                     content = encryptor.TransformFinalBlock(Data, 0, Data.Length);
                 var algorithm = new BerSequence { Children = { Oid("1.2.840.113549.3.7"), new BerOctetString { RawData = cipher.IV } } };
-                // What may reach 32768 bytes (the content, the recipients together) is written by Der:
-                // BerBase.Write casts lengths to short.
+                // What may pass 65535 bytes (the content, the recipients together) is written by Der:
+                // BerBase.Write writes at most two length bytes.
                 byte[] encryptedContentInfo = Der(0x30, Encode(Oid("1.2.840.113549.1.7.1"), algorithm), Der(0x80, content));
                 byte[] envelopedData = Der(0x30, Encode(new BerInteger { RawData = new byte[1] }), Der(0x31, Encode(recipients.ToArray())),
                     encryptedContentInfo);

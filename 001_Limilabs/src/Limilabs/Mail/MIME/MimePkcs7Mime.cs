@@ -96,7 +96,7 @@ namespace Limilabs.Mail.MIME
             X509Certificate2Collection certificateCollection = new(certificates.ToArray());
             EnvelopedCms cms = GetEnvelopedCms();
             DecryptWithAnyRecipient(cms, certificateCollection);
-            return cms.Encode();
+            return cms.ContentInfo.Content;
         }
 
         //https://stackoverflow.com/questions/7360293/using-for-decryption-large-cms-pkcs7-messages/11211330#11211330

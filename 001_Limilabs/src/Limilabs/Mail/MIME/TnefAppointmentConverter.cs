@@ -79,7 +79,7 @@ namespace Limilabs.Mail.MIME
             if (method == ____00._0(""))
             {
                 calendarEvent.Participants.ForEach(x => { x.Status = ParticipationStatus.Tentative; });
-                return Method.Request;
+                return Method.Reply;
             }
 
             return Method.Request;

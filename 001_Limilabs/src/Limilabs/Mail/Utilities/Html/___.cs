@@ -709,7 +709,7 @@ internal class HtmlTextExtractor : ______00_
         if (_lineBreakPending)
         {
             if (!_atLineStart)
-                _text.Append(" ");
+                _text.Append("\r\n");
         }
         else if ((_spacePending | _startsWithWhiteSpace) && _text.Length > 0 && _text[^1] != '\n')
         {
