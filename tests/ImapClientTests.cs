@@ -61,11 +61,12 @@ namespace Tests
                 R(imap.GetFoldersAsync("Work"));
                 Status status = R(imap.StatusAsync("Work"));
                 R(imap.DeleteFolderAsync("Work.Old"));
+                Assert.Equal("Folder 'Missing' does not exist.", Assert.ThrowsAny<Exception>(() => R(imap.DeleteFolderRecursivelyAsync("Missing"))).Message);
                 R(imap.CloseAsync());
 
                 Assert.Equal(new[] { "LIST \"\" \"\"", "CREATE Work.New", "RENAME Work.New Work.Old", "SUBSCRIBE Work.Old",
                     "LSUB \"\" \"*\"", "LIST \"\" \"*\"", "LIST Work. \"*\"", "STATUS Work (MESSAGES RECENT UIDNEXT UIDVALIDITY UNSEEN)",
-                    "DELETE Work.Old", "LOGOUT" }, Sent(server));
+                    "DELETE Work.Old", "LIST \"\" \"*\"", "LOGOUT" }, Sent(server));
                 Assert.Equal(new[] { "Work.Old" }, subscribed.ConvertAll(x => x.Name));
                 Assert.Equal("Work", Assert.Single(tree).Name);
                 Assert.Equal(new[] { "Work.Old" }, tree[0].SubFolders.ConvertAll(x => x.Name));

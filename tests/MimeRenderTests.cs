@@ -56,6 +56,11 @@ namespace Tests
             var attachment = (MimeData)((MimeMultipart)parsed.Document.Root).Parts[1];
             Assert.Equal("dane ż.bin", attachment.FileName);
             Assert.Equal(MimeEncoding.Base64, attachment.ContentTransferEncoding);
+
+            // A new name replaces one given as an RFC 2231 parameter.
+            var named = (MimeData)new MailBuilder().CreateFromEml("Content-Type: application/octet-stream; name*=utf-8''stary%20plik.bin\r\n\r\nx").Document.Root;
+            named.FileName = "nowy.bin";
+            Assert.Equal("nowy.bin", named.ContentTypeHeader.Name);
         }
 
         [Fact]

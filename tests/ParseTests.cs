@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -160,12 +161,23 @@ namespace Tests
         }
 
         [Fact]
-        public void TheZoneNamesOfRfc5322HaveTheirOffsets()
+        public void TheZoneNamesOfRfc5322HaveTheirOffsetsWhateverTheCulture()
         {
             var zones = new Dictionary<string, int> { ["UT"] = 0, ["GMT"] = 0, ["Z"] = 0, ["EST"] = -5, ["EDT"] = -4,
                 ["CST"] = -6, ["CDT"] = -5, ["MST"] = -7, ["MDT"] = -6, ["PST"] = -8, ["PDT"] = -7 };
             foreach (var zone in zones)
                 Assert.Equal(Utc(16, 12 - zone.Value, 0), Eml("Date: Wed, 16 Dec 2026 12:00:00 " + zone.Key + "\r\n\r\nx").Date.Value.ToUniversalTime());
+
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                Assert.Equal(Utc(16, 20, 0), Eml("Date: Wed, 16 Dec 2026 12:00:00 PST\r\n\r\nx").Date.Value.ToUniversalTime());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Theory]
@@ -245,11 +257,12 @@ namespace Tests
         }
 
         [Fact]
-        public void AnAcceptedUpdateKeepsTheTimeZoneTheDefaultRoleAndStatusAndAnAlarmWithoutTrigger()
+        public void AnAcceptedUpdateKeepsTheTimeZoneTheDefaultRoleAndStatusAndAlarmsWithoutTriggerOrAction()
         {
             IMail mail = Eml("Content-Type: text/calendar; method=REQUEST\r\n\r\nBEGIN:VCALENDAR\r\nMETHOD:REQUEST\r\nBEGIN:VEVENT\r\n" +
                 "DTSTART;TZID=Europe/Warsaw:20261215T100000\r\nATTENDEE:mailto:bob@example.com\r\n" +
-                "BEGIN:VALARM\r\nACTION:DISPLAY\r\nDESCRIPTION:Soon\r\nEND:VALARM\r\nEND:VEVENT\r\nEND:VCALENDAR\r\n");
+                "BEGIN:VALARM\r\nACTION:DISPLAY\r\nDESCRIPTION:Soon\r\nEND:VALARM\r\n" +
+                "BEGIN:VALARM\r\nDESCRIPTION:Later\r\nTRIGGER:-PT5M\r\nEND:VALARM\r\nEND:VEVENT\r\nEND:VCALENDAR\r\n");
             Event update = mail.Appointments.Single().Events.Single().Update();
             update.Accept("bob@example.com");
             var appointment = new Appointment();
@@ -261,6 +274,7 @@ namespace Tests
             Assert.Contains("\r\nDTSTART;TZID=Europe/Warsaw:20261215T100000\r\n", eml);
             Assert.Contains("ROLE=REQ-PARTICIPANT;PARTSTAT=ACCEPTED", eml);
             Assert.Contains("\r\nDESCRIPTION:Soon\r\nEND:VALARM", eml);
+            Assert.Contains("BEGIN:VALARM\r\nDESCRIPTION:Later\r\nTRIGGER", eml);
         }
 
         [Fact]

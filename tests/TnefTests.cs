@@ -86,13 +86,17 @@ namespace Tests
         }
 
         [Fact]
-        public void AttributeChecksumsAreCheckedUnlessParsingLeniently()
+        public void AttributesAreReadWholeAndTheirChecksumsCheckedUnlessParsingLeniently()
         {
             byte[] tnef = new TnefWriter().Attribute(2, 0x9002, 6, new byte[14])
                 .Attribute(2, 0x800F, 6, Png, checksumError: 1).ToArray();
 
             Assert.ThrowsAny<Exception>(() => new TnefParser(new MemoryStream(tnef)).Parse());
             Assert.Equal(Png, new TnefParser(new MemoryStream(tnef)).ParseLenient().Attachments.Single().GetData());
+
+            byte[] large = Enumerable.Range(0, 37317).Select(i => (byte)i).ToArray();
+            tnef = new TnefWriter().Attribute(2, 0x9002, 6, new byte[14]).Attribute(2, 0x800F, 6, large).ToArray();
+            Assert.Equal(large, new TnefParser(new MemoryStream(tnef)).Parse().Attachments.Single().GetData());
         }
 
         [Fact]

@@ -44,9 +44,6 @@ internal class TnefAttribute {
         this.Id = (AttributeId)reader.ReadUInt16();
         this.Type = (AttributeType)reader.ReadUInt16();
         int length = reader.ReadInt32();
-        if (length == 37317) {
-            length = 30920;
-        }
         this.Data = reader.ReadBytes(length);
         this.checksum = reader.ReadUInt16();
     }

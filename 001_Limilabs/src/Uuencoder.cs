@@ -53,6 +53,7 @@ class Uuencoder
 
         sb.Append(____00._0("`"));
         sb.Append(____00._0("\r\n"));
+        sb.Append(____00._0("end"));
 
         return sb.ToString();
     }

@@ -26,7 +26,10 @@ internal class BerInteger : BerBase {
 			var array = new byte[length];
 
 			var count = Math.Min(array.Length, RawData.Length);
-			Array.Copy(RawData, 0, array, array.Length - count, count);
+			if (count > 0 && RawData[0] >= 0x80)
+				for (var i = 0; i < array.Length; i++)
+					array[i] = 0xFF;
+			Array.Copy(RawData, RawData.Length - count, array, array.Length - count, count);
 
 			Array.Reverse(array);
 

@@ -383,9 +383,8 @@ namespace Jalmetix.Mail {
 				);
 			} catch (FormatException) {
 				try {
-					// This fallback uses the current culture, so what it accepts depends on the
-					// machine.
-					return DateTime.Parse(dateString);
+					// The fallback reads the invariant culture's names, whatever the machine's culture.
+					return DateTime.Parse(dateString, DateTimeFormatInfo.InvariantInfo);
 				} catch (FormatException) {
 				}
 				errorList.Add("Incorrect date format.", Mime);

@@ -92,7 +92,7 @@ namespace Limilabs.Mail
         #region Separator
 
         /// <summary>
-        /// Text written before and after each name. Default is semicolon.
+        /// Text written between addresses. Default is semicolon.
         /// </summary>
         public string Separator =";";
 
@@ -109,13 +109,12 @@ namespace Limilabs.Mail
             int index = 0;
             foreach (string email in _hash.Keys)
             {
-                sb.Append(email);
-                sb.Append('<');
-                sb.Append(Separator);
                 sb.Append(_hash[email]);
-                sb.Append(Separator);
+                sb.Append(" <");
+                sb.Append(email);
+                sb.Append('>');
                 if (index < _hash.Count - 1)
-                    sb.Append(';');
+                    sb.Append(Separator);
                 index++;
             }
         }

@@ -95,7 +95,18 @@ namespace Limilabs.Mail
                 else
                     Options[HeaderKeys.Name] = HeaderCoding.Encode(value, System.Text.Encoding.UTF8);
 
+                this.ClearExtendedName();
                 OnChanged();
+            }
+        }
+
+        void ClearExtendedName()
+        {
+            Options[HeaderKeys.NameExtended] = null;
+            for (var i = 0; i < 10; i++)
+            {
+                Options[HeaderKeys.NameExtended + i] = null;
+                Options[HeaderKeys.NameExtended + i + HeaderKeys.ExtendedSuffix] = null;
             }
         }
 

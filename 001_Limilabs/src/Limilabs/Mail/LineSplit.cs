@@ -16,7 +16,7 @@ class LineSplit {
         var index = separator.Index(data);
         foreach (var candidate in Separators) {
             var candidateIndex = candidate.Index(data);
-            if (candidateIndex >= 0 && candidateIndex < index) {
+            if (candidateIndex >= 0 && (index < 0 || candidateIndex < index)) {
                 index = candidateIndex;
                 separator = candidate;
             }

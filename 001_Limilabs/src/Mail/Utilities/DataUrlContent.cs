@@ -43,7 +43,7 @@ namespace Mail.Utilities
             LookupTable<string, string> parameters = ParseParameters( metadata );
             string encoding = ArrayUtilities.LastOrDefault<string>( metadata );
 
-            Encoding charset = GetCharset( parameters[ "base" ]);
+            Encoding charset = GetCharset( parameters[ "charset" ]);
             bool isBinary = encoding.EqualsInsensitive( "base64" );
 
             DataUrlContent result = new DataUrlContent

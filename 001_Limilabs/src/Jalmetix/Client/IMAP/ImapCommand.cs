@@ -138,7 +138,7 @@ namespace Limilabs.Client.IMAP
 
         internal bool ContainsRecentAndCanCreateKeywords
         {
-            get { return ContainsRecent || ContainsUnlistedPermanentFlags; }
+            get { return ContainsRecent && ContainsUnlistedPermanentFlags; }
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Limilabs.Mail.Appointments
 
         internal override void Render(List<CalendarHeader> lines)
         {
-            lines.Add(new CalendarHeader(Constants.ACTION, Action.Name));
+            lines.Add(new CalendarHeader(Constants.ACTION, Action?.Name));
 
             lines.Add(new CalendarHeader(Constants.DESCRIPTION, Description));
             lines.Add(RenderTrigger());
@@ -120,8 +120,8 @@ namespace Limilabs.Mail.Appointments
         }
 
         /// <summary>
-        /// A missing action header leaves Action null, and writing it back would then fail on
-        /// Action.Name.
+        /// A missing action header leaves Action null, and the alarm is then written back without
+        /// one.
         /// </summary>
         private void ParseAlarmAction(List<CalendarHeader> lines)
         {

@@ -44,7 +44,7 @@ internal class FolderStatusParser : CommandParser
             string text = _response.Encoder.GetString(line.ToBytes());
             status.Unseen = _unseenRegex.Process(text) ?? status.Unseen;
             status.UidNext = _uidNextRegex.Process(text) ?? status.UidNext;
-            status.NoModSeq = StringUtil.Contains(text, "");
+            status.NoModSeq |= StringUtil.Contains(text, "");
             status.UidValidity = _uidValidityRegex.Process(text) ?? status.UidValidity;
             status.HighestModSeq = _highestModSeqRegex.Process(text) ?? status.HighestModSeq;
             ParsePermanentFlags(status, text);

@@ -47,7 +47,7 @@ namespace Limilabs.Client.IMAP
 
         async Task<FolderInfo> FindFolderAsync(FolderInfo folderInfo, CancellationToken cancel = default)
         {
-            var folders = await GetFoldersTreeAsync(folderInfo, SubFolders.All, cancel);
+            var folders = await GetFoldersTreeAsync(SubFolders.All, cancel);
             if (folders.Count == 0)
                 return null;
 
@@ -90,7 +90,7 @@ namespace Limilabs.Client.IMAP
         /// </summary>
         /// <param name="folder">Folder's full name.</param>
         /// <param name="cancel">Cancellation token.</param>
-        public async void DeleteFolderRecursivelyAsync(string folder, CancellationToken cancel = default)
+        public async Task DeleteFolderRecursivelyAsync(string folder, CancellationToken cancel = default)
         {
             var folderInfo = await FindFolderAsync(folder, cancel);
             if (folderInfo == null)

@@ -24,7 +24,7 @@ namespace Limilabs.Client.IMAP
 		{
             return Parse(new FetchRequest(Strings.Get(@""))
 		      {
-                  Arguments = Strings.Get("")
+                  Arguments = string.Format(Strings.Get(""), query)
 
 			  });
 		}

@@ -4,7 +4,7 @@ namespace Limilabs.Client.SMTP
     {
         public static void ThrowIfError(SmtpResponse response)
         {
-            if (response.Status != SmtpResponseStatus.Ok)
+            if (response.Status != SmtpResponseStatus.Ok && response.Status != SmtpResponseStatus.SendMoreData)
                 Throw(response);
         }
 

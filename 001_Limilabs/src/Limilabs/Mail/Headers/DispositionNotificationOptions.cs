@@ -43,11 +43,11 @@ namespace Limilabs.Mail.Headers
 
             var until_sociable_part = values[0].Split(new []{';'}, 2);
             var actionTypes = until_sociable_part[0].Split(new[] { '/' }, 2);
-            var sociable_part = until_sociable_part[1].Split(new[] { '/' }, 2);
+            var sociable_part = until_sociable_part.Length > 1 ? until_sociable_part[1].Split(new[] { '/' }, 2) : null;
 
             _actionMode = new DispositonActionMode(actionTypes[0]);
-            _sendingMode = new DispositonSendingMode(actionTypes[1]);
-            _dispositonType = new DispositonType(sociable_part[0]);
+            _sendingMode = actionTypes.Length > 1 ? new DispositonSendingMode(actionTypes[1]) : null;
+            _dispositonType = sociable_part == null ? null : new DispositonType(sociable_part[0]);
         }
 
         public override List<string> GetHeaderValue()

@@ -91,7 +91,7 @@ namespace Limilabs.Mail.Headers
         private static DateTime? ParseAssumeLocal(string value)
         {
             DateTime result;
-            if (!DateTime.TryParse(value, out result))
+            if (!DateTime.TryParse(value, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None, out result))
                 return null;
 
             return result;

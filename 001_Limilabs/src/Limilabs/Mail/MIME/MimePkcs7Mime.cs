@@ -111,7 +111,7 @@ namespace Limilabs.Mail.MIME
             {
                 //we have to iterate  
                 //we will iterate through backwards because I know that on everything I have seen it falls in reverse order from what is likely on the cms.
-                for (Int32 index = 0; index < (cms.RecipientInfos.Count - 1); index++)
+                for (Int32 index = 0; index < cms.RecipientInfos.Count; index++)
                 {
                     RecipientInfo info = cms.RecipientInfos[(cms.RecipientInfos.Count - index) - 1];
                     try

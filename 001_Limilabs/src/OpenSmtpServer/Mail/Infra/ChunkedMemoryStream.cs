@@ -49,7 +49,8 @@ namespace OpenSmtpServer.Mail.Infra
             set
             {
                 this.position = value;
-                this.EnsureLength(this.position);
+                if (this.position > this.length)
+                    this.EnsureLength(this.position);
             }
         }
         public ChunkedMemoryStream(System.Collections.Generic.List<MemoryChunk> chunks, int chunkSize, System.IO.Stream backingStream)
@@ -108,17 +109,19 @@ namespace OpenSmtpServer.Mail.Infra
                     this.position += offset;
                     break;
                 case System.IO.SeekOrigin.End:
-                    this.position = Length - offset;
+                    this.position = Length + offset;
                     break;
                 default:
                     break;
             }
-            this.EnsureLength(this.position);
+            if (this.position > this.length)
+                this.EnsureLength(this.position);
             return this.position;
         }
         public override int Read(byte[] buffer, int offset, int count)
         {
             int totalRead = 0;
+            count = (int) System.Math.Min(count, this.length - this.position);
             if (this.Chunks.Count > 0)
             {
                 int toCopy = System.Math.Min(this.Chunks[0].Size - (int)

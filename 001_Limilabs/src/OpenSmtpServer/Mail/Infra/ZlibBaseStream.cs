@@ -321,7 +321,7 @@ namespace OpenSmtpServer.Mail.Infra
                 if (rc != 0 && rc != 1)
                     throw new ZlibException(
                         string.Format(global::ProtectedStrings.Get("LkZE6doQTFyu5HH2tg9eoSp9/btL3Hb6G8caEQbtwADr9gLVi0TgArBej6ANkXKP/wLBDlzinAp6yjNrH/qGNg=="), this.WantCompress ? global::ProtectedStrings.Get("f7C8pho1HuvG7fSN/mAP1Q==") : global::ProtectedStrings.Get("Tr4IN0SylY91p6bgnQfQFw=="), rc, this.codec.Message));
-            } while (!this.noMoreInput && rc != 1 && rc != 0 && this.codec.AvailableBytesOut != 0);
+            } while (!this.noMoreInput && rc == 0 && this.codec.AvailableBytesOut != 0);
             if (this.codec.AvailableBytesOut > 0)
             {
                 if (rc == 0)

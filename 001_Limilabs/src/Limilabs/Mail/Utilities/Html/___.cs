@@ -193,11 +193,11 @@ internal class HtmlEntities
         Group nameGroup = match.Groups[3];
         if (decimalGroup.Success)
         {
-            return ((char)int.Parse(decimalGroup.Value)).ToString();
+            return CodePoint(decimalGroup.Value, System.Globalization.NumberStyles.Integer, match.Value);
         }
         if (hexGroup.Success)
         {
-            return ((char)int.Parse(hexGroup.Value, System.Globalization.NumberStyles.HexNumber)).ToString();
+            return CodePoint(hexGroup.Value, System.Globalization.NumberStyles.HexNumber, match.Value);
         }
         if (nameGroup.Success)
         {
@@ -209,6 +209,15 @@ internal class HtmlEntities
             return @"&" + name + @";";
         }
         throw new Exception();
+    }
+
+    // A number that is no code point is left as written, as an unknown name is.
+    static string CodePoint(string number, System.Globalization.NumberStyles style, string reference)
+    {
+        int code;
+        if (!int.TryParse(number, style, System.Globalization.CultureInfo.InvariantCulture, out code) || code > 0x10FFFF)
+            return reference;
+        return code > 0xFFFF ? char.ConvertFromUtf32(code) : ((char)code).ToString();
     }
 }
 
