@@ -98,7 +98,12 @@ internal class BerBase {
 		case 0x82:
 			return (ushort)reader.ReadInt16();
 		default:
-			return first;
+			if (first < 0x80)
+				return first;
+			var value = 0;
+			for (var i = 0; i < (first & 0x7f); i++)
+				value = (value << 8) | reader.ReadByte();
+			return value;
 		}
 	}
 

@@ -44,7 +44,7 @@ internal class HashKdf {
 
 		var offset = 0;
 
-		var derivedK = PrepareKey(Encodings.Ascii.GetBytes(password));
+		var derivedK = PrepareKey(Encodings.Utf8.GetBytes(password));
 
 		// Key derivation and stretching
 		var k = new byte[blockLength];

@@ -10,6 +10,8 @@ namespace Limilabs.Mail
         /// </summary>
         public static string? RemoveTopAndTailQuotes(string? input)
         {
+            if (input != null && input.Length > 1 && input.StartsWith("\"") && input.EndsWith("\""))
+                input = input.Substring(1, input.Length - 2);
             return input?.Replace("\"\"", "\"").Replace("\\\"", "\"");
         }
 

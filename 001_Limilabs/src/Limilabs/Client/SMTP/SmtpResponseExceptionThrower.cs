@@ -4,13 +4,13 @@ namespace Limilabs.Client.SMTP
     {
         public static void ThrowIfError(SmtpResponse response)
         {
-            if (response.Status != SmtpResponseStatus.Ok && response.Status != SmtpResponseStatus.SendMoreData)
+            if (response.Status != SmtpResponseStatus.Positive && response.Status != SmtpResponseStatus.SendMoreData)
                 Throw(response);
         }
 
         public static void ThrowIfNotOk(SmtpResponse response)
         {
-            if (response.Status != SmtpResponseStatus.Ok)
+            if (response.Status != SmtpResponseStatus.Positive)
                 Throw(response);
         }
 

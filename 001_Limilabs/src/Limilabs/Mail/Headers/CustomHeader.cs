@@ -29,7 +29,8 @@ class CustomHeader : BaseHeader
 
     public override List<string> GetHeaderValue()
     {
-        var list = _values.FindAll(x => !string.IsNullOrEmpty(x)).ConvertAll(ContentTransferEncodingHeader.Render);
+        var list = _values.FindAll(x => !string.IsNullOrEmpty(x)).ConvertAll(x => Boundary.Double
+            + new HeaderUnfolder().Unfold(x).Replace(Boundary.Double, Boundary.Single).Replace(Boundary.Single, Boundary.Double) + Boundary.Double);
         return new MultiValuesCommaHeaderHandler().Merge(list);
     }
 

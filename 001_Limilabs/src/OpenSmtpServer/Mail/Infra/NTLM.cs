@@ -42,6 +42,7 @@ namespace OpenSmtpServer.Mail.Infra
                 case LoginState.Auth:
                     response = new NtlmAuthenticator().CreateResponse(this.userName, this.password,
                         this.domain, this.workstation, challenge);
+                    this.state = LoginState.ValidateServer;
                     break;
                 case LoginState.ValidateServer:
                     response = null;

@@ -32,7 +32,7 @@ namespace Limilabs.Client.SMTP.Internal
         {
             AllResponses.Add(response);
 
-            if (response.Status != SmtpResponseStatus.Success)
+            if (response.Status != SmtpResponseStatus.Positive)
             {
                 FromRejected = true;
                 Status = SendMessageStatus.Failure;
@@ -48,7 +48,7 @@ namespace Limilabs.Client.SMTP.Internal
                 var rcpt    = recipients[i];
                 var response= responses[i];
 
-                if (response.Status == SmtpResponseStatus.Success) {
+                if (response.Status == SmtpResponseStatus.Positive) {
                     ApprovedRecipients.Add(rcpt);
                 } else {
 
@@ -77,7 +77,7 @@ namespace Limilabs.Client.SMTP.Internal
         {
             AllResponses.Add(response);
 
-            if (response.Status != SmtpResponseStatus.Success)
+            if (response.Status != SmtpResponseStatus.Positive)
             {
                 Status = SendMessageStatus.Failure;
                 GeneralErrors.Add(response);
@@ -88,7 +88,7 @@ namespace Limilabs.Client.SMTP.Internal
         {
             AllResponses.Add(response);
 
-            if (response.Status != SmtpResponseStatus.Success)
+            if (response.Status != SmtpResponseStatus.Positive)
             {
                 Status = SendMessageStatus.Failure;
                 GeneralErrors.Add(response);
